@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds the currency amount returned by a conversion.
+/// </summary>
+public class CurrencyConvertResult
+{
+    public int currency;
+}
