@@ -10,6 +10,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> m_components = new List<Component>();
         internal bool m_active = true, m_kept, m_placeholder, m_prefab;
+        internal readonly List<GameObject> m_owned = new List<GameObject>();     // placeholders made for its fields
         readonly Transform m_transform;
 
         public GameObject() : this("New Game Object") { }
@@ -110,6 +111,15 @@ namespace UnityEngine
                 if (ok && (!name.StartsWith("/") || t.m_parent == null)) return go;
             }
             return new GameObject(name) { m_placeholder = true };   // placeholder rule 2
+        }
+
+        // Kept across scene loads, with the placeholders made for its (and its children's) fields.
+        internal void Keep()
+        {
+            m_kept = true;
+            foreach (GameObject g in Engine.All(this))
+                foreach (GameObject owned in g.m_owned)
+                    if (!owned.m_kept && owned.transform.m_parent == null) owned.Keep();
         }
 
         // Brings the components' state in line with the object's activity: Awake on first activation,

@@ -75,6 +75,13 @@ namespace UnityEngine
             return list;
         }
 
+        internal static List<GameObject> All(GameObject top)
+        {
+            var list = new List<GameObject>();
+            Collect(top.transform, list);
+            return list;
+        }
+
         static void Collect(Transform t, List<GameObject> list)
         {
             list.Add(t.gameObject);
@@ -155,8 +162,7 @@ namespace UnityEngine
             if (o is Transform) return;
             if (o is GameObject go)
             {
-                List<GameObject> tree = new List<GameObject>();
-                Collect(go.transform, tree);
+                List<GameObject> tree = All(go);
                 foreach (GameObject g in tree)
                     foreach (Component c in g.m_components.ToArray())
                         if (c is Behaviour b && b.m_live) { b.m_live = false; Send(b, "OnDisable"); }

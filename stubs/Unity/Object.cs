@@ -58,7 +58,7 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.m_kept = true;
+            if (go != null) go.transform.root.gameObject.Keep();
         }
     }
 

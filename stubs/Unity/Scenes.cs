@@ -81,14 +81,14 @@ namespace UnityEngine
             {
                 if ((Object)v != null) return v;
                 if (t == typeof(GameObject))
-                    return Child(holder, name, false);
+                    return Placeholder(holder, name, false);
                 if (typeof(Component).IsAssignableFrom(t))
                 {
-                    if (typeof(Transform).IsAssignableFrom(t)) return Child(holder, name, true).transform;
+                    if (typeof(Transform).IsAssignableFrom(t)) return Placeholder(holder, name, true).transform;
                     foreach (GameObject go in Engine.All())
                         foreach (Component existing in go.m_components)
                             if (t.IsInstanceOfType(existing) && !existing.m_destroyed) return existing;
-                    return t.IsAbstract ? null : Child(holder, name, true).AddComponentInternal(t, true);
+                    return t.IsAbstract ? null : Placeholder(holder, name, true).AddComponentInternal(t, true);
                 }
                 if (t.IsAbstract) return null;
                 var asset = typeof(ScriptableObject).IsAssignableFrom(t) ? ScriptableObject.CreateInstance(t) : (Object)Activator.CreateInstance(t, true);
@@ -103,11 +103,11 @@ namespace UnityEngine
             return v;
         }
 
-        // A blank placeholder child of the holder; an inactive one stands for a prefab.
-        static GameObject Child(GameObject holder, string name, bool active)
+        // A blank placeholder root; an inactive one stands for a prefab. It stays as long as its holder does.
+        static GameObject Placeholder(GameObject holder, string name, bool active)
         {
             var go = new GameObject(name) { m_placeholder = true, m_prefab = !active, m_active = active };
-            go.transform.SetParent(holder.transform, false);
+            holder.m_owned.Add(go);
             return go;
         }
     }

@@ -23,7 +23,12 @@ namespace UnityEngine
         public Transform parent { get { return m_parent; } set { SetParent(value); } }
         public Transform root { get { return m_parent == null ? this : m_parent.root; } }
         public int childCount { get { return m_children.Count; } }
-        public Transform GetChild(int index) { return m_children[index]; }
+        public Transform GetChild(int index)
+        {
+            while (gameObject.m_placeholder && index >= m_children.Count)      // rule 2, for children found by index
+                new GameObject("Child_" + m_children.Count) { m_placeholder = true }.transform.SetParent(this, false);
+            return m_children[index];
+        }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
         public void SetParent(Transform parent, bool worldPositionStays)
