@@ -13,8 +13,8 @@ namespace UnityEngine
 
         public string name
         {
-            get { return this is Component c ? c.gameObject.m_name : m_name; }
-            set { if (this is Component c) c.gameObject.m_name = value ?? ""; else m_name = value ?? ""; }
+            get { return this is Component c && c.m_gameObject != null ? c.m_gameObject.m_name : m_name; }
+            set { if (this is Component c && c.m_gameObject != null) c.m_gameObject.m_name = value ?? ""; else m_name = value ?? ""; }
         }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_destroyed; }
@@ -126,6 +126,7 @@ namespace UnityEngine
         internal static bool IsSerializableClass(Type t)
         {
             return t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t) && !t.IsAbstract
+                && !(t.Namespace ?? "").StartsWith("System")
                 && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
         }
 

@@ -40,7 +40,7 @@ namespace UnityEngine
         public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
         public static void LogException(Exception exception)
         {
-            string at = exception.StackTrace?.Split('\n')[0].Trim();
+            string at = exception.StackTrace?.Split('\n')[0].Split(" in ")[0].Trim();
             Write("Exception: ", exception.GetType().Name + ": " + exception.Message + (at != null ? " " + at : ""));
         }
 
@@ -128,11 +128,12 @@ namespace UnityEngine
         public bool IsName(string name) { return m_name != null && (name == m_name || name.EndsWith("." + m_name)); }
     }
 
-    // A state clock: Play records the state and its start; normalizedTime grows by speed per second of game time.
+    // A state clock: Play records the state and its start; normalizedTime grows by speed per second of
+    // game time (from the start, for the default state that plays before any Play).
     public class Animator : Behaviour
     {
         string m_state;
-        double m_start;
+        double m_start = Engine.s_time;
         float m_speed = 1f, m_startTime;
 
         public float speed
@@ -154,7 +155,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { m_name = m_state, m_time = m_state == null ? 0f : Elapsed() };
+            return new AnimatorStateInfo { m_name = m_state, m_time = Elapsed() };
         }
 
         public bool IsInTransition(int layerIndex) { return false; }

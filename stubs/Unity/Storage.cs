@@ -117,8 +117,9 @@ namespace UnityEngine
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
             string dir = Path.GetDirectoryName(file), stem = Path.GetFileName(file);
             if (!Directory.Exists(dir)) return null;
-            foreach (string found in Directory.GetFiles(dir, stem + ".*"))
+            foreach (string found in Directory.GetFiles(dir))
             {
+                if (!string.Equals(Path.GetFileNameWithoutExtension(found), stem, StringComparison.OrdinalIgnoreCase)) continue;
                 string ext = Path.GetExtension(found).ToLowerInvariant();
                 Object asset = ext == ".json" || ext == ".txt" ? Text(File.ReadAllText(found)) : ext == ".png" ? new Texture2D() : null;
                 if (asset == null) continue;
