@@ -61,8 +61,11 @@ namespace UnityEngine
             foreach (Component c in m_components)
                 if (type.IsInstanceOfType(c) && !c.m_destroyed) return c;
             if (!m_placeholder || m_destroyed || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
-            Component added = AddComponentInternal(type, true);     // placeholder rule 3
-            Refresh(false);
+            Component added;
+            Engine.s_suspend++;         // placeholder rule 3: woken once its fields (and their placeholders) are filled
+            try { added = AddComponentInternal(type, true); }
+            finally { Engine.s_suspend--; }
+            Engine.RefreshAll();
             return added;
         }
 
@@ -134,9 +137,10 @@ namespace UnityEngine
                 {
                     b.m_awake = true;
                     Engine.Send(b, "Awake");
+                    b.m_ready = true;
                     on = activeInHierarchy;
                 }
-                bool live = on && b.m_Enabled && b.m_awake && !b.m_destroyed;
+                bool live = on && b.m_Enabled && b.m_ready && !b.m_destroyed;
                 if (live && !b.m_live && Engine.s_suspend == 0)
                 {
                     b.m_live = true;
@@ -171,7 +175,7 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         [SerializeField] internal bool m_Enabled = true;
-        internal bool m_awake, m_live, m_started;
+        internal bool m_awake, m_ready, m_live, m_started;     // m_ready: Awake has returned
 
         public bool enabled
         {

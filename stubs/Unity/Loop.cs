@@ -75,6 +75,11 @@ namespace UnityEngine
             return list;
         }
 
+        internal static void RefreshAll()
+        {
+            foreach (GameObject root in s_roots.ToArray()) root.Refresh();
+        }
+
         internal static List<GameObject> All(GameObject top)
         {
             var list = new List<GameObject>();

@@ -88,7 +88,7 @@ namespace UnityEngine
         internal static void CopyFields(Dictionary<object, object> map)
         {
             foreach (var pair in new List<KeyValuePair<object, object>>(map))
-                if (pair.Key is Component && !(pair.Key is Transform))
+                if (pair.Key is Component)
                     foreach (FieldInfo f in Serialized.Fields(pair.Key.GetType()))
                         f.SetValue(pair.Value, Copy(f.GetValue(pair.Key), map, 0));
         }

@@ -61,7 +61,7 @@ namespace UnityEngine
                 foreach (Component c in made) Fill(c);
             }
             finally { Engine.s_suspend--; }
-            foreach (GameObject root in Engine.s_roots.ToArray()) root.Refresh();
+            Engine.RefreshAll();
         }
 
         // Placeholder rule 1: a component's serialized fields get what a scene would at least hold.
@@ -107,6 +107,7 @@ namespace UnityEngine
         static GameObject Placeholder(GameObject holder, string name, bool active)
         {
             var go = new GameObject(name) { m_placeholder = true, m_prefab = !active, m_active = active };
+            go.m_kept = holder.transform.root.gameObject.m_kept;
             holder.m_owned.Add(go);
             return go;
         }
