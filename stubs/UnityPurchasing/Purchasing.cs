@@ -1,0 +1,202 @@
+// Stands in for Unity IAP (UnityEngine.Purchasing, .Security, .Extension) with the game's own
+// additions to the codeless IAPButton and its IAPButtonStoreManager (GetProducts,
+// HasPendingPurchases, ProcessPendingPurchases, CompletedPendingPurchase, StoreController,
+// pendingPurchase, virtual PurchaseProduct/ProcessPurchase). Billing answers unpaid: the store
+// knows the game's products and prices, every purchase fails, nothing is pending.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PlayFab.Internal;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace UnityEngine.Purchasing
+{
+    public enum PurchaseProcessingResult { Complete, Pending }
+
+    public enum PurchaseFailureReason
+    {
+        PurchasingUnavailable,
+        ExistingPurchasePending,
+        ProductUnavailable,
+        SignatureInvalid,
+        UserCancelled,
+        PaymentDeclined,
+        DuplicateTransaction,
+        Unknown,
+    }
+
+    public class ProductDefinition
+    {
+        public string id { get; internal set; }
+    }
+
+    public class ProductMetadata
+    {
+        public string localizedPriceString { get; internal set; }
+        public decimal localizedPrice { get; internal set; }
+        public string isoCurrencyCode { get; internal set; }
+    }
+
+    public class Product
+    {
+        public ProductDefinition definition { get; internal set; }
+        public ProductMetadata metadata { get; internal set; }
+        public string receipt { get; internal set; }
+        public string transactionID { get; internal set; }
+    }
+
+    public class PurchaseEventArgs
+    {
+        internal PurchaseEventArgs(Product purchasedProduct)
+        {
+            this.purchasedProduct = purchasedProduct;
+        }
+
+        public Product purchasedProduct { get; private set; }
+    }
+
+    public interface IStoreController
+    {
+        void ConfirmPendingPurchase(Product product);
+    }
+
+    public class IAPButton : MonoBehaviour
+    {
+        public enum ButtonType { Purchase, Restore }
+
+        [Serializable]
+        public class OnPurchaseFailedEvent : UnityEvent<Product, PurchaseFailureReason>
+        {
+        }
+
+        public string productId;
+        public ButtonType buttonType = ButtonType.Purchase;
+        public OnPurchaseFailedEvent onPurchaseFailed = new OnPurchaseFailedEvent();
+        protected bool pendingPurchase;
+
+        protected void Start()
+        {
+            Button button = GetComponent<Button>();
+            if (buttonType == ButtonType.Purchase && button != null)
+            {
+                button.onClick.AddListener(PurchaseProduct);
+            }
+        }
+
+        protected virtual void PurchaseProduct()
+        {
+            IAPButtonStoreManager.Instance.InitiatePurchase(this);
+        }
+
+        public virtual PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
+        {
+            return PurchaseProcessingResult.Pending;
+        }
+
+        public class IAPButtonStoreManager : IStoreController
+        {
+            /// <summary>The products the store sells, with their prices in US dollars.</summary>
+            internal static readonly (string id, decimal price)[] k_catalog =
+            {
+                ("com.dorsalia.trivialist.credits_100", 0.99m),
+                ("com.dorsalia.trivialist.credits_250", 1.99m),
+                ("com.dorsalia.trivialist.credits_600", 3.99m),
+                ("com.dorsalia.trivialist.credits_1500", 7.99m),
+                ("com.dorsalia.trivialist.credits_4000", 19.99m),
+                ("com.dorsalia.trivialist.starterpack", 2.99m),
+            };
+
+            static IAPButtonStoreManager s_instance;
+            readonly Product[] m_products = k_catalog.Select(p => new Product
+            {
+                definition = new ProductDefinition { id = p.id },
+                metadata = new ProductMetadata { localizedPrice = p.price, isoCurrencyCode = "USD", localizedPriceString = "$" + p.price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) },
+            }).ToArray();
+
+            public static IAPButtonStoreManager Instance
+            {
+                get { return s_instance ?? (s_instance = new IAPButtonStoreManager()); }
+            }
+
+            public IStoreController StoreController
+            {
+                get { return this; }
+            }
+
+            public Product[] GetProducts()
+            {
+                return m_products;
+            }
+
+            public Product GetProduct(string productID)
+            {
+                return m_products.FirstOrDefault(p => p.definition.id == productID);
+            }
+
+            public bool HasProductInCatalog(string productID)
+            {
+                return GetProduct(productID) != null;
+            }
+
+            public bool HasPendingPurchases()
+            {
+                return false;
+            }
+
+            public void ProcessPendingPurchases(Action callback)
+            {
+                Later.Run(callback);
+            }
+
+            public void CompletedPendingPurchase()
+            {
+                Debug.Log("IAP: pending purchase completed");
+            }
+
+            public void ConfirmPendingPurchase(Product product)
+            {
+                Debug.Log("IAP: confirmed " + product.definition.id);
+            }
+
+            /// <summary>
+            /// For a test only: the store reports on a later frame that the button's product was
+            /// paid, with this receipt (a Unity IAP receipt: {"Store","TransactionID","Payload"}).
+            /// </summary>
+            public void StandInPaid(IAPButton button, string receipt)
+            {
+                Product product = GetProduct(button.productId);
+                Later.Run(() => button.ProcessPurchase(new PurchaseEventArgs(new Product
+                {
+                    definition = product.definition,
+                    metadata = product.metadata,
+                    receipt = receipt,
+                    transactionID = Guid.NewGuid().ToString("N"),
+                })));
+            }
+
+            /// <summary>Billing answers unpaid: the purchase fails on a later frame.</summary>
+            internal void InitiatePurchase(IAPButton button)
+            {
+                Debug.Log("IAP: purchase of " + button.productId + " asked");
+                Product product = GetProduct(button.productId);
+                PurchaseFailureReason reason = product == null ? PurchaseFailureReason.ProductUnavailable : PurchaseFailureReason.PaymentDeclined;
+                Later.Run(() => button.onPurchaseFailed.Invoke(product, reason));
+            }
+        }
+    }
+}
+
+namespace UnityEngine.Purchasing.Security
+{
+    internal static class SecurityNamespace
+    {
+    }
+}
+
+namespace UnityEngine.Purchasing.Extension
+{
+    internal static class ExtensionNamespace
+    {
+    }
+}
