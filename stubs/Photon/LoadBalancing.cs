@@ -129,7 +129,7 @@ namespace ExitGames.Client.Photon.LoadBalancing
 
     public class LoadBalancingClient : MonoBehaviour
     {
-        public enum ServerConnection { MasterServer, GameServer, NameServer }
+        public enum ServerConnection { MasterServer, GameServer }
 
         readonly Queue<(float time, Action action)> m_incoming = new Queue<(float, Action)>();
         string m_userId;

@@ -18,7 +18,8 @@
 // saved after) and hands its result to resultCallback on a later frame. Inside work:
 // Me(backend) is the logged-in player's Account (or the NotAuthenticated error), LoggedInId their
 // PlayFabId, and `throw new PlayFabException(code, message)` answers errorCallback instead. A store
-// of its own goes in a partial Backend as a public field (it is saved with the rest).
+// of its own goes in a partial Backend (title-wide) or a partial Account (per player) as a public
+// field; it is saved with the rest.
 using System;
 using System.Collections.Generic;
 using System.Linq;

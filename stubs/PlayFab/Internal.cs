@@ -75,7 +75,8 @@ namespace PlayFab.Internal
         }
     }
 
-    internal sealed class Account
+    /// <summary>A player. Partial: another part may add a store of its own as a public field.</summary>
+    internal sealed partial class Account
     {
         public string DisplayName;
         public Dictionary<string, UserDataRecord> Data = new Dictionary<string, UserDataRecord>();

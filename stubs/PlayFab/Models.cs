@@ -90,7 +90,7 @@ namespace PlayFab.ClientModels
 
 namespace PlayFab.EntityModels
 {
-    public enum EntityTypes { title_player_account }
+    public enum EntityTypes { }
     public class EntityKey { public string Id; public EntityTypes? Type; }
     public class GetFilesRequest { public EntityKey Entity; }
     public class GetFilesResponse { public Dictionary<string, GetFileMetadata> Metadata; }

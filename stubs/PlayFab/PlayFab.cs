@@ -15,7 +15,6 @@ namespace PlayFab
 
     public enum PlayFabErrorCode
     {
-        Success = 0,
         InvalidParams = 1000,
         AccountNotFound = 1001,
         AccountAlreadyLinked = 1011,

@@ -14,17 +14,7 @@ namespace UnityEngine.Purchasing
 {
     public enum PurchaseProcessingResult { Complete, Pending }
 
-    public enum PurchaseFailureReason
-    {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
-        ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown,
-    }
+    public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined, Unknown }
 
     public class ProductDefinition
     {
@@ -63,7 +53,7 @@ namespace UnityEngine.Purchasing
 
     public class IAPButton : MonoBehaviour
     {
-        public enum ButtonType { Purchase, Restore }
+        public enum ButtonType { Purchase }
 
         [Serializable]
         public class OnPurchaseFailedEvent : UnityEvent<Product, PurchaseFailureReason>
