@@ -8,10 +8,7 @@ public static class AndroidNativeAudio
 {
     static int s_lastId;
 
-    public static void makePool(int maxStreams)
-    {
-        Debug.Log("AndroidNativeAudio: pool of " + maxStreams);
-    }
+    public static void makePool(int maxStreams) { Debug.Log("AndroidNativeAudio: pool of " + maxStreams); }
 
     public static int load(string audioFile, bool usePersistentDataPath, Action<int> callback)
     {
@@ -23,12 +20,6 @@ public static class AndroidNativeAudio
         return fileId;
     }
 
-    public static int play(int fileID, float leftVolume, float rightVolume, int priority, int loop, float rate)
-    {
-        return ++s_lastId;
-    }
-
-    public static void stop(int streamID)
-    {
-    }
+    public static int play(int fileID, float leftVolume, float rightVolume, int priority, int loop, float rate) { return ++s_lastId; }
+    public static void stop(int streamID) { }
 }

@@ -12,18 +12,12 @@ public class BranchEvent
 {
     internal readonly BranchEventType m_type;
 
-    public BranchEvent(BranchEventType type)
-    {
-        m_type = type;
-    }
+    public BranchEvent(BranchEventType type) { m_type = type; }
 }
 
 public class BranchContentMetadata
 {
-    public Dictionary<string, string> GetCustomMetadata()
-    {
-        return new Dictionary<string, string>();
-    }
+    public Dictionary<string, string> GetCustomMetadata() { return new Dictionary<string, string>(); }
 }
 
 public class BranchUniversalObject
@@ -38,28 +32,9 @@ public class BranchLinkProperties
 
 public static class Branch
 {
-    public static void initSession(BranchCallbackWithBranchUniversalObject callback)
-    {
-        Later.Run(() => callback(null, null, null));
-    }
-
-    public static void setIdentity(string userId)
-    {
-        Debug.Log("Branch: identity " + userId);
-    }
-
-    public static void userCompletedAction(string action)
-    {
-        Debug.Log("Branch: action " + action);
-    }
-
-    public static void userCompletedAction(string action, Dictionary<string, object> state)
-    {
-        Debug.Log("Branch: action " + action + " (" + state.Count + " values)");
-    }
-
-    public static void sendEvent(BranchEvent branchEvent)
-    {
-        Debug.Log("Branch: event " + branchEvent.m_type);
-    }
+    public static void initSession(BranchCallbackWithBranchUniversalObject callback) { Later.Run(() => callback(null, null, null)); }
+    public static void setIdentity(string userId) { Debug.Log("Branch: identity " + userId); }
+    public static void userCompletedAction(string action) { Debug.Log("Branch: action " + action); }
+    public static void userCompletedAction(string action, Dictionary<string, object> state) { Debug.Log("Branch: action " + action + " (" + state.Count + " values)"); }
+    public static void sendEvent(BranchEvent branchEvent) { Debug.Log("Branch: event " + branchEvent.m_type); }
 }

@@ -32,15 +32,9 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        public static bool IsLoggedIn
-        {
-            get { return false; }
-        }
+        public static bool IsLoggedIn { get { return false; } }
 
-        public static void Init(InitDelegate onInitComplete)
-        {
-            Later.Run(() => onInitComplete?.Invoke());
-        }
+        public static void Init(InitDelegate onInitComplete) { Later.Run(() => onInitComplete?.Invoke()); }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
@@ -48,9 +42,7 @@ namespace Facebook.Unity
             Later.Run(() => callback?.Invoke(new Result(null, true)));
         }
 
-        public static void LogOut()
-        {
-        }
+        public static void LogOut() { }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {

@@ -5,9 +5,6 @@ namespace Firebase.Analytics
 {
     public static class FirebaseAnalytics
     {
-        public static void LogEvent(string name)
-        {
-            Debug.Log("FirebaseAnalytics: " + name);
-        }
+        public static void LogEvent(string name) { Debug.Log("FirebaseAnalytics: " + name); }
     }
 }

@@ -14,25 +14,15 @@ namespace GoogleMobileAds.Api
 
     public static class MobileAds
     {
-        public static void Initialize(string appId)
-        {
-            Debug.Log("MobileAds: initialise " + appId);
-        }
+        public static void Initialize(string appId) { Debug.Log("MobileAds: initialise " + appId); }
     }
 
     public class AdRequest
     {
         public class Builder
         {
-            public Builder AddExtra(string key, string value)
-            {
-                return this;
-            }
-
-            public AdRequest Build()
-            {
-                return new AdRequest();
-            }
+            public Builder AddExtra(string key, string value) { return this; }
+            public AdRequest Build() { return new AdRequest(); }
         }
     }
 
@@ -40,54 +30,26 @@ namespace GoogleMobileAds.Api
     {
         readonly string m_adUnitId;
 
-        public BannerView(string adUnitId, AdSize adSize, AdPosition position)
-        {
-            m_adUnitId = adUnitId;
-        }
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position) { m_adUnitId = adUnitId; }
 
         public event EventHandler<EventArgs> OnAdLoaded;
 
-        public void LoadAd(AdRequest request)
-        {
-            Debug.Log("BannerView: no ad to load for " + m_adUnitId);
-        }
-
-        public void Show()
-        {
-            Debug.Log("BannerView: show");
-        }
-
-        public void Hide()
-        {
-            Debug.Log("BannerView: hide");
-        }
+        public void LoadAd(AdRequest request) { Debug.Log("BannerView: no ad to load for " + m_adUnitId); }
+        public void Show() { Debug.Log("BannerView: show"); }
+        public void Hide() { Debug.Log("BannerView: hide"); }
     }
 
     public class InterstitialAd
     {
         readonly string m_adUnitId;
 
-        public InterstitialAd(string adUnitId)
-        {
-            m_adUnitId = adUnitId;
-        }
+        public InterstitialAd(string adUnitId) { m_adUnitId = adUnitId; }
 
         public event EventHandler<EventArgs> OnAdClosed;
 
-        public void LoadAd(AdRequest request)
-        {
-            Debug.Log("InterstitialAd: no ad to load for " + m_adUnitId);
-        }
-
-        public bool IsLoaded()
-        {
-            return false;
-        }
-
-        public void Show()
-        {
-            Debug.Log("InterstitialAd: nothing to show");
-        }
+        public void LoadAd(AdRequest request) { Debug.Log("InterstitialAd: no ad to load for " + m_adUnitId); }
+        public bool IsLoaded() { return false; }
+        public void Show() { Debug.Log("InterstitialAd: nothing to show"); }
     }
 
     public class RewardBasedVideoAd
@@ -96,19 +58,8 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<EventArgs> OnAdClosed;
 
-        public void LoadAd(AdRequest request, string adUnitId)
-        {
-            Debug.Log("RewardBasedVideoAd: no ad to load for " + adUnitId);
-        }
-
-        public bool IsLoaded()
-        {
-            return false;
-        }
-
-        public void Show()
-        {
-            Debug.Log("RewardBasedVideoAd: nothing to show");
-        }
+        public void LoadAd(AdRequest request, string adUnitId) { Debug.Log("RewardBasedVideoAd: no ad to load for " + adUnitId); }
+        public bool IsLoaded() { return false; }
+        public void Show() { Debug.Log("RewardBasedVideoAd: nothing to show"); }
     }
 }

@@ -45,9 +45,7 @@ namespace ExitGames.Client.Photon.LoadBalancing
         public const byte RoomName = 255;
     }
 
-    public class LoadBalancingPeer : PhotonPeer
-    {
-    }
+    public class LoadBalancingPeer : PhotonPeer { }
 
     public class AuthenticationValues
     {
@@ -55,10 +53,7 @@ namespace ExitGames.Client.Photon.LoadBalancing
 
         public CustomAuthenticationType AuthType { get; set; }
 
-        public void AddAuthParameter(string key, string value)
-        {
-            m_parameters[key] = value;
-        }
+        public void AddAuthParameter(string key, string value) { m_parameters[key] = value; }
     }
 
     public class RoomOptions
@@ -71,9 +66,7 @@ namespace ExitGames.Client.Photon.LoadBalancing
 
     public class TypedLobby
     {
-        public TypedLobby(string name, LobbyType type)
-        {
-        }
+        public TypedLobby(string name, LobbyType type) { }
     }
 
     public class RaiseEventOptions
@@ -84,10 +77,7 @@ namespace ExitGames.Client.Photon.LoadBalancing
     /// <summary>The room this client is in; closing it closes it in the registry.</summary>
     public class Room
     {
-        internal Room(string name)
-        {
-            Name = name;
-        }
+        internal Room(string name) { Name = name; }
 
         public string Name { get; private set; }
 
@@ -110,10 +100,7 @@ namespace ExitGames.Client.Photon.LoadBalancing
         public int ReturnCode { get; private set; }
         public string Name { get; private set; }
 
-        public string ToStringFull()
-        {
-            return "WebRpcResponse " + Name + ": " + ReturnCode;
-        }
+        public string ToStringFull() { return "WebRpcResponse " + Name + ": " + ReturnCode; }
     }
 
     /// <summary>A room in the registry; members stay (inactive) after leaving, as players never time out.</summary>
@@ -186,10 +173,7 @@ namespace ExitGames.Client.Photon.LoadBalancing
         }
 
         /// <summary>Delivers what has arrived since the last frame.</summary>
-        public void Service()
-        {
-            Later.Drain(m_incoming);
-        }
+        public void Service() { Later.Drain(m_incoming); }
 
         /// <summary>
         /// Takes a place in an open room that has one free and does not hold this user (leaving the
@@ -265,33 +249,16 @@ namespace ExitGames.Client.Photon.LoadBalancing
             return true;
         }
 
-        public bool OpReJoinRoom(string roomName)
-        {
-            return OpJoinOrCreateRoom(roomName, null, null, null);
-        }
+        public bool OpReJoinRoom(string roomName) { return OpJoinOrCreateRoom(roomName, null, null, null); }
 
         /// <summary>Nobody listens for events here.</summary>
-        public bool OpRaiseEvent(byte eventCode, object customEventContent, bool sendReliable, RaiseEventOptions raiseEventOptions)
-        {
-            return true;
-        }
+        public bool OpRaiseEvent(byte eventCode, object customEventContent, bool sendReliable, RaiseEventOptions raiseEventOptions) { return true; }
 
-        public virtual void OnStatusChanged(StatusCode statusCode)
-        {
-        }
+        public virtual void OnStatusChanged(StatusCode statusCode) { }
+        public virtual void OnOperationResponse(OperationResponse operationResponse) { }
+        public virtual void OnEvent(EventData photonEvent) { }
 
-        public virtual void OnOperationResponse(OperationResponse operationResponse)
-        {
-        }
-
-        public virtual void OnEvent(EventData photonEvent)
-        {
-        }
-
-        void Send(Action message)
-        {
-            m_incoming.Enqueue((Time.time, message));
-        }
+        void Send(Action message) { m_incoming.Enqueue((Time.time, message)); }
 
         void SetState(ClientState state)
         {

@@ -22,9 +22,7 @@ namespace ExitGames.Client.Photon
         public int SentCountAllowance { get; set; }
     }
 
-    public class Hashtable : Dictionary<object, object>
-    {
-    }
+    public class Hashtable : Dictionary<object, object> { }
 
     public class OperationResponse
     {
@@ -44,9 +42,6 @@ namespace ExitGames.Client.Photon
     {
         public byte Code;
 
-        public override string ToString()
-        {
-            return "Event " + Code;
-        }
+        public override string ToString() { return "Event " + Code; }
     }
 }

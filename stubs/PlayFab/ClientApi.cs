@@ -36,10 +36,7 @@ namespace PlayFab
 
         static string s_playFabId;
 
-        internal static string LoggedInId
-        {
-            get { return s_playFabId; }
-        }
+        internal static string LoggedInId { get { return s_playFabId; } }
 
         internal static void Call<TResult>(Action<TResult> resultCallback, Action<PlayFabError> errorCallback, Func<Backend, TResult> work)
         {
@@ -76,64 +73,40 @@ namespace PlayFab
         }
 
         public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, b => Login(b, "custom", request.CustomId, request.CreateAccount));
-        }
+            => Call(resultCallback, errorCallback, b => Login(b, "custom", request.CustomId, request.CreateAccount));
 
         public static void LoginWithAndroidDeviceID(LoginWithAndroidDeviceIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, b => Login(b, "android", request.AndroidDeviceId, request.CreateAccount));
-        }
+            => Call(resultCallback, errorCallback, b => Login(b, "android", request.AndroidDeviceId, request.CreateAccount));
 
         public static void LoginWithIOSDeviceID(LoginWithIOSDeviceIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, b => Login(b, "ios", request.DeviceId, request.CreateAccount));
-        }
+            => Call(resultCallback, errorCallback, b => Login(b, "ios", request.DeviceId, request.CreateAccount));
 
         public static void LinkCustomID(LinkCustomIDRequest request, Action<LinkCustomIDResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, b => Link<LinkCustomIDResult>(b, "custom", request.CustomId, request.ForceLink));
-        }
+            => Call(resultCallback, errorCallback, b => Link<LinkCustomIDResult>(b, "custom", request.CustomId, request.ForceLink));
 
         public static void LinkAndroidDeviceID(LinkAndroidDeviceIDRequest request, Action<LinkAndroidDeviceIDResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, b => Link<LinkAndroidDeviceIDResult>(b, "android", request.AndroidDeviceId, request.ForceLink));
-        }
+            => Call(resultCallback, errorCallback, b => Link<LinkAndroidDeviceIDResult>(b, "android", request.AndroidDeviceId, request.ForceLink));
 
         public static void LinkIOSDeviceID(LinkIOSDeviceIDRequest request, Action<LinkIOSDeviceIDResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, b => Link<LinkIOSDeviceIDResult>(b, "ios", request.DeviceId, request.ForceLink));
-        }
+            => Call(resultCallback, errorCallback, b => Link<LinkIOSDeviceIDResult>(b, "ios", request.DeviceId, request.ForceLink));
 
         public static void LinkFacebookAccount(LinkFacebookAccountRequest request, Action<LinkFacebookAccountResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, b => Link<LinkFacebookAccountResult>(b, "facebook", request.AccessToken, request.ForceLink));
-        }
+            => Call(resultCallback, errorCallback, b => Link<LinkFacebookAccountResult>(b, "facebook", request.AccessToken, request.ForceLink));
 
         public static void AddUsernamePassword(AddUsernamePasswordRequest request, Action<AddUsernamePasswordResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, b => Link<AddUsernamePasswordResult>(b, "username", request.Username, false));
-        }
+            => Call(resultCallback, errorCallback, b => Link<AddUsernamePasswordResult>(b, "username", request.Username, false));
 
         public static void UnlinkCustomID(UnlinkCustomIDRequest request, Action<UnlinkCustomIDResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, b => Unlink<UnlinkCustomIDResult>(b, "custom", request.CustomId));
-        }
+            => Call(resultCallback, errorCallback, b => Unlink<UnlinkCustomIDResult>(b, "custom", request.CustomId));
 
         public static void UnlinkAndroidDeviceID(UnlinkAndroidDeviceIDRequest request, Action<UnlinkAndroidDeviceIDResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, b => Unlink<UnlinkAndroidDeviceIDResult>(b, "android", request.AndroidDeviceId));
-        }
+            => Call(resultCallback, errorCallback, b => Unlink<UnlinkAndroidDeviceIDResult>(b, "android", request.AndroidDeviceId));
 
         public static void UnlinkIOSDeviceID(UnlinkIOSDeviceIDRequest request, Action<UnlinkIOSDeviceIDResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, b => Unlink<UnlinkIOSDeviceIDResult>(b, "ios", request.DeviceId));
-        }
+            => Call(resultCallback, errorCallback, b => Unlink<UnlinkIOSDeviceIDResult>(b, "ios", request.DeviceId));
 
         public static void UnlinkFacebookAccount(UnlinkFacebookAccountRequest request, Action<UnlinkFacebookAccountResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, b => Unlink<UnlinkFacebookAccountResult>(b, "facebook", Linked(b, s_playFabId, "facebook")));
-        }
+            => Call(resultCallback, errorCallback, b => Unlink<UnlinkFacebookAccountResult>(b, "facebook", Linked(b, s_playFabId, "facebook")));
 
         public static void GetAccountInfo(GetAccountInfoRequest request, Action<GetAccountInfoResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
@@ -180,14 +153,10 @@ namespace PlayFab
         }
 
         public static void UpdateUserData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, b => Update(Me(b).Data, request));
-        }
+            => Call(resultCallback, errorCallback, b => Update(Me(b).Data, request));
 
         public static void UpdateUserPublisherData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, b => Update(Me(b).PublisherData, request));
-        }
+            => Call(resultCallback, errorCallback, b => Update(Me(b).PublisherData, request));
 
         public static void GetFriendsList(GetFriendsListRequest request, Action<GetFriendsListResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
@@ -234,24 +203,16 @@ namespace PlayFab
         }
 
         public static void ValidateIOSReceipt(ValidateIOSReceiptRequest request, Action<ValidateIOSReceiptResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, Refuse<ValidateIOSReceiptResult>);
-        }
+            => Call(resultCallback, errorCallback, Refuse<ValidateIOSReceiptResult>);
 
         public static void ValidateGooglePlayPurchase(ValidateGooglePlayPurchaseRequest request, Action<ValidateGooglePlayPurchaseResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, Refuse<ValidateGooglePlayPurchaseResult>);
-        }
+            => Call(resultCallback, errorCallback, Refuse<ValidateGooglePlayPurchaseResult>);
 
         public static void ValidateAmazonIAPReceipt(ValidateAmazonReceiptRequest request, Action<ValidateAmazonReceiptResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, Refuse<ValidateAmazonReceiptResult>);
-        }
+            => Call(resultCallback, errorCallback, Refuse<ValidateAmazonReceiptResult>);
 
         public static void ExecuteCloudScript(ExecuteCloudScriptRequest request, Action<ExecuteCloudScriptResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, b => RunCloudScript(b, request));
-        }
+            => Call(resultCallback, errorCallback, b => RunCloudScript(b, request));
 
         public static void GetPhotonAuthenticationToken(GetPhotonAuthenticationTokenRequest request, Action<GetPhotonAuthenticationTokenResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {

@@ -42,10 +42,7 @@ namespace PlayFab
     {
         internal readonly PlayFabErrorCode Code;
 
-        internal PlayFabException(PlayFabErrorCode code, string message) : base(message)
-        {
-            Code = code;
-        }
+        internal PlayFabException(PlayFabErrorCode code, string message) : base(message) { Code = code; }
     }
 
     public static class PlayFabEntityAPI
@@ -62,14 +59,7 @@ namespace PlayFab.Json
 {
     public static class JsonWrapper
     {
-        public static string SerializeObject(object json)
-        {
-            return JsonConvert.SerializeObject(json);
-        }
-
-        public static T DeserializeObject<T>(string json)
-        {
-            return JsonConvert.DeserializeObject<T>(json);
-        }
+        public static string SerializeObject(object json) { return JsonConvert.SerializeObject(json); }
+        public static T DeserializeObject<T>(string json) { return JsonConvert.DeserializeObject<T>(json); }
     }
 }

@@ -11,8 +11,6 @@ namespace TapjoyUnity
 
     public sealed class Tapjoy
     {
-        const string k_currency = "Credits";
-
         public static event TapjoyAction OnConnectSuccess;
         public static event TapjoyAction OnConnectFailure;
         public static event TapjoyAction<string, int> OnGetCurrencyBalanceResponse;
@@ -22,10 +20,7 @@ namespace TapjoyUnity
 
         public static bool IsConnected { get; private set; }
 
-        public static void SetUserConsent(string value)
-        {
-            Debug.Log("Tapjoy: user consent " + value);
-        }
+        public static void SetUserConsent(string value) { Debug.Log("Tapjoy: user consent " + value); }
 
         public static void Connect()
         {
@@ -36,25 +31,15 @@ namespace TapjoyUnity
             });
         }
 
-        public static void GetCurrencyBalance()
-        {
-            Later.Run(() => OnGetCurrencyBalanceResponse?.Invoke(k_currency, 0));
-        }
-
-        public static void SpendCurrency(int amount)
-        {
-            Later.Run(() => OnSpendCurrencyResponseFailure?.Invoke("Balance too low to spend " + amount));
-        }
+        public static void GetCurrencyBalance() { Later.Run(() => OnGetCurrencyBalanceResponse?.Invoke("Credits", 0)); }
+        public static void SpendCurrency(int amount) { Later.Run(() => OnSpendCurrencyResponseFailure?.Invoke("Balance too low to spend " + amount)); }
     }
 
     public class TJPlacement
     {
         readonly string m_name;
 
-        TJPlacement(string name)
-        {
-            m_name = name;
-        }
+        TJPlacement(string name) { m_name = name; }
 
         public static event TapjoyAction<TJPlacement> OnRequestSuccess;
         public static event TapjoyAction<TJPlacement, string> OnRequestFailure;
@@ -64,35 +49,13 @@ namespace TapjoyUnity
         public static event TapjoyAction<TJPlacement, string> OnVideoError;
         public static event TapjoyAction<TJPlacement> OnVideoComplete;
 
-        public static TJPlacement CreatePlacement(string placementName)
-        {
-            return new TJPlacement(placementName);
-        }
+        public static TJPlacement CreatePlacement(string placementName) { return new TJPlacement(placementName); }
 
         /// <summary>The request succeeds with no content.</summary>
-        public void RequestContent()
-        {
-            Later.Run(() => OnRequestSuccess?.Invoke(this));
-        }
-
-        public void ShowContent()
-        {
-            Debug.Log("Tapjoy: no content to show for " + m_name);
-        }
-
-        public bool IsContentAvailable()
-        {
-            return false;
-        }
-
-        public bool IsContentReady()
-        {
-            return false;
-        }
-
-        public string GetName()
-        {
-            return m_name;
-        }
+        public void RequestContent() { Later.Run(() => OnRequestSuccess?.Invoke(this)); }
+        public void ShowContent() { Debug.Log("Tapjoy: no content to show for " + m_name); }
+        public bool IsContentAvailable() { return false; }
+        public bool IsContentReady() { return false; }
+        public string GetName() { return m_name; }
     }
 }

@@ -38,10 +38,7 @@ namespace UnityEngine.Purchasing
 
     public class PurchaseEventArgs
     {
-        internal PurchaseEventArgs(Product purchasedProduct)
-        {
-            this.purchasedProduct = purchasedProduct;
-        }
+        internal PurchaseEventArgs(Product purchasedProduct) { this.purchasedProduct = purchasedProduct; }
 
         public Product purchasedProduct { get; private set; }
     }
@@ -74,15 +71,9 @@ namespace UnityEngine.Purchasing
             }
         }
 
-        protected virtual void PurchaseProduct()
-        {
-            IAPButtonStoreManager.Instance.InitiatePurchase(this);
-        }
+        protected virtual void PurchaseProduct() { IAPButtonStoreManager.Instance.InitiatePurchase(this); }
 
-        public virtual PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
-        {
-            return PurchaseProcessingResult.Pending;
-        }
+        public virtual PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e) { return PurchaseProcessingResult.Pending; }
 
         public class IAPButtonStoreManager : IStoreController
         {
@@ -109,45 +100,15 @@ namespace UnityEngine.Purchasing
                 get { return s_instance ?? (s_instance = new IAPButtonStoreManager()); }
             }
 
-            public IStoreController StoreController
-            {
-                get { return this; }
-            }
+            public IStoreController StoreController { get { return this; } }
 
-            public Product[] GetProducts()
-            {
-                return m_products;
-            }
-
-            public Product GetProduct(string productID)
-            {
-                return m_products.FirstOrDefault(p => p.definition.id == productID);
-            }
-
-            public bool HasProductInCatalog(string productID)
-            {
-                return GetProduct(productID) != null;
-            }
-
-            public bool HasPendingPurchases()
-            {
-                return false;
-            }
-
-            public void ProcessPendingPurchases(Action callback)
-            {
-                Later.Run(callback);
-            }
-
-            public void CompletedPendingPurchase()
-            {
-                Debug.Log("IAP: pending purchase completed");
-            }
-
-            public void ConfirmPendingPurchase(Product product)
-            {
-                Debug.Log("IAP: confirmed " + product.definition.id);
-            }
+            public Product[] GetProducts() { return m_products; }
+            public Product GetProduct(string productID) { return m_products.FirstOrDefault(p => p.definition.id == productID); }
+            public bool HasProductInCatalog(string productID) { return GetProduct(productID) != null; }
+            public bool HasPendingPurchases() { return false; }
+            public void ProcessPendingPurchases(Action callback) { Later.Run(callback); }
+            public void CompletedPendingPurchase() { Debug.Log("IAP: pending purchase completed"); }
+            public void ConfirmPendingPurchase(Product product) { Debug.Log("IAP: confirmed " + product.definition.id); }
 
             /// <summary>
             /// For a test only: the store reports on a later frame that the button's product was
@@ -179,14 +140,10 @@ namespace UnityEngine.Purchasing
 
 namespace UnityEngine.Purchasing.Security
 {
-    internal static class SecurityNamespace
-    {
-    }
+    internal static class SecurityNamespace { }
 }
 
 namespace UnityEngine.Purchasing.Extension
 {
-    internal static class ExtensionNamespace
-    {
-    }
+    internal static class ExtensionNamespace { }
 }
