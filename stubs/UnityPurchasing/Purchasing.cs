@@ -84,7 +84,6 @@ namespace UnityEngine.Purchasing
                 ("com.dorsalia.trivialist.credits_250", 1.99m),
                 ("com.dorsalia.trivialist.credits_600", 3.99m),
                 ("com.dorsalia.trivialist.credits_1500", 7.99m),
-                ("com.dorsalia.trivialist.credits_4000", 19.99m),
                 ("com.dorsalia.trivialist.starterpack", 2.99m),
             };
 
