@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+
+namespace CoreFramework
+{
+    /// <summary>
+    /// Whether the game reaches its back end. Connecting is the login handler's work, which the
+    /// login layer sets; without one there is no back end to reach and the game counts as online.
+    /// The connection counts as made once an attempt succeeds, or fails while offline play is
+    /// allowed; CallWhenConnected waits for that.
+    /// </summary>
+    public sealed class ConnectionService : Service
+    {
+        public bool m_isOnline { get; private set; }
+        public bool m_allowOffline { get; set; }
+
+        private Action<Action<bool>> m_loginHandler;
+        private List<Action> m_connectedCallbacks = new List<Action>();
+        private List<Action> m_requestCallbacks = new List<Action>();
+        private bool m_connected;
+
+        /// <summary>
+        /// The handler logs in and calls back with its success.
+        /// </summary>
+        public void SetLoginHandler(Action<Action<bool>> loginHandler)
+        {
+            m_loginHandler = loginHandler;
+        }
+
+        public void CallWhenConnected(Action callback)
+        {
+            if (m_connected)
+            {
+                callback.SafeInvoke();
+            }
+            else
+            {
+                m_connectedCallbacks.Add(callback);
+            }
+        }
+
+        /// <summary>
+        /// Tries to connect unless online already, then calls back whatever the outcome; the
+        /// caller reads m_isOnline. Requests made during an attempt wait for it.
+        /// </summary>
+        public void RequestConnect(Action callback)
+        {
+            if (m_isOnline)
+            {
+                callback.SafeInvoke();
+                return;
+            }
+
+            m_requestCallbacks.Add(callback);
+            if (m_requestCallbacks.Count == 1)
+            {
+                if (m_loginHandler != null)
+                {
+                    m_loginHandler(OnConnectAttempted);
+                }
+                else
+                {
+                    OnConnectAttempted(true);
+                }
+            }
+        }
+
+        private void OnConnectAttempted(bool success)
+        {
+            m_isOnline = success;
+
+            if (!m_connected && (success || m_allowOffline))
+            {
+                m_connected = true;
+                Flush(ref m_connectedCallbacks);
+            }
+
+            Flush(ref m_requestCallbacks);
+        }
+
+        private static void Flush(ref List<Action> callbacks)
+        {
+            List<Action> pending = callbacks;
+            callbacks = new List<Action>();
+
+            foreach (Action callback in pending)
+            {
+                callback.SafeInvoke();
+            }
+        }
+    }
+}

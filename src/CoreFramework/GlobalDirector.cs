@@ -1,0 +1,97 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using CoreFramework.GameFlow;
+using UnityEngine;
+
+namespace CoreFramework
+{
+    /// <summary>
+    /// The one director kept across scenes: it holds the game-wide services. It sits in the first
+    /// scene; a copy that a later load of that scene brings is destroyed.
+    /// </summary>
+    public abstract class GlobalDirector : Director
+    {
+        private static GlobalDirector s_instance;
+        private static List<Action> s_readyCallbacks = new List<Action>();
+
+        public static bool HasInstance()
+        {
+            return s_instance != null;
+        }
+
+        public static T Service<T>() where T : Service
+        {
+            T service = HasInstance() ? s_instance.m_serviceSupplier.GetService<T>() : null;
+            if (service == null)
+            {
+                Debug.LogErrorFormat("Service {0} is not available", typeof(T).Name);
+            }
+
+            return service;
+        }
+
+        /// <summary>
+        /// Runs the callback once the global services are initialised: at once if they are.
+        /// </summary>
+        public static void CallWhenReady(Action callback)
+        {
+            if (HasInstance() && s_instance.m_state == DirectorState.Initialised)
+            {
+                callback.SafeInvoke();
+            }
+            else
+            {
+                s_readyCallbacks.Add(callback);
+            }
+        }
+
+        internal static bool AreServicesConnected()
+        {
+            return HasInstance() && s_instance.m_serviceSupplier.AreServicesConnected();
+        }
+
+        internal static void RunCoroutine(IEnumerator routine)
+        {
+            if (HasInstance())
+            {
+                s_instance.StartCoroutine(routine);
+            }
+        }
+
+        protected virtual void Awake()
+        {
+            if (HasInstance())
+            {
+                Destroy(gameObject);
+                return;
+            }
+
+            s_instance = this;
+            DontDestroyOnLoad(gameObject);
+
+            AddServices();
+        }
+
+        /// <summary>
+        /// Registers the core services; a subclass calls this first, then adds its own.
+        /// </summary>
+        protected override void OnStartAddServicesState()
+        {
+            m_serviceSupplier.RegisterService<MessageService>();
+            m_serviceSupplier.RegisterService<ConnectionService>();
+            m_serviceSupplier.RegisterService<LocalisationService>();
+        }
+
+        protected override void StartInitialisedState()
+        {
+            List<Action> callbacks = s_readyCallbacks;
+            s_readyCallbacks = new List<Action>();
+
+            foreach (Action callback in callbacks)
+            {
+                callback.SafeInvoke();
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace CoreFramework
+{
+    /// <summary>
+    /// An object kept on the device: see RegisterCaching and Save.
+    /// </summary>
+    public interface ISavable : Json.ISerializable
+    {
+    }
+}

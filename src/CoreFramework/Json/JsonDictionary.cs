@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace CoreFramework.Json
+{
+    /// <summary>
+    /// A JSON object.
+    /// </summary>
+    public class JsonDictionary : Dictionary<string, object>
+    {
+    }
+}
