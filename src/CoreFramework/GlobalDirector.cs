@@ -79,8 +79,20 @@ namespace CoreFramework
         protected override void OnStartAddServicesState()
         {
             m_serviceSupplier.RegisterService<MessageService>();
+            m_serviceSupplier.RegisterService<TaskSchedulerService>();
             m_serviceSupplier.RegisterService<ConnectionService>();
+            m_serviceSupplier.RegisterService<WebRequestService>();
+            m_serviceSupplier.RegisterService<ResourceDownloaderService>();
             m_serviceSupplier.RegisterService<LocalisationService>();
+            m_serviceSupplier.RegisterService<AudioService>();
+            m_serviceSupplier.RegisterService<PopupService>();
+            m_serviceSupplier.RegisterService<BankService>();
+            m_serviceSupplier.RegisterService<ServerDataService>();
+            m_serviceSupplier.RegisterService<CloudScriptService>();
+            m_serviceSupplier.RegisterService<MetadataService>();
+            m_serviceSupplier.RegisterService<VersionControlService>();
+            m_serviceSupplier.RegisterService<LocalNotificationService>();
+            m_serviceSupplier.RegisterService<UserMessageService>();
         }
 
         protected override void StartInitialisedState()
