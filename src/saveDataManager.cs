@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CoreFramework.Json;
+using Json = CoreFramework.Json;
 using CoreFramework;
 using FrameworkOverlay;
 using PlayFab.ClientModels;
