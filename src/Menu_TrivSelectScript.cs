@@ -53,7 +53,7 @@ public class Menu_TrivSelectScript : MenuBaseScript
 
 					if (saveDataManager.Instance.PlayerData.IsPackPurchased(i - 1) == false)
 					{
-						foreach (GameDetailData gameDetail in profileData.m_gamesDetail)
+						foreach (FrameworkOverlay.GameDetailData gameDetail in profileData.m_gamesDetail)
 						{
 							if (gameDetail.m_gameID == gameID)
 							{

@@ -6,20 +6,6 @@ using System;
 
 namespace UnityEngine.Purchasing
 {
-    #region SERVER SIDE VERIFICATION
-
-    [System.Serializable]
-    public class unityReceipt
-    {
-        public string Store;
-        public string TransactionID;
-        public string Payload;
-
-    }
-
-
-    #endregion
-
     public class IAPButtonExtension : IAPButton
     {
         [System.Serializable]
