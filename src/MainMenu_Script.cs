@@ -5,7 +5,6 @@ using UnityEngine.UI.Extensions;
 using UnityEngine.Advertisements;
 using System.Collections;
 using System.Collections.Generic;
-using Tapjoy;
 
 using FrameworkOverlay;
 using CoreFramework;

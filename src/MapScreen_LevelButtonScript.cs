@@ -454,7 +454,7 @@ public class MapScreen_LevelButtonScript : MonoBehaviour, IPointerUpHandler, IPo
         }
         else
         {
-            popupManager.Instance.PopupQuestion("You do not have enough credits to unlock this level. Do you want to go to the Store page?", GoToStore);
+            popupManager.Instance.PopupQuestion("You do not have enough credits to unlock this level. Do you want to go to the Store page?", GoToStore, null);
         }
     }
 

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.Purchasing.Security;
 using UnityEngine.Purchasing.Extension;
-using Tapjoy;
 using System;
 
 using FrameworkOverlay;

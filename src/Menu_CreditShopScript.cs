@@ -58,7 +58,7 @@ public class Menu_CreditShopScript : MenuBaseScript
 		{
 			AnalyticsManager.Instance.WentAdFree (product.definition.id, helper.GetCurrentTimestamp(), DateTime.UtcNow.ToString());
 		}
-		AnalyticsManager.Instance.PurchaseIAP (product.definition.id, product.metadata.localizedPrice, product.metadata.isoCurrencyCode);
+		AnalyticsManager.Instance.PurchaseIAP (product.definition.id, product.metadata.localizedPrice, product.metadata.isoCurrencyCode, product.receipt, null);
         MetricsService metricsService = GlobalDirector.Service<MetricsService>();
     }
 

@@ -3,7 +3,6 @@ using UnityEngine.SceneManagement;
 using CoreFramework;
 using FrameworkOverlay;
 using GameAnalyticsSDK;
-using Tapjoy;
 
 public class Menu_CrossPromoAdScript : MonoBehaviour 
 {

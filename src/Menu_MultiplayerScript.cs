@@ -116,7 +116,7 @@ public class Menu_MultiplayerScript : MonoBehaviour {
     public void JoinCallback(int result)
     {
         // Updates stop before any branch, including the error case.
-        saveDataManager.Instance.multiplayerData.StopUpdates();
+        saveDataManager.Instance.multiplayerData.StopUpdates(true);
         if (result == 0) //Success, new game
         {
             saveDataManager.Instance.multiplayerData.SetCurrentMPGame(saveDataManager.Instance.multiplayerData.CreateNewGame());

@@ -75,7 +75,7 @@ public class starterPackPopup : MonoBehaviour
         {
             AnalyticsManager.Instance.WentAdFree(product.definition.id, helper.GetCurrentTimestamp(), DateTime.UtcNow.ToString());
         }
-        AnalyticsManager.Instance.PurchaseIAP(product.definition.id, product.metadata.localizedPrice, product.metadata.isoCurrencyCode);
+        AnalyticsManager.Instance.PurchaseIAP(product.definition.id, product.metadata.localizedPrice, product.metadata.isoCurrencyCode, product.receipt, null);
         MetricsService metricsService = GlobalDirector.Service<MetricsService>();
 
 
