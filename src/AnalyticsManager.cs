@@ -164,10 +164,10 @@ public class AnalyticsService_Unity : AnalyticsBase
             {
                 UnityEngine.Analytics.Analytics.SetUserId(PlayerPrefs.GetString("PlayfabUserID"));
             }
-            // Only the key is checked here; nothing shown sets it, so FirstLaunch is sent on every
-            // Init while it is absent.
+            // The key is written once FirstLaunch is sent, so it is sent only on the first Init.
             if (!PlayerPrefs.HasKey("Analytics_Unity_Saved_FirstPlay")) {
                 FirstLaunch(helper.GetCurrentTimestamp(), System.DateTime.UtcNow.ToString());
+                PlayerPrefs.SetInt("Analytics_Unity_Saved_FirstPlay", 1);
             }
         }
 

@@ -435,7 +435,7 @@ public class Menu_MultiplayerResults : MonoBehaviour {
         if (p1Score > p2Score)
         {
             this.transform.GetComponent<Animator>().Play("MultiplayerResults_P1WinRound");
-            winnerText.text = game.m_sPlayerNames[0];
+            roundWinnerText.text = game.m_sPlayerNames[0];
             panelPlayerName.text = game.m_sPlayerNames[0];
             m_iResultsState = RESULTS_STATE_SHOW_ROUND_WINNER;
         }

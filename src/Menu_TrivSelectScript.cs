@@ -112,7 +112,7 @@ public class Menu_TrivSelectScript : MenuBaseScript
 			saveDataManager.Instance.PlayerData.SetPackPurchased(m_selectedPack-1);
 			m_trivGameButtons[m_selectedPack].Unlock();
 			
-			AnalyticsManager.Instance.PurchaseLevelUnlock(m_selectedPack-1);
+			AnalyticsManager.Instance.PurchaseLevelPack(m_selectedPack-1);
 		}
 		
 		m_lockButtons = false;	

@@ -251,8 +251,8 @@ public static int GetNumQuestions ()
 {
 string[] questions = GetQuestions();
 
-// Returns the index of the first "NULL" item. For example, if items 1 to 12 are filled and item13
-// is "NULL", this returns 12. ToUpper throws if an item is null.
+// Returns the index of the first "NULL" item, or 20 when none is. For example, if items 1 to 12 are
+// filled and item13 is "NULL", this returns 12. ToUpper throws if an item is null.
 for( int i=0; i<questions.Length ; i++ )
 {
 if ( questions[i].ToUpper() == "NULL" )
@@ -261,7 +261,7 @@ return i;
 }
 }
 
-return questions.Length-1;
+return questions.Length;
 }
 
 public static int[] GetSortRandomQuestions ( int numQuestions )

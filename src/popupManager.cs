@@ -164,9 +164,9 @@ public class popupManager : MonoBehaviour
 
     public GameObject PopupLoading(string text = "")
     {
-        popupBusyInstance = Instantiate(popupLoadingPrefab, transform, false);
-        popupBusyInstance.GetComponent<popupBusyScript>().SetText(text);
-        return popupBusyInstance;
+        popupLoadingInstance = Instantiate(popupLoadingPrefab, transform, false);
+        popupLoadingInstance.GetComponent<popupBusyScript>().SetText(text);
+        return popupLoadingInstance;
     }
 
     public void PopupBusyDestroy()

@@ -97,15 +97,14 @@ public class saveDataManager : MonoBehaviour {
     void OnCurrencyChanged( string currencyID, BankService.Balance balance )
     {
 	    // Skips changes that PlayerData already holds, so a change made through PlayerData is not
-	    // counted twice. Example: previous 50, current 70 adds 20; previous 70, current 50 passes
-	    // -20 to UseCredits.
+	    // counted twice. Example: previous 50, current 70 adds 20; previous 70, current 50 uses 20.
 	    if ( balance.m_current != PlayerData.GetCredits() )
 	    {
 		    int difference = balance.m_current - balance.m_previous;
 		    if ( difference > 0 )
 			    PlayerData.AddCredits(difference);
 		    else
-			    PlayerData.UseCredits(difference);
+			    PlayerData.UseCredits(-difference);
 	    }
     }
 

@@ -48,6 +48,7 @@ namespace FrameworkOverlay
             string fileID = string.Format(k_settingsFileIDFormat, GameSettings.Instance().m_gameID);
 
             m_resourceDownloaderService = GlobalDirector.Service<ResourceDownloaderService>();
+            m_adService = GlobalDirector.Service<AdService>();
 
             // Load the settings when the general manifest is loaded
             m_resourceDownloaderService.OnMasterManifestUpdated += ()=>
@@ -104,8 +105,6 @@ namespace FrameworkOverlay
                 m_disableAdsAfterPurchase = jsonData.GetBool(k_keyDisableAdAfterPurchase );
             }
 
-            // Ad spacing reaches the ad service only when a reference is held. Otherwise the value
-            // is only stored.
             if( m_adService != null )
             {
                 m_adService.SetAdSpacing(m_videoAdSpacing);
