@@ -10,6 +10,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> m_components = new List<Component>();
         internal bool m_active = true, m_kept, m_placeholder, m_prefab;
+        internal readonly List<GameObject> m_owned = new List<GameObject>();     // placeholders made for its fields
         readonly Transform m_transform;
 
         public GameObject() : this("New Game Object") { }
@@ -60,8 +61,11 @@ namespace UnityEngine
             foreach (Component c in m_components)
                 if (type.IsInstanceOfType(c) && !c.m_destroyed) return c;
             if (!m_placeholder || m_destroyed || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
-            Component added = AddComponentInternal(type, true);     // placeholder rule 3
-            Refresh(false);
+            Component added;
+            Engine.s_suspend++;         // placeholder rule 3: woken once its fields (and their placeholders) are filled
+            try { added = AddComponentInternal(type, true); }
+            finally { Engine.s_suspend--; }
+            Engine.RefreshAll();
             return added;
         }
 
@@ -112,6 +116,15 @@ namespace UnityEngine
             return new GameObject(name) { m_placeholder = true };   // placeholder rule 2
         }
 
+        // Kept across scene loads, with the placeholders made for its (and its children's) fields.
+        internal void Keep()
+        {
+            m_kept = true;
+            foreach (GameObject g in Engine.All(this))
+                foreach (GameObject owned in g.m_owned)
+                    if (!owned.m_kept && owned.transform.m_parent == null) owned.Keep();
+        }
+
         // Brings the components' state in line with the object's activity: Awake on first activation,
         // OnEnable/OnDisable as they become live or not; coroutines stop when the object goes inactive.
         internal void Refresh(bool deep = true)
@@ -124,9 +137,10 @@ namespace UnityEngine
                 {
                     b.m_awake = true;
                     Engine.Send(b, "Awake");
+                    b.m_ready = true;
                     on = activeInHierarchy;
                 }
-                bool live = on && b.m_Enabled && b.m_awake && !b.m_destroyed;
+                bool live = on && b.m_Enabled && b.m_ready && !b.m_destroyed;
                 if (live && !b.m_live && Engine.s_suspend == 0)
                 {
                     b.m_live = true;
@@ -161,7 +175,7 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         [SerializeField] internal bool m_Enabled = true;
-        internal bool m_awake, m_live, m_started;
+        internal bool m_awake, m_ready, m_live, m_started;     // m_ready: Awake has returned
 
         public bool enabled
         {
