@@ -10,7 +10,7 @@ namespace Facebook.Unity
     public delegate void InitDelegate();
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-    public enum HttpMethod { GET, POST, DELETE }
+    public enum HttpMethod { GET }
 
     public interface IResult
     {
@@ -32,15 +32,9 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        public static bool IsLoggedIn
-        {
-            get { return false; }
-        }
+        public static bool IsLoggedIn { get { return false; } }
 
-        public static void Init(InitDelegate onInitComplete)
-        {
-            Later.Run(() => onInitComplete?.Invoke());
-        }
+        public static void Init(InitDelegate onInitComplete) { Later.Run(() => onInitComplete?.Invoke()); }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
@@ -48,9 +42,7 @@ namespace Facebook.Unity
             Later.Run(() => callback?.Invoke(new Result(null, true)));
         }
 
-        public static void LogOut()
-        {
-        }
+        public static void LogOut() { }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {

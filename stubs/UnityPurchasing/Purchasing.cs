@@ -14,17 +14,7 @@ namespace UnityEngine.Purchasing
 {
     public enum PurchaseProcessingResult { Complete, Pending }
 
-    public enum PurchaseFailureReason
-    {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
-        ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown,
-    }
+    public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined, Unknown }
 
     public class ProductDefinition
     {
@@ -48,10 +38,7 @@ namespace UnityEngine.Purchasing
 
     public class PurchaseEventArgs
     {
-        internal PurchaseEventArgs(Product purchasedProduct)
-        {
-            this.purchasedProduct = purchasedProduct;
-        }
+        internal PurchaseEventArgs(Product purchasedProduct) { this.purchasedProduct = purchasedProduct; }
 
         public Product purchasedProduct { get; private set; }
     }
@@ -63,7 +50,7 @@ namespace UnityEngine.Purchasing
 
     public class IAPButton : MonoBehaviour
     {
-        public enum ButtonType { Purchase, Restore }
+        public enum ButtonType { Purchase }
 
         [Serializable]
         public class OnPurchaseFailedEvent : UnityEvent<Product, PurchaseFailureReason>
@@ -84,15 +71,9 @@ namespace UnityEngine.Purchasing
             }
         }
 
-        protected virtual void PurchaseProduct()
-        {
-            IAPButtonStoreManager.Instance.InitiatePurchase(this);
-        }
+        protected virtual void PurchaseProduct() { IAPButtonStoreManager.Instance.InitiatePurchase(this); }
 
-        public virtual PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
-        {
-            return PurchaseProcessingResult.Pending;
-        }
+        public virtual PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e) { return PurchaseProcessingResult.Pending; }
 
         public class IAPButtonStoreManager : IStoreController
         {
@@ -103,7 +84,6 @@ namespace UnityEngine.Purchasing
                 ("com.dorsalia.trivialist.credits_250", 1.99m),
                 ("com.dorsalia.trivialist.credits_600", 3.99m),
                 ("com.dorsalia.trivialist.credits_1500", 7.99m),
-                ("com.dorsalia.trivialist.credits_4000", 19.99m),
                 ("com.dorsalia.trivialist.starterpack", 2.99m),
             };
 
@@ -119,45 +99,15 @@ namespace UnityEngine.Purchasing
                 get { return s_instance ?? (s_instance = new IAPButtonStoreManager()); }
             }
 
-            public IStoreController StoreController
-            {
-                get { return this; }
-            }
+            public IStoreController StoreController { get { return this; } }
 
-            public Product[] GetProducts()
-            {
-                return m_products;
-            }
-
-            public Product GetProduct(string productID)
-            {
-                return m_products.FirstOrDefault(p => p.definition.id == productID);
-            }
-
-            public bool HasProductInCatalog(string productID)
-            {
-                return GetProduct(productID) != null;
-            }
-
-            public bool HasPendingPurchases()
-            {
-                return false;
-            }
-
-            public void ProcessPendingPurchases(Action callback)
-            {
-                Later.Run(callback);
-            }
-
-            public void CompletedPendingPurchase()
-            {
-                Debug.Log("IAP: pending purchase completed");
-            }
-
-            public void ConfirmPendingPurchase(Product product)
-            {
-                Debug.Log("IAP: confirmed " + product.definition.id);
-            }
+            public Product[] GetProducts() { return m_products; }
+            public Product GetProduct(string productID) { return m_products.FirstOrDefault(p => p.definition.id == productID); }
+            public bool HasProductInCatalog(string productID) { return GetProduct(productID) != null; }
+            public bool HasPendingPurchases() { return false; }
+            public void ProcessPendingPurchases(Action callback) { Later.Run(callback); }
+            public void CompletedPendingPurchase() { Debug.Log("IAP: pending purchase completed"); }
+            public void ConfirmPendingPurchase(Product product) { Debug.Log("IAP: confirmed " + product.definition.id); }
 
             /// <summary>
             /// For a test only: the store reports on a later frame that the button's product was
@@ -189,14 +139,10 @@ namespace UnityEngine.Purchasing
 
 namespace UnityEngine.Purchasing.Security
 {
-    internal static class SecurityNamespace
-    {
-    }
+    internal static class SecurityNamespace { }
 }
 
 namespace UnityEngine.Purchasing.Extension
 {
-    internal static class ExtensionNamespace
-    {
-    }
+    internal static class ExtensionNamespace { }
 }
