@@ -1,0 +1,11 @@
+namespace FrameworkOverlay
+{
+    /// <summary>
+    /// The outcome of ProfileService.SetProfilePicID.
+    /// </summary>
+    public enum ProfilePictureResult
+    {
+        Success,
+        Failed
+    }
+}
