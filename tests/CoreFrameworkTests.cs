@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using CoreFramework;
-using UnityEngine;
+using FrameworkOverlay;
+using Trivialist;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
@@ -12,28 +13,10 @@ public class CoreFrameworkTests
     static readonly List<string> s_log = new List<string>();
     static bool s_loginSucceeds;
 
-    abstract class ProgressService : Service
-    {
-        public override Type GetBaseType() { return typeof(ProgressService); }
-    }
-
-    sealed class GameProgress : ProgressService
-    {
-        public int m_updates;
-
-        public override void OnCompleteInitialisation()
-        {
-            s_log.Add("progress sees account: " + (GlobalDirector.Service<AccountService>() != null));
-        }
-
-        public override void ServiceUpdate() { m_updates++; }
-    }
-
     sealed class AccountService : ConnectedService
     {
         public override void OnCompleteInitialisation()
         {
-            s_log.Add("account");
             GlobalDirector.Service<ConnectionService>().SetLoginHandler(done => done(s_loginSucceeds));
             GlobalDirector.Service<ConnectionService>().CallWhenConnected(() => s_log.Add("logged in"));
         }
@@ -41,20 +24,20 @@ public class CoreFrameworkTests
         public void Loaded() { OnConnected(); }
     }
 
-    sealed class GameGlobalDirector : GlobalDirector
+    sealed class AccountGlobalDirector : GlobalDirector
     {
         protected override void OnStartAddServicesState()
         {
             base.OnStartAddServicesState();
-            m_serviceSupplier.RegisterService<GameProgress>();
             m_serviceSupplier.RegisterService<AccountService>();
         }
     }
 
     static CoreFrameworkTests()
     {
-        Player.RegisterScene("CoreTestStartup", "GlobalDirector", typeof(GameGlobalDirector));
-        Player.RegisterScene("CoreTestStartup", "StartupDirector", typeof(StartupLocalDirector));
+        Player.RegisterScene("CoreTestGame", "GlobalDirector", typeof(TrivialistGlobalDirector));
+        Player.RegisterScene("CoreTestAccount", "GlobalDirector", typeof(AccountGlobalDirector));
+        Player.RegisterScene("CoreTestAccount", "StartupDirector", typeof(StartupLocalDirector));
     }
 
     static void Start()
@@ -67,27 +50,40 @@ public class CoreFrameworkTests
     }
 
     [Fact]
-    public void GlobalDirectorStartsServicesInOrderAndKeepsOneCopy()
+    public void GameServicesStartTogetherAndAreFoundByTheirBase()
     {
         Start();
-        GlobalDirector.CallWhenReady(() => s_log.Add("ready: " + GlobalDirector.Service<ProgressService>().GetType().Name));
-        Assert.Empty(s_log);
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        SettingsService settingsWhenReady = null;
+        GlobalDirector.CallWhenReady(() => settingsWhenReady = GlobalDirector.Service<SettingsService>());
+        Assert.Null(settingsWhenReady);
 
-        SceneManager.LoadScene("CoreTestStartup");
+        try
+        {
+            Console.SetOut(log);
+            SceneManager.LoadScene("CoreTestGame");
+            Player.Frame();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+
+        // Every service found the others it asked for while starting.
+        Assert.DoesNotContain("is not available", log.ToString());
+        Assert.IsType<TrivialistSettingsService>(settingsWhenReady);
+        Assert.IsType<GameProgressService>(GlobalDirector.Service<PlayerProgressionService>());
+
+        bool ran = false;
+        GlobalDirector.Service<TaskSchedulerService>().ScheduleMainThreadTask(() => ran = true);
         Player.Frame();
+        Assert.True(ran);
 
-        Assert.Equal(new[] { "progress sees account: True", "account", "ready: GameProgress" }, s_log);
-        ProgressService progress = GlobalDirector.Service<ProgressService>();
-        Assert.Same(progress, GlobalDirector.Service<GameProgress>());
-
-        int updates = ((GameProgress)progress).m_updates;
-        Player.Frame();
-        Assert.Equal(updates + 1, ((GameProgress)progress).m_updates);
-
-        SceneManager.LoadScene("CoreTestStartup");
+        SceneManager.LoadScene("CoreTestGame");
         Player.Run(0.1f);
         Assert.Single(Array.FindAll(Player.Roots, root => root.GetComponent<GlobalDirector>() != null));
-        Assert.Same(progress, GlobalDirector.Service<ProgressService>());
+        Assert.Same(settingsWhenReady, GlobalDirector.Service<SettingsService>());
     }
 
     [Fact]
@@ -95,7 +91,7 @@ public class CoreFrameworkTests
     {
         Start();
         s_loginSucceeds = false;
-        SceneManager.LoadScene("CoreTestStartup");
+        SceneManager.LoadScene("CoreTestAccount");
         Player.Frame();
         bool connected = false;
         Player.FindActive("StartupDirector").GetComponent<StartupLocalDirector>().CallWhenConnected(() => connected = true);
