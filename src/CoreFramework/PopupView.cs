@@ -15,6 +15,7 @@ namespace CoreFramework
         [SerializeField] protected TextMeshProUGUI m_headerText;
         [SerializeField] protected TextMeshProUGUI m_bodyText;
         [SerializeField] protected Button m_confirmButton;
+        [SerializeField] protected TextMeshProUGUI m_confirmText;
         [SerializeField] protected Button m_backButton;
 
         public event Action<PopupView> OnPopupDismissed;
@@ -31,7 +32,7 @@ namespace CoreFramework
 
         public void SetConfirmButtonText(string text)
         {
-            SetButtonText(m_confirmButton, text);
+            m_confirmText.text = text;
         }
 
         public void SetLocalisedHeaderText(string key)
@@ -59,10 +60,21 @@ namespace CoreFramework
 
         protected virtual void Awake()
         {
-            m_headerText = m_headerText != null ? m_headerText : AddPart<TextMeshProUGUI>("Header");
-            m_bodyText = m_bodyText != null ? m_bodyText : AddPart<TextMeshProUGUI>("Body");
-            m_confirmButton = m_confirmButton != null ? m_confirmButton : AddButton("ConfirmButton");
-            m_backButton = m_backButton != null ? m_backButton : AddButton("BackButton");
+            if (m_headerText == null)
+            {
+                m_headerText = AddPart<TextMeshProUGUI>("Header");
+                m_bodyText = AddPart<TextMeshProUGUI>("Body");
+            }
+
+            if (m_confirmButton == null)
+            {
+                m_confirmButton = AddButton("ConfirmButton", out m_confirmText);
+            }
+
+            if (m_backButton == null)
+            {
+                m_backButton = AddButton("BackButton", out _);
+            }
 
             m_confirmButton.onClick.AddListener(OnConfirmPressed);
             m_backButton.onClick.AddListener(Dismiss);
@@ -73,19 +85,14 @@ namespace CoreFramework
             Dismiss();
         }
 
-        protected Button AddButton(string name)
+        protected Button AddButton(string name, out TextMeshProUGUI label)
         {
             Button button = AddPart<Button>(name);
-            GameObject label = new GameObject("Text");
-            label.transform.SetParent(button.transform, false);
-            label.AddComponent<TextMeshProUGUI>();
+            GameObject labelObject = new GameObject("Text");
+            labelObject.transform.SetParent(button.transform, false);
+            label = labelObject.AddComponent<TextMeshProUGUI>();
 
             return button;
-        }
-
-        protected static void SetButtonText(Button button, string text)
-        {
-            button.GetComponentInChildren<TextMeshProUGUI>().text = text;
         }
 
         private T AddPart<T>(string name) where T : Component

@@ -1,4 +1,6 @@
 using System;
+using TMPro;
+using UnityEngine;
 using UnityEngine.UI;
 
 namespace CoreFramework
@@ -9,20 +11,25 @@ namespace CoreFramework
     /// </summary>
     public class PopupYesNoView : PopupView
     {
-        [UnityEngine.SerializeField] protected Button m_cancelButton;
+        [SerializeField] protected Button m_cancelButton;
+        [SerializeField] protected TextMeshProUGUI m_cancelText;
 
         public event Action<bool> OnPopupDecided;
 
         public void SetCancelButtonText(string text)
         {
-            SetButtonText(m_cancelButton, text);
+            m_cancelText.text = text;
         }
 
         protected override void Awake()
         {
             base.Awake();
 
-            m_cancelButton = m_cancelButton != null ? m_cancelButton : AddButton("CancelButton");
+            if (m_cancelButton == null)
+            {
+                m_cancelButton = AddButton("CancelButton", out m_cancelText);
+            }
+
             m_cancelButton.onClick.AddListener(() => Decide(false));
         }
 
