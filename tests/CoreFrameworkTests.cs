@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using CoreFramework;
+using FrameworkOverlay;
+using Trivialist;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class CoreFrameworkTests
+{
+    static readonly List<string> s_log = new List<string>();
+    static bool s_loginSucceeds;
+
+    sealed class AccountService : ConnectedService
+    {
+        public override void OnCompleteInitialisation()
+        {
+            GlobalDirector.Service<ConnectionService>().SetLoginHandler(done => done(s_loginSucceeds));
+            GlobalDirector.Service<ConnectionService>().CallWhenConnected(() => s_log.Add("logged in"));
+        }
+
+        public void Loaded() { OnConnected(); }
+    }
+
+    sealed class AccountGlobalDirector : GlobalDirector
+    {
+        protected override void OnStartAddServicesState()
+        {
+            base.OnStartAddServicesState();
+            m_serviceSupplier.RegisterService<AccountService>();
+        }
+    }
+
+    static CoreFrameworkTests()
+    {
+        Player.RegisterScene("CoreTestGame", "GlobalDirector", typeof(TrivialistGlobalDirector));
+        Player.RegisterScene("CoreTestAccount", "GlobalDirector", typeof(AccountGlobalDirector));
+        Player.RegisterScene("CoreTestAccount", "StartupDirector", typeof(StartupLocalDirector));
+    }
+
+    static void Start()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "trivialist-core-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("TRIVIALIST_DATA", data);
+        Player.Reset();
+        s_log.Clear();
+        s_loginSucceeds = true;
+    }
+
+    [Fact]
+    public void GameServicesStartTogetherAndAreFoundByTheirBase()
+    {
+        Start();
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        SettingsService settingsWhenReady = null;
+        GlobalDirector.CallWhenReady(() => settingsWhenReady = GlobalDirector.Service<SettingsService>());
+        Assert.Null(settingsWhenReady);
+
+        try
+        {
+            Console.SetOut(log);
+            SceneManager.LoadScene("CoreTestGame");
+            Player.Frame();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+
+        // Every service found the others it asked for while starting.
+        Assert.DoesNotContain("is not available", log.ToString());
+        Assert.IsType<TrivialistSettingsService>(settingsWhenReady);
+        Assert.IsType<GameProgressService>(GlobalDirector.Service<PlayerProgressionService>());
+
+        bool ran = false;
+        GlobalDirector.Service<TaskSchedulerService>().ScheduleMainThreadTask(() => ran = true);
+        Player.Frame();
+        Assert.True(ran);
+
+        SceneManager.LoadScene("CoreTestGame");
+        Player.Run(0.1f);
+        Assert.Single(Array.FindAll(Player.Roots, root => root.GetComponent<GlobalDirector>() != null));
+        Assert.Same(settingsWhenReady, GlobalDirector.Service<SettingsService>());
+    }
+
+    [Fact]
+    public void StartupWaitsForLoginAndConnectedServices()
+    {
+        Start();
+        s_loginSucceeds = false;
+        SceneManager.LoadScene("CoreTestAccount");
+        Player.Frame();
+        bool connected = false;
+        Player.FindActive("StartupDirector").GetComponent<StartupLocalDirector>().CallWhenConnected(() => connected = true);
+
+        Player.Run(1.0f);
+        Assert.False(connected);
+        Assert.DoesNotContain("logged in", s_log);
+
+        s_loginSucceeds = true;
+        Player.Run(6.0f);
+        Assert.Contains("logged in", s_log);
+        Assert.False(connected);
+
+        GlobalDirector.Service<AccountService>().Loaded();
+        Player.Frame();
+        Assert.True(connected);
+    }
+
+    [Fact]
+    public void BankTellsListenersOfEachChangeOfTheirCurrency()
+    {
+        BankService bank = new BankService();
+        List<string> changes = new List<string>();
+        bank.AddCurrencyListener("credits", (currency, balance) => changes.Add(currency + " " + balance.m_previous + ">" + balance.m_current));
+
+        bank.SetBalance("credits", 50);
+        bank.Deposit("credits", 20);
+        bank.SetBalance("credits", 70);
+        bank.Deposit("Hint", 3);
+        bank.Deposit(new CurrencyItem("credits", -30));
+
+        Assert.Equal(new[] { "credits 0>50", "credits 50>70", "credits 70>40" }, changes);
+    }
+}
