@@ -129,6 +129,7 @@ public class startupScript : MonoBehaviour {
                 }
                 break;
             case LOGINSTATE_COMPLETE:
+                popupManager.Instance.PopupLoadingDestroy();
                 if (saveDataManager.Instance.IsNewDay())
                 {
                     SceneManager.LoadScene("Menu_DailyReward");

@@ -184,6 +184,8 @@ namespace UnityEngine
                         if (c is MonoBehaviour mb) StopCoroutines(mb, null);
                     }
                 }
+                foreach (GameObject g in tree)
+                    foreach (GameObject owned in g.m_owned) DestroyNow(owned);   // its fields' placeholders go with it
             }
             else if (o is Component comp)
             {

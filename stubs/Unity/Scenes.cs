@@ -11,8 +11,13 @@ namespace UnityEngine.SceneManagement
         public string name { get { return m_name ?? ""; } }
     }
 
+    public enum LoadSceneMode { Single }
+
     public class SceneManager
     {
+        // Raised after the scene's objects have woken and before their Start, as in Unity.
+        public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        internal static void OnLoaded() { sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single); }
         public static Scene GetActiveScene() { return new Scene { m_name = Scenes.s_active }; }
         public static void LoadScene(string sceneName) { Scenes.s_pending = sceneName; }
     }
@@ -58,21 +63,23 @@ namespace UnityEngine
                     var go = new GameObject(root.Key) { m_placeholder = true };
                     foreach (Type t in root.Value) made.Add(go.AddComponentInternal(t, false));
                 }
-                foreach (Component c in made) Fill(c);
+                foreach (Component c in made) Fill(c, made);
             }
             finally { Engine.s_suspend--; }
             Engine.RefreshAll();
+            SceneManagement.SceneManager.OnLoaded();
         }
 
         // Placeholder rule 1: a component's serialized fields get what a scene would at least hold.
-        internal static void Fill(Component c)
+        // A component field finds one of the scene's own scripts (`scene`), else a placeholder of its own.
+        internal static void Fill(Component c, List<Component> scene = null)
         {
             foreach (FieldInfo f in Serialized.Fields(c.GetType()))
                 if (f.DeclaringType.Assembly != typeof(Object).Assembly)
-                    f.SetValue(c, Value(f.FieldType, f.GetValue(c), c.gameObject, f.Name, 0));
+                    f.SetValue(c, Value(f.FieldType, f.GetValue(c), c.gameObject, f.Name, 0, scene));
         }
 
-        static object Value(Type t, object v, GameObject holder, string name, int depth)
+        static object Value(Type t, object v, GameObject holder, string name, int depth, List<Component> scene)
         {
             if (t == typeof(string)) return v ?? "";
             if (t.IsArray) return v ?? Array.CreateInstance(t.GetElementType(), 0);
@@ -85,9 +92,8 @@ namespace UnityEngine
                 if (typeof(Component).IsAssignableFrom(t))
                 {
                     if (typeof(Transform).IsAssignableFrom(t)) return Placeholder(holder, name, true).transform;
-                    foreach (GameObject go in Engine.All())
-                        foreach (Component existing in go.m_components)
-                            if (t.IsInstanceOfType(existing) && !existing.m_destroyed) return existing;
+                    Component existing = scene?.Find(t.IsInstanceOfType);
+                    if (existing != null) return existing;
                     return t.IsAbstract ? null : Placeholder(holder, name, true).AddComponentInternal(t, true);
                 }
                 if (t.IsAbstract) return null;
@@ -98,7 +104,7 @@ namespace UnityEngine
             if (depth < 7 && Serialized.IsSerializableClass(t))
             {
                 v = v ?? Activator.CreateInstance(t, true);
-                foreach (FieldInfo f in Serialized.Fields(t)) f.SetValue(v, Value(f.FieldType, f.GetValue(v), holder, f.Name, depth + 1));
+                foreach (FieldInfo f in Serialized.Fields(t)) f.SetValue(v, Value(f.FieldType, f.GetValue(v), holder, f.Name, depth + 1, scene));
             }
             return v;
         }

@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using Trivialist;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+
+namespace Trivialist.Host
+{
+    /// <summary>
+    /// What each scene the game loads holds at its start: the root objects and the game's scripts on
+    /// them, under the names the scripts look each other up by. Everything else a scene would hold
+    /// comes from the engine stand-in's placeholder rules, but for the few values a scene's scripts
+    /// need from the Inspector to start, filled when the scene has loaded, before Start.
+    /// </summary>
+    public static class SceneTable
+    {
+        private static readonly Dictionary<string, Action> s_inspector = new Dictionary<string, Action>
+        {
+            { "Menu_SP_MP_Select", () =>
+                {
+                    MainMenu_Script menu = Canvas<MainMenu_Script>();
+                    menu.buttonSettings = new[]
+                    {
+                        Button("SINGLE PLAYER", "Menu_TrivSelect"),
+                        Button("VERSUS", null, menu.MultiplayerClicked),
+                        Button("STORE", "Menu_Store"),
+                        Button("OPTIONS", null, menu.OptionsClicked),
+                    };
+                }
+            },
+        };
+
+        private static T Canvas<T>()
+        {
+            return Player.FindActive("Canvas").GetComponent<T>();
+        }
+
+        private static ButtonSettings Button(string name, string scene, UnityAction click = null)
+        {
+            ButtonSettings settings = new ButtonSettings { name = name, LoadScene = scene, OnClick = new UnityEvent() };
+            if (click != null)
+            {
+                settings.OnClick.AddListener(click);
+            }
+            return settings;
+        }
+
+        private static bool s_registered;
+
+        public static void Register()
+        {
+            if (s_registered)
+            {
+                return;
+            }
+            s_registered = true;
+
+            SceneManager.sceneLoaded += (scene, mode) =>
+            {
+                Action fill;
+                if (s_inspector.TryGetValue(scene.name, out fill))
+                {
+                    fill();
+                }
+            };
+
+            Player.RegisterScene("Splash_Logo_Screen", "Canvas", typeof(Menu_SplashScreen));
+
+            Player.RegisterScene("Startup", "GlobalDirector", typeof(TrivialistGlobalDirector));
+            Player.RegisterScene("Startup", "Startup", typeof(TrivialistStartupLocalDirector), typeof(startupScript));
+            Player.RegisterScene("Startup", "Singletons", typeof(SingletonScript));
+            Player.RegisterScene("Startup", "popupManager", typeof(popupManager));
+
+            Player.RegisterScene("Menu_DailyReward", "Canvas", typeof(Menu_DailyRewardScript));
+            Player.RegisterScene("Menu_SP_MP_Select", "Canvas", typeof(MainMenu_Script));
+            Player.RegisterScene("Menu_SP_MP_Select", "MusicPlayer", typeof(MusicPlayer));
+            Player.RegisterScene("Menu_TrivSelect", "Canvas", typeof(Menu_TrivSelectScript));
+            Player.RegisterScene("Menu_MapScreen", "Canvas", typeof(Menu_MapScreenScript));
+            Player.RegisterScene("Menu_MapScreen", "UI_Overlay", typeof(Menu_MapScreenUIOverlayScript));
+            Player.RegisterScene("Menu_LevelDetail", "Canvas", typeof(levelDetailScript));
+            Player.RegisterScene("Menu_TutorialPopUp", "Canvas", typeof(Menu_Tutorial));
+            Player.RegisterScene("Sort_Game", "Canvas", typeof(main_SortScript));
+            Player.RegisterScene("Match_Game", "Canvas", typeof(main_MatchScript));
+            Player.RegisterScene("Select_Game", "Canvas", typeof(main_SelectScript));
+            Player.RegisterScene("Menu_MultiplayerOnline", "Canvas", typeof(Menu_MultiplayerScript));
+            Player.RegisterScene("Menu_MultiplayerFriends", "Canvas", typeof(Menu_MultiplayerFriendsScript));
+            Player.RegisterScene("Menu_MultiplayerResults_2", "Canvas", typeof(Menu_MultiplayerResults));
+            Player.RegisterScene("Menu_Store", "Canvas", typeof(Menu_Store));
+            Player.RegisterScene("Menu_CreditsShop", "Canvas", typeof(Menu_CreditShopScript));
+            Player.RegisterScene("Menu_Options", "Canvas", typeof(Menu_OptionsScript));
+            Player.RegisterScene("Menu_ProfileSetup", "Canvas", typeof(Menu_ProfileScript));
+            Player.RegisterScene("Menu_DisplayName", "Canvas", typeof(Menu_DisplayNameScript));
+            Player.RegisterScene("Menu_LoginSettings", "Canvas", typeof(Menu_LoginSettingsScript));
+            Player.RegisterScene("Menu_UsernamePassword", "Canvas", typeof(Menu_UsernamePasswordScript));
+            Player.RegisterScene("Menu_Multiplayer", "Canvas", typeof(Menu_MultiplayerSetupScript));
+            Player.RegisterScene("Menu_JoinRandomGame", "Canvas", typeof(script_menu_JoinRandomGame));
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using CoreFramework;
+using FrameworkOverlay;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+
+/// <summary>Runs the game as the host starts it, on a data folder of its own.</summary>
+public static class Game
+{
+    public static string NewDataFolder()
+    {
+        return Path.Combine(Path.GetTempPath(), "trivialist-" + Guid.NewGuid().ToString("N"));
+    }
+
+    /// <summary>
+    /// A new run of the program on that data folder and device, frame by frame until startup has
+    /// landed in the daily reward or the main menu.
+    /// </summary>
+    public static void Start(string data, string device = null)
+    {
+        Environment.SetEnvironmentVariable("TRIVIALIST_DATA", data);
+        Environment.SetEnvironmentVariable("TRIVIALIST_DEVICE_ID", device);
+        Player.Reset();
+        globals.initialized = false;   // a new process
+        Trivialist.Host.Program.Start();
+        RunUntil(() => Scene == "Menu_DailyReward" || Scene == "Menu_SP_MP_Select");
+    }
+
+    public static string Scene
+    {
+        get { return SceneManager.GetActiveScene().name; }
+    }
+
+    public static void RunUntil(Func<bool> done, float seconds = 60)
+    {
+        for (float time = 0; time < seconds && !done(); time += Player.FrameTime)
+        {
+            Player.Frame();
+        }
+        Assert.True(done());
+    }
+}
+
+public class StartTests
+{
+    [Fact]
+    public void StartLogsInAndLandsInTheMenuAsTheSamePlayerNextTime()
+    {
+        string data = Game.NewDataFolder();
+        Game.Start(data);
+        string player = PlayerPrefs.GetString("PlayFabID");
+        Assert.NotEqual(string.Empty, player);
+        Assert.Equal(player, GlobalDirector.Service<LoginService>().m_playFabID);
+        Assert.Null(Player.FindActive("MessageText"));   // the loading popup is gone
+
+        Game.Start(data);
+        Assert.Equal(player, GlobalDirector.Service<LoginService>().m_playFabID);
+    }
+}
