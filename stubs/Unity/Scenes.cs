@@ -110,9 +110,16 @@ namespace UnityEngine
         }
 
         // A blank placeholder root; an inactive one stands for a prefab. It stays as long as its holder does.
+        // A prefab's own parts are its children instead, so each copy has its own.
         static GameObject Placeholder(GameObject holder, string name, bool active)
         {
             var go = new GameObject(name) { m_placeholder = true, m_prefab = !active, m_active = active };
+            if (holder.transform.root.gameObject.m_prefab)
+            {
+                go.m_prefab = false;
+                go.transform.SetParent(holder.transform, false);
+                return go;
+            }
             go.m_kept = holder.transform.root.gameObject.m_kept;
             holder.m_owned.Add(go);
             return go;
