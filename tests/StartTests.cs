@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using CoreFramework;
 using FrameworkOverlay;
 using UnityEngine;
@@ -24,7 +27,21 @@ public static class Game
         Environment.SetEnvironmentVariable("TRIVIALIST_DATA", data);
         Environment.SetEnvironmentVariable("TRIVIALIST_DEVICE_ID", device);
         Player.Reset();
-        globals.initialized = false;   // a new process
+        // A new process: the game's static state starts over, as its type initialisers set it.
+        foreach (Type type in typeof(globals).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
+            {
+                field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            }
+            if (type.TypeInitializer != null)
+            {
+                DynamicMethod rerun = new DynamicMethod("Rerun", null, Type.EmptyTypes, type.Module, true);
+                rerun.GetILGenerator().Emit(OpCodes.Call, type.TypeInitializer);
+                rerun.GetILGenerator().Emit(OpCodes.Ret);
+                rerun.Invoke(null, null);
+            }
+        }
         Trivialist.Host.Program.Start();
         RunUntil(() => Scene == "Menu_DailyReward" || Scene == "Menu_SP_MP_Select");
     }
