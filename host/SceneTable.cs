@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Trivialist;
+using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -27,6 +28,8 @@ namespace Trivialist.Host
                         Button("STORE", "Menu_Store"),
                         Button("OPTIONS", null, menu.OptionsClicked),
                     };
+                    // The front-end music source sits under the kept music player.
+                    GameObject.Find("FrontendMusic").transform.SetParent(MusicPlayer.Instance.transform);
                 }
             },
         };
