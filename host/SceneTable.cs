@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 
 namespace Trivialist.Host
 {
@@ -32,7 +33,44 @@ namespace Trivialist.Host
                     GameObject.Find("FrontendMusic").transform.SetParent(MusicPlayer.Instance.transform);
                 }
             },
+            { "Menu_MultiplayerOnline", () =>
+                {
+                    // A match's tile: a copy of this prefab in the canvas's scroll snap; taps reach it through its panel.
+                    GameObject tile = Canvas<Canvas>().transform.Find("Vertical Scroll Snap")
+                        .GetComponent<Menu_MultiplayerScreenScrollScript>().mpButtonPrefab;
+                    multiplayerGameButtonScript match = tile.GetComponent<multiplayerGameButtonScript>();
+                    match.panel = Part(tile, "Panel");
+                    match.player1Tokens = new[] { Part(tile, "Player1_Token_1"), Part(tile, "Player1_Token_2") };
+                    match.player2Tokens = new[] { Part(tile, "Player2_Token_1"), Part(tile, "Player2_Token_2") };
+                    match.playerNames = new[] { Part(tile, "Player1_Name").GetComponent<Text>(), Part(tile, "Player2_Name").GetComponent<Text>() };
+                    // The versus popups (kept on the popup manager) hold their scripts.
+                    popupManager.Instance.popupSearchingGame.GetComponent<popupSearchingGame>();
+                    popupManager.Instance.popupMatchFound.GetComponent<popupMatchFound>();
+                }
+            },
+            { "Menu_MultiplayerResults_2", () =>
+                {
+                    // Each player's score panel (four lives) and profile (two round tokens); the second player's on the right.
+                    Menu_MultiplayerResults results = Canvas<Menu_MultiplayerResults>();
+                    results.player2Panel.playerIndex = 1;
+                    results.player2Profile.playerIndex = 1;
+                    foreach (Menu_PlayerScore panel in new[] { results.player1Panel, results.player2Panel })
+                    {
+                        panel.lives = new[] { Part(panel.gameObject, "Life_1"), Part(panel.gameObject, "Life_2"), Part(panel.gameObject, "Life_3"), Part(panel.gameObject, "Life_4") };
+                    }
+                    foreach (Menu_PlayerProfile profile in new[] { results.player1Profile, results.player2Profile })
+                    {
+                        profile.counters = new[] { Part(profile.gameObject, "Counter_1"), Part(profile.gameObject, "Counter_2") };
+                    }
+                }
+            },
         };
+
+        /// <summary>A child of a scene or prefab object (copied with it).</summary>
+        private static GameObject Part(GameObject parent, string name)
+        {
+            return parent.transform.Find(name).gameObject;
+        }
 
         private static T Canvas<T>()
         {
