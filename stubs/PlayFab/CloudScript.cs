@@ -97,7 +97,10 @@ namespace PlayFab
             return null;
         }
 
-        /// <summary>Sets round roundNumber's bonuses (and picture) on my record in my group and the opponent's.</summary>
+        /// <summary>
+        /// Sets round roundNumber's bonuses (and picture) on my record in my group and the
+        /// opponent's, stamped with the time: the opponent's 24-hour turn runs from it.
+        /// </summary>
         static object PostRound(Backend backend, string dataKey, int timeBonus, int livesBonus, string pic, int roundNumber, string otherPlayerId)
         {
             Dictionary<string, string> mine = backend.Group(GroupId(s_playFabId));
@@ -109,6 +112,7 @@ namespace PlayFab
                 JObject record = JObject.Parse(text ?? fallback ?? Record(null, pic, string.Empty, "0"));
                 record["tb" + (roundNumber + 1)] = timeBonus.ToString();
                 record["lb" + (roundNumber + 1)] = livesBonus.ToString();
+                record["timestamp"] = Now();
                 if (pic != null)
                 {
                     record["pic"] = pic;
