@@ -43,9 +43,10 @@ namespace Trivialist.Host
                     match.player1Tokens = new[] { Part(tile, "Player1_Token_1"), Part(tile, "Player1_Token_2") };
                     match.player2Tokens = new[] { Part(tile, "Player2_Token_1"), Part(tile, "Player2_Token_2") };
                     match.playerNames = new[] { Part(tile, "Player1_Name").GetComponent<Text>(), Part(tile, "Player2_Name").GetComponent<Text>() };
-                    // The versus popups (kept on the popup manager) hold their scripts.
+                    // The versus popups (kept on the popup manager) hold their scripts; the drawn match's is a match result.
                     popupManager.Instance.popupSearchingGame.GetComponent<popupSearchingGame>();
                     popupManager.Instance.popupMatchFound.GetComponent<popupMatchFound>();
+                    popupManager.Instance.popupDrawMPGame.GetComponent<popupMPMatchResult>();
                 }
             },
             { "Menu_MultiplayerResults_2", () =>
