@@ -181,7 +181,7 @@ namespace PlayFab
             });
         }
 
-        /// <summary>The title's one store: the game's credit products, priced in "RM" (cents).</summary>
+        /// <summary>The title's one store: the products of the game's IAP catalog, priced in "RM" (cents).</summary>
         public static void GetStoreItems(GetStoreItemsRequest request, Action<GetStoreItemsResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
             Call(resultCallback, errorCallback, b =>
@@ -193,10 +193,10 @@ namespace PlayFab
                 }
                 return new GetStoreItemsResult
                 {
-                    Store = IAPButton.IAPButtonStoreManager.k_catalog.Select(p => new StoreItem
+                    Store = IAPButton.IAPButtonStoreManager.Instance.GetProducts().Select(p => new StoreItem
                     {
-                        ItemId = p.id,
-                        VirtualCurrencyPrices = new Dictionary<string, uint> { { "RM", (uint)(p.price * 100) } }
+                        ItemId = p.definition.id,
+                        VirtualCurrencyPrices = new Dictionary<string, uint> { { "RM", (uint)(p.metadata.localizedPrice * 100) } }
                     }).ToList()
                 };
             });

@@ -2,10 +2,11 @@
 // additions to the codeless IAPButton and its IAPButtonStoreManager (GetProducts,
 // HasPendingPurchases, ProcessPendingPurchases, CompletedPendingPurchase, StoreController,
 // pendingPurchase, virtual PurchaseProduct/ProcessPurchase). Billing answers unpaid: the store
-// knows the game's products and prices, every purchase fails, nothing is pending.
+// sells the products of the game's catalog at its prices, every purchase fails, nothing is pending.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using PlayFab.Internal;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -77,18 +78,14 @@ namespace UnityEngine.Purchasing
 
         public class IAPButtonStoreManager : IStoreController
         {
-            /// <summary>The products the store sells, with their prices in US dollars.</summary>
-            internal static readonly (string id, decimal price)[] k_catalog =
-            {
-                ("com.dorsalia.trivialist.credits_100", 0.99m),
-                ("com.dorsalia.trivialist.credits_250", 1.99m),
-                ("com.dorsalia.trivialist.credits_600", 3.99m),
-                ("com.dorsalia.trivialist.credits_1500", 7.99m),
-                ("com.dorsalia.trivialist.starterpack", 2.99m),
-            };
-
             static IAPButtonStoreManager s_instance;
-            readonly Product[] m_products = k_catalog.Select(p => new Product
+
+            /// <summary>
+            /// The products the game ships in its catalog (Resources/IAPProductCatalog.json, as Unity
+            /// IAP's codeless catalog), priced in US dollars from each product's Google price.
+            /// </summary>
+            readonly Product[] m_products = JObject.Parse(Resources.Load<TextAsset>("IAPProductCatalog").text)["products"]
+                .Select(p => (id: (string)p["id"], price: (decimal)p["googlePrice"]["num"])).Select(p => new Product
             {
                 definition = new ProductDefinition { id = p.id },
                 metadata = new ProductMetadata { localizedPrice = p.price, isoCurrencyCode = "USD", localizedPriceString = "$" + p.price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) },
