@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Trivialist;
+using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 
@@ -29,6 +31,68 @@ namespace Trivialist.Host
                     };
                 }
             },
+            { "Menu_Store", () =>
+                {
+                    Menu_Store store = Canvas<Menu_Store>();
+                    starterPackPopup pack = Root("m_starterpackPopup").GetComponent<starterPackPopup>();
+                    store.exitScene = "Menu_SP_MP_Select";
+                    store.buttonSettings = new[]
+                    {
+                        Button("BUY CREDITS", null, store.BuyCreditsClicked),
+                        Button("FREE CREDITS", "Menu_CreditOptions"),
+                        Button("BUY HINTS", "Menu_HintsShop"),
+                        Button("STARTER PACK", null, store.StarterPackClicked, pack.ShowStarterpack),
+                    };
+                    IAPButtonExtension buy = IAP("BuyStarterPack", "com.dorsalia.trivialist.starterpack", pack.BuyStarterpack, pack.BuyCredits, pack.PurchaseFailed);
+                    buy.transform.SetParent(pack.transform);
+                }
+            },
+            { "Menu_CreditsShop", () =>
+                {
+                    Menu_CreditShopScript shop = Canvas<Menu_CreditShopScript>();
+                    shop.exitScene = "Menu_Store";
+                    shop.buttonSettings = new[] { Button("100 CREDITS - "), Button("250 CREDITS - "), Button("600 CREDITS - "), Button("1500 CREDITS - ") };
+                    for (int i = 0; i < shop.buttonSettings.Length; ++i)
+                    {
+                        IAP("MenuButton_0" + i, GameVariables.Instance().inAppPurchaseIDs[i].name, shop.PurchaseButtonClicked, shop.BuyCredits, shop.PurchaseFailed);
+                    }
+                }
+            },
+            { "Menu_CreditOptions", () =>
+                {
+                    Menu_CreditOptionsScript credits = Canvas<Menu_CreditOptionsScript>();
+                    credits.exitScene = "Menu_Store";
+                    credits.buttonSettings = new[] { Button("EARN CREDITS", null, credits.EarnCredits), Button("WATCH VIDEO", null, credits.WatchVideo) };
+                }
+            },
+            { "Menu_HintsShop", () =>
+                {
+                    Menu_HintsShopScript hints = Canvas<Menu_HintsShopScript>();
+                    hints.exitScene = "Menu_Store";
+                    hints.hintPacks = new[] { new HintPack { numHints = 1, creditCost = 5 }, new HintPack { numHints = 5, creditCost = 24 }, new HintPack { numHints = 10, creditCost = 45 } };
+                    hints.buttonSettings = new[]
+                    {
+                        Button("1 HINT - 5 CREDITS", null, () => hints.BuyHintPack(0)),
+                        Button("5 HINTS - 24 CREDITS", null, () => hints.BuyHintPack(1)),
+                        Button("10 HINTS - 45 CREDITS", null, () => hints.BuyHintPack(2)),
+                    };
+                }
+            },
+            { "Menu_Options", () =>
+                {
+                    Menu_OptionsScript options = Canvas<Menu_OptionsScript>();
+                    options.exitScene = "Menu_SP_MP_Select";
+                    options.buttonSettings = new[]
+                    {
+                        Button("AUDIO", null, options.AudioSwitch),
+                        Button("PROFILE", null, options.ProfileClicked),
+                        Button("RESET GAME", null, options.ResetGame),
+                        Button("DELETE VERSUS GAMES", null, options.DeleteMPGames),
+                        Button("SUPPORT", null, options.Support),
+                        Button("TERMS OF SERVICE", null, options.TOS),
+                    };
+                }
+            },
         };
 
         private static T Canvas<T>()
@@ -36,14 +100,30 @@ namespace Trivialist.Host
             return Player.FindActive("Canvas").GetComponent<T>();
         }
 
-        private static ButtonSettings Button(string name, string scene, UnityAction click = null)
+        private static GameObject Root(string name)
+        {
+            return Array.Find(Player.Roots, root => root.name == name);
+        }
+
+        private static ButtonSettings Button(string name, string scene = null, params UnityAction[] clicks)
         {
             ButtonSettings settings = new ButtonSettings { name = name, LoadScene = scene, OnClick = new UnityEvent() };
-            if (click != null)
+            foreach (UnityAction click in clicks)
             {
                 settings.OnClick.AddListener(click);
             }
             return settings;
+        }
+
+        /// <summary>The scene's IAP button of that name, selling the product, with its events wired.</summary>
+        private static IAPButtonExtension IAP(string name, string product, UnityAction clicked, UnityAction<Product, int> consumed, UnityAction<Product, PurchaseFailureReason> failed)
+        {
+            IAPButtonExtension button = Root(name).GetComponent<IAPButtonExtension>();
+            button.productId = product;
+            button.onButtonClicked.AddListener(clicked);
+            button.onPurchaseConsumed.AddListener(consumed);
+            button.onPurchaseFailed.AddListener(failed);
+            return button;
         }
 
         private static bool s_registered;
@@ -87,7 +167,14 @@ namespace Trivialist.Host
             Player.RegisterScene("Menu_MultiplayerFriends", "Canvas", typeof(Menu_MultiplayerFriendsScript));
             Player.RegisterScene("Menu_MultiplayerResults_2", "Canvas", typeof(Menu_MultiplayerResults));
             Player.RegisterScene("Menu_Store", "Canvas", typeof(Menu_Store));
+            Player.RegisterScene("Menu_Store", "BuyStarterPack", typeof(IAPButtonExtension));
             Player.RegisterScene("Menu_CreditsShop", "Canvas", typeof(Menu_CreditShopScript));
+            for (int i = 0; i < 4; ++i)
+            {
+                Player.RegisterScene("Menu_CreditsShop", "MenuButton_0" + i, typeof(IAPButtonExtension));
+            }
+            Player.RegisterScene("Menu_CreditOptions", "Canvas", typeof(Menu_CreditOptionsScript));
+            Player.RegisterScene("Menu_HintsShop", "Canvas", typeof(Menu_HintsShopScript));
             Player.RegisterScene("Menu_Options", "Canvas", typeof(Menu_OptionsScript));
             Player.RegisterScene("Menu_ProfileSetup", "Canvas", typeof(Menu_ProfileScript));
             Player.RegisterScene("Menu_DisplayName", "Canvas", typeof(Menu_DisplayNameScript));
