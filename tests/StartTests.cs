@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using CoreFramework;
 using FrameworkOverlay;
 using UnityEngine;
@@ -25,6 +28,20 @@ public static class Game
         Environment.SetEnvironmentVariable("TRIVIALIST_DEVICE_ID", device);
         Player.Reset();
         globals.initialized = false;   // a new process
+        // ... with no singleton yet and the game's static tables empty.
+        foreach (FieldInfo field in typeof(globals).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            .Where(f => !f.IsLiteral && !f.IsInitOnly))
+        {
+            if (field.FieldType == field.DeclaringType)
+            {
+                field.SetValue(null, null);
+            }
+            else if (!field.FieldType.IsArray && field.GetValue(null) is ICollection table)
+            {
+                table.GetType().GetMethod("Clear").Invoke(table, null);
+            }
+        }
         Trivialist.Host.Program.Start();
         RunUntil(() => Scene == "Menu_DailyReward" || Scene == "Menu_SP_MP_Select");
     }
