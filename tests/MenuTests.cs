@@ -1,0 +1,296 @@
+using System;
+using System.IO;
+using System.Linq;
+using CoreFramework;
+using FrameworkOverlay;
+using Newtonsoft.Json.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The menus around the game and the background jobs, as a player meets them.</summary>
+public class MenuTests
+{
+    static playerData Saved
+    {
+        get { return saveDataManager.Instance.PlayerData; }
+    }
+
+    /// <summary>A new run of the program, until the screen it lands on has started.</summary>
+    static void Start(string data, string device = null)
+    {
+        Game.Start(data, device);
+        Player.Run(0.5f);
+    }
+
+    /// <summary>Taps the active object of that name and lets its click play out.</summary>
+    static void Tap(string name, float seconds = 1f)
+    {
+        Assert.True(Player.Tap(name), "no active " + name);
+        Player.Run(seconds);
+    }
+
+    /// <summary>The text shown on the active object of that name.</summary>
+    static string Shown(string name)
+    {
+        GameObject shown = Player.FindActive(name);
+        Assert.True(shown != null, "no active " + name);
+        Text text = shown.GetComponents<Text>().FirstOrDefault();
+        return text != null ? text.text : shown.GetComponents<TMP_Text>().First().text;
+    }
+
+    /// <summary>Every text shown under the active object of that name.</summary>
+    static string[] Texts(string name)
+    {
+        GameObject root = Player.FindActive(name);
+        Assert.True(root != null, "no active " + name);
+        return Texts(root.transform).ToArray();
+    }
+
+    static System.Collections.Generic.IEnumerable<string> Texts(Transform parent)
+    {
+        for (int i = 0; i < parent.childCount; ++i)
+        {
+            Transform child = parent.GetChild(i);
+            if (!child.gameObject.activeInHierarchy)
+            {
+                continue;
+            }
+            foreach (Text text in child.GetComponents<Text>())
+            {
+                yield return text.text;
+            }
+            foreach (TMP_Text text in child.GetComponents<TMP_Text>())
+            {
+                yield return text.text;
+            }
+            foreach (string text in Texts(child))
+            {
+                yield return text;
+            }
+        }
+    }
+
+    static string Label(string button)
+    {
+        return Player.FindActive(button).transform.Find("Text").GetComponent<Text>().text;
+    }
+
+    /// <summary>Writes the saved time data back as a later start would find it: the last check that long ago.</summary>
+    static void LastChecked(int secondsAgo)
+    {
+        int[] time = PlayerPrefsX.GetIntArray(timeData.DATA_KEY);
+        time[3] = helper.GetCurrentTimestamp() - secondsAgo;
+        PlayerPrefsX.SetIntArray(timeData.DATA_KEY, time);
+    }
+
+    [Fact]
+    public void DailyRewardOnANewDayTopsUpHintsAndGivesFiveCredits()
+    {
+        string data = Game.NewDataFolder();
+        Start(data);
+        Assert.Equal("Menu_SP_MP_Select", Game.Scene);   // the first day has no reward
+        for (int i = 0; i < 10; ++i)
+        {
+            Saved.UseHint();
+        }
+
+        LastChecked(24 * 3600);
+        Start(data);
+        Assert.Equal("Menu_DailyReward", Game.Scene);
+        Assert.Equal(55, Saved.GetCredits());
+        Assert.Equal(3, Saved.GetHints());
+
+        Player.FindActive("Canvas").GetComponent<Menu_DailyRewardScript>().ExitClicked();
+        Game.RunUntil(() => Game.Scene == "Menu_SP_MP_Select");
+        Start(data);
+        Assert.Equal("Menu_SP_MP_Select", Game.Scene);   // once a day
+        Assert.Equal(55, Saved.GetCredits());
+    }
+
+    [Fact]
+    public void NewDayComesAfter24HoursOrOnceTheClockPasses0600Utc()
+    {
+        int now = helper.GetCurrentTimestamp();
+        DateTime clock = DateTime.UnixEpoch.AddSeconds(now);
+        DateTime sixToday = clock.Date.AddHours(6);
+        int lastSix = (int)((clock >= sixToday ? sixToday : sixToday.AddDays(-1)) - DateTime.UnixEpoch).TotalSeconds;
+
+        Assert.True(helper.CheckForNewDay(now - 24 * 3600, now));
+        Assert.True(helper.CheckForNewDay(lastSix - 60, now));
+        Assert.False(helper.CheckForNewDay(lastSix + 1, now));
+        Assert.False(helper.CheckForNewDay(now, now));
+    }
+
+    [Fact]
+    public void MainMenuLeadsToTheStoreOptionsAndOverlaysAndBack()
+    {
+        Start(Game.NewDataFolder());
+        Assert.Equal(new[] { "SINGLE PLAYER", "VERSUS", "STORE", "OPTIONS" }, Enumerable.Range(0, 4).Select(i => Label("MenuButton_0" + i)));
+        Assert.Null(Player.FindActive("EXIT"));
+
+        Tap("MenuButton_02");
+        Assert.Equal("Menu_Store", Game.Scene);
+        Tap("EXIT", 2f);
+        Assert.Equal("Menu_SP_MP_Select", Game.Scene);
+        Tap("MenuButton_03");
+        Assert.Equal("Menu_Options", Game.Scene);
+        Tap("EXIT", 2f);
+        Assert.Equal("Menu_SP_MP_Select", Game.Scene);
+
+        MainMenu_Script menu = Player.FindActive("Canvas").GetComponent<MainMenu_Script>();
+        menu.OnAchievementsClicked();
+        Player.Run(0.5f);
+        Assert.NotNull(Player.FindActive("AchievementsPage"));
+        menu.LeaderboardsClicked();
+        Player.Run(0.5f);
+        Assert.NotNull(Player.FindActive("LeaderboardPage"));
+        Tap("CloseButton");
+        Assert.Null(Player.FindActive("Overlay"));
+    }
+
+    [Fact]
+    public void VersusAsksForAProfileAndTheProfilePageSetsTheName()
+    {
+        string data = Game.NewDataFolder();
+        Start(data);
+        Tap("MenuButton_01");
+        Assert.Equal("You need a profile to play against other players. Do you want to set one up now?", Shown("Body"));
+        Tap("ConfirmButton");
+        Assert.Equal("No name yet", Shown("DisplayName"));
+
+        Player.FindActive("NameInput").GetComponent<InputField>().text = "Alice";
+        Tap("SaveName");
+        Assert.Equal("Name saved", Shown("Status"));
+        Assert.Equal("Alice", Shown("DisplayName"));
+        Tap("CloseButton");
+        Tap("MenuButton_01");
+        Assert.Equal("Menu_MultiplayerOnline", Game.Scene);
+
+        Start(data);
+        Tap("MenuButton_03");
+        Tap("MenuButton_01");   // PROFILE
+        Assert.Equal("Alice", Shown("DisplayName"));
+    }
+
+    [Fact]
+    public void CreditsShopShowsThePricesAndAnUnpaidPurchaseGrantsNothing()
+    {
+        Start(Game.NewDataFolder());
+        Tap("MenuButton_02");   // STORE
+        Assert.Equal("You have 50 credits", Shown("m_creditsText"));
+        Assert.Equal("You have 11 hints", Shown("m_hintsText"));
+        Tap("MenuButton_00");   // BUY CREDITS
+        Assert.Equal("Menu_CreditsShop", Game.Scene);
+        Assert.Null(Player.FindActive("MenuButton_00"));
+        Assert.Equal(new[] { "250 CREDITS - $1.99", "600 CREDITS - $3.99", "1500 CREDITS - $7.99" }, new[] { 1, 2, 3 }.Select(i => Label("MenuButton_0" + i)));
+        Assert.Equal("You currently have 50 Credits.", Player.FindActive("HELP").transform.Find("Text").GetComponent<Text>().text);
+
+        Player.Tap("MenuButton_02");
+        Assert.NotNull(Player.FindActive("popupWaitPrefab(Clone)"));
+        Player.Run(1f);
+        Assert.Null(Player.FindActive("popupWaitPrefab(Clone)"));
+        Assert.Equal(50, Saved.GetCredits());
+        Assert.False(Saved.HasPurchased());
+    }
+
+    [Fact]
+    public void AReceiptTheServerRefusesNeverGrantsCredits()
+    {
+        Start(Game.NewDataFolder());
+        Tap("MenuButton_02");
+        Tap("MenuButton_00");
+        IAPButtonExtension button = Player.FindActive("MenuButton_01").GetComponent<IAPButtonExtension>();
+        int failures = 0, consumed = 0;
+        button.onPurchaseFailed.AddListener((product, reason) => ++failures);
+        button.onPurchaseConsumed.AddListener((product, currency) => ++consumed);
+
+        // A Google Play receipt, as Unity IAP hands it on: its payload holds the purchase's json and signature.
+        string payload = new JObject { ["json"] = new JObject { ["productId"] = button.productId }.ToString(), ["signature"] = "signed" }.ToString();
+        foreach (string store in new[] { "GooglePlay", "fake" })
+        {
+            IAPButton.IAPButtonStoreManager.Instance.StandInPaid(button, new JObject { ["Store"] = store, ["TransactionID"] = "1", ["Payload"] = payload }.ToString());
+            Player.Run(1f);
+        }
+
+        Assert.Equal(2, failures);
+        Assert.Equal(0, consumed);
+        Assert.Equal(50, Saved.GetCredits());
+        Assert.False(Saved.HasPurchased());
+    }
+
+    [Fact]
+    public void StarterPackOfferShowsItsPriceAndAnUnpaidPurchaseLeavesItOpen()
+    {
+        Start(Game.NewDataFolder());
+        Tap("MenuButton_02");
+        Assert.Null(Player.FindActive("BuyStarterPack"));
+        Tap("MenuButton_03");   // STARTER PACK
+        Assert.EndsWith("400 CREDITS + 99 HINTS\n\nAMAZING VALUE - GET IT BEFORE IT'S GONE!\n\nALL FOR JUST $2.99", Shown("m_packText"));
+
+        Tap("BuyStarterPack");
+        Assert.Null(Player.FindActive("popupWaitPrefab(Clone)"));
+        Assert.NotNull(Player.FindActive("BuyStarterPack"));
+        Assert.Equal(50, Saved.GetCredits());
+        Assert.Equal(11, Saved.GetHints());
+        Assert.NotNull(Player.FindActive("MenuButton_03"));
+    }
+
+    [Fact]
+    public void StarterPackCountdownRunsFor48HoursThenStartsAgain()
+    {
+        Start(Game.NewDataFolder());
+        Assert.Equal("ENDING IN: 48 Hours", Shown("m_timerText"));
+        int now = helper.GetCurrentTimestamp();
+
+        PlayerPrefs.SetInt("StarterPackTS2", now - 46 * 3600 - 1800);
+        Player.Frame();
+        Assert.Equal("ENDING IN: 1 Hour", Shown("m_timerText"));
+        PlayerPrefs.SetInt("StarterPackTS2", now - 47 * 3600 - 1800);
+        Player.Frame();
+        Assert.Matches("^ENDING IN: [23][09]:[0-5][0-9]$", Shown("m_timerText"));
+        PlayerPrefs.SetInt("StarterPackTS2", now - 48 * 3600 - 1);
+        Player.Frame();
+        Assert.Equal("ENDING IN: 48 Hours", Shown("m_timerText"));
+        Assert.InRange(PlayerPrefs.GetInt("StarterPackTS2"), now, now + 5);
+    }
+
+    [Fact]
+    public void FreeCreditsOfferNoVideoAndAnEmptyOfferwallAddsNothing()
+    {
+        Start(Game.NewDataFolder());
+        Tap("MenuButton_02");
+        Tap("MenuButton_01");   // FREE CREDITS
+        Assert.Equal("Number of Credits: 50", Player.FindActive("HELP").transform.Find("Text").GetComponent<Text>().text);
+        Assert.Equal(0.4f, Player.FindActive("MenuButton_01").transform.Find("Text").GetComponent<Text>().color.a);
+
+        Tap("MenuButton_00");   // EARN CREDITS
+        Tap("MenuButton_01");   // WATCH VIDEO
+        Assert.Equal(50, Saved.GetCredits());
+        Tap("EXIT", 2f);
+        Assert.Equal("Menu_Store", Game.Scene);
+    }
+
+    [Fact]
+    public void PerfectListsCountForTheirOwnGameTypesAwardAndShowOnTheAchievementsPage()
+    {
+        Start(Game.NewDataFolder());
+        for (int i = 0; i < 10; ++i)
+        {
+            achievementManager.Instance.AddPerfectedGame(globals.GAME_TYPE_MATCH);
+        }
+        int unlocked = achievementManager.Instance.AchievementUnlocked();
+        Assert.Equal("Magic Matcher!", achievementManager.Instance.GetAchievementName(unlocked));
+        Assert.Equal(-1, achievementManager.Instance.AchievementUnlocked());
+
+        achievementManager.Instance.RefreshProgress();
+        Player.FindActive("Canvas").GetComponent<MainMenu_Script>().OnAchievementsClicked();
+        Player.Run(0.5f);
+        Assert.Contains("Achievement 13: 10", Texts("AchievementsPage"));
+        Assert.Contains("Achievement 15: 0", Texts("AchievementsPage"));
+        Assert.Contains("PerfectMatch: 10", Texts("AchievementsPage"));
+    }
+}
