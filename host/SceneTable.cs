@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Trivialist;
 using UnityEngine;
 using UnityEngine.Events;
@@ -19,6 +20,14 @@ namespace Trivialist.Host
     {
         private static readonly Dictionary<string, Action> s_inspector = new Dictionary<string, Action>
         {
+            { "Startup", () =>
+                {
+                    // The rate-app popup: its five stars, and a line for each rating.
+                    Popup_RateAppScript rate = Root("popupManager").GetComponent<popupManager>().popupRateApp.GetComponent<Popup_RateAppScript>();
+                    rate.m_Stars = new[] { 1, 2, 3, 4, 5 }.Select(i => rate.transform.Find("Star_0" + i).GetComponent<rateStarScript>()).ToArray();
+                    rate.ratingText = new[] { "1 STAR", "2 STARS", "3 STARS", "4 STARS", "5 STARS" };
+                }
+            },
             { "Menu_SP_MP_Select", () =>
                 {
                     MainMenu_Script menu = Canvas<MainMenu_Script>();
