@@ -79,6 +79,23 @@ public class MenuTests
         return Player.FindActive(button).transform.Find("Text").GetComponent<Text>().text;
     }
 
+    /// <summary>What the game logs while the action runs.</summary>
+    static string Logged(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
     /// <summary>Writes the saved time data back as a later start would find it: the last check that long ago.</summary>
     static void LastChecked(int secondsAgo)
     {
@@ -292,5 +309,37 @@ public class MenuTests
         Assert.Contains("Achievement 13: 10", Texts("AchievementsPage"));
         Assert.Contains("Achievement 15: 0", Texts("AchievementsPage"));
         Assert.Contains("PerfectMatch: 10", Texts("AchievementsPage"));
+    }
+
+    [Fact]
+    public void LeaderboardShowsTheTopScoreAndTheRatePromptSendsHappyPlayersToTheStore()
+    {
+        Start(Game.NewDataFolder());
+        string player = GlobalDirector.Service<LoginService>().m_playFabID;
+        GlobalDirector.Service<LeaderboardService>().SetNewScore("TopScore", 12);   // as the level board does after a win
+        Player.Run(0.5f);
+        Player.FindActive("Canvas").GetComponent<MainMenu_Script>().LeaderboardsClicked();
+        Player.Run(0.5f);
+        Assert.Equal(new[] { "TopScore", "1. " + player + " 12" }, Texts("LeaderboardPage"));
+        Tap("CloseButton");
+
+        Assert.Equal(3, Saved.GetRateState());
+        popupManager.Instance.PopupRateApp();   // as the map screen does at the rate level
+        Popup_RateAppScript rate = Player.FindActive("popupRateApp(Clone)").GetComponent<Popup_RateAppScript>();
+        Player.Run(0.1f);
+        rate.StarClicked(2);
+        Assert.Equal("3 STARS", Shown("AnswerText"));
+        Assert.Null(Player.FindActive("ReviewButton"));
+        rate.NextClicked();
+        Assert.Equal(6, Saved.GetRateState());
+
+        Player.Run(0.1f);
+        popupManager.Instance.PopupRateApp();
+        rate = Player.FindActive("popupRateApp(Clone)").GetComponent<Popup_RateAppScript>();
+        Player.Run(0.1f);
+        rate.StarClicked(4);
+        Assert.NotNull(Player.FindActive("ReviewButton"));
+        Assert.Contains("OpenURL: market://details?id=com.dorsalia.trivialist&reviewId=0", Logged(rate.ReviewClicked));
+        Assert.Equal(-1, Saved.GetRateState());
     }
 }
