@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CoreFramework;
@@ -7,6 +8,7 @@ using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -50,7 +52,7 @@ public class MenuTests
         return Texts(root.transform).ToArray();
     }
 
-    static System.Collections.Generic.IEnumerable<string> Texts(Transform parent)
+    static IEnumerable<string> Texts(Transform parent)
     {
         for (int i = 0; i < parent.childCount; ++i)
         {
@@ -341,5 +343,127 @@ public class MenuTests
         Assert.NotNull(Player.FindActive("ReviewButton"));
         Assert.Contains("OpenURL: market://details?id=com.dorsalia.trivialist&reviewId=0", Logged(rate.ReviewClicked));
         Assert.Equal(-1, Saved.GetRateState());
+    }
+
+    [Fact]
+    public void OneLoadingPopupServesEveryStartupStepAndGoesWhenStartupEnds()
+    {
+        Start(Game.NewDataFolder());
+        SceneManager.LoadScene("Startup");   // as "reload and connect online?" does
+        Player.Frame();
+        List<string> steps = new List<string>();
+        int most = 0;
+        Game.RunUntil(() =>
+        {
+            Transform[] loading = Loading();
+            most = Math.Max(most, loading.Length);
+            foreach (Transform popup in loading)
+            {
+                string step = popup.Find("MessageText").GetComponent<Text>().text;
+                if (steps.LastOrDefault() != step)
+                {
+                    steps.Add(step);
+                }
+            }
+            return Game.Scene == "Menu_SP_MP_Select";
+        });
+
+        Assert.Equal(1, most);
+        Assert.Equal(new[] { "CONNECTING", "GETTING GAME STORE", "GETTING GAME DETAILS", "VALIDATING DATA", "GETTING MATCH DATA" }, steps);
+        Player.Frame();
+        Assert.Empty(Loading());
+    }
+
+    static Transform[] Loading()
+    {
+        Transform popups = popupManager.Instance.transform;
+        return Enumerable.Range(0, popups.childCount).Select(popups.GetChild)
+            .Where(popup => popup.name == "popupLoadingPrefab(Clone)" && popup.gameObject.activeInHierarchy).ToArray();
+    }
+
+    [Fact]
+    public void BankBalanceChangesReachThePlayersCreditsOnce()
+    {
+        Start(Game.NewDataFolder());
+        BankService bank = GlobalDirector.Service<BankService>();
+        bank.Deposit("credits", -10);   // a spend made through the bank
+        Assert.Equal(40, Saved.GetCredits());
+        bank.Deposit("credits", 25);
+        Assert.Equal(65, Saved.GetCredits());
+        Assert.True(Saved.UseCredits(5));   // a spend of the game's own, which the bank then follows
+        Assert.Equal(60, Saved.GetCredits());
+    }
+
+    static string Prefs(string data, string device)
+    {
+        return Path.Combine(data, "prefs_" + device + ".json");
+    }
+
+    /// <summary>Runs until the save loop has sent every change to the server.</summary>
+    static void Synced()
+    {
+        Game.RunUntil(() => !saveDataManager.Instance.HasPendingData());
+        Player.Run(0.5f);
+    }
+
+    /// <summary>Buys the hint pack in the hints shop, from the main menu.</summary>
+    static void BuyHints(string pack)
+    {
+        Tap("MenuButton_02");   // STORE
+        Tap("MenuButton_02");   // BUY HINTS
+        Tap(pack);
+    }
+
+    [Fact]
+    public void AdsStopForAPlayerWhoHasPurchased()
+    {
+        string data = Game.NewDataFolder();
+        Assert.Contains("BannerView: show", Logged(() => Start(data)));
+        AdService ads = GlobalDirector.Service<AdService>();
+        Assert.False(ads.AreAdsDisabled());
+        Assert.False(ads.AreRewardedAdsReady());
+
+        Saved.SetHasPurchased();   // as a confirmed purchase does
+        Assert.DoesNotContain("BannerView: show", Logged(() => Start(data)));
+        Assert.True(GlobalDirector.Service<AdService>().AreAdsDisabled());
+        Tap("MenuButton_02");
+        Assert.Null(Player.FindActive("MenuButton_03"));   // no starter pack for a buyer
+    }
+
+    [Fact]
+    public void ProgressMadeOnOneDeviceComesBackOnAFreshInstallAsTheSamePlayer()
+    {
+        string data = Game.NewDataFolder();
+        Start(data, "phone");
+        achievementManager.Instance.AddPerfectedGame(globals.GAME_TYPE_SORT);
+        BuyHints("MenuButton_01");   // 5 hints for 24 credits, saved at once
+        Synced();
+
+        File.Delete(Prefs(data, "phone"));
+        Start(data, "phone");
+        Assert.Equal(26, Saved.GetCredits());
+        Assert.Equal(16, Saved.GetHints());
+        Assert.Equal(1, achievementManager.Instance.GetNumPerfectedGames(globals.GAME_TYPE_SORT));
+        Tap("MenuButton_02");
+        Assert.Equal("You have 26 credits", Shown("m_creditsText"));
+    }
+
+    [Fact]
+    public void AtEachStartTheServersCreditsReplaceTheDevicesOwn()
+    {
+        string data = Game.NewDataFolder();
+        Start(data, "phone");
+        Synced();
+        File.Copy(Prefs(data, "phone"), Prefs(data, "phone") + ".first");
+
+        File.Delete(Prefs(data, "phone"));   // the same player on a second phone spends 45 credits
+        Start(data, "phone");
+        BuyHints("MenuButton_02");
+        Synced();
+
+        File.Copy(Prefs(data, "phone") + ".first", Prefs(data, "phone"), true);   // back on the first phone
+        Start(data, "phone");
+        Assert.Equal(5, Saved.GetCredits());
+        Assert.Equal(11, Saved.GetHints());
     }
 }
