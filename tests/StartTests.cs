@@ -68,7 +68,7 @@ public class StartTests
     {
         string data = Game.NewDataFolder();
         Game.Start(data);
-        string player = PlayerPrefs.GetString("PlayFabID");
+        string player = PlayerPrefs.GetString("PlayfabUserID");
         Assert.NotEqual(string.Empty, player);
         Assert.Equal(player, GlobalDirector.Service<LoginService>().m_playFabID);
         Assert.Null(Player.FindActive("MessageText"));   // the loading popup is gone

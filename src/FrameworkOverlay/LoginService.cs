@@ -14,7 +14,7 @@ namespace FrameworkOverlay
     /// </summary>
     public sealed class LoginService : Service
     {
-        private const string k_keyPlayFabID = "PlayFabID";
+        private const string k_keyPlayFabID = "PlayfabUserID";   // the key the game's analytics reads
 
         private FacebookService m_facebookService;
         private List<Action> m_connectedCallbacks = new List<Action>();
