@@ -406,12 +406,13 @@ public class MenuTests
         Player.Run(0.5f);
     }
 
-    /// <summary>Buys the hint pack in the hints shop, from the main menu.</summary>
+    /// <summary>Buys the hint pack in the hints shop, from the main menu, and closes the notice.</summary>
     static void BuyHints(string pack)
     {
         Tap("MenuButton_02");   // STORE
         Tap("MenuButton_02");   // BUY HINTS
         Tap(pack);
+        Player.FindActive("popupNotificatoinPrefab(Clone)").GetComponent<popupQuestionScript>().onOKClick();
     }
 
     [Fact]
@@ -465,5 +466,85 @@ public class MenuTests
         Start(data, "phone");
         Assert.Equal(5, Saved.GetCredits());
         Assert.Equal(11, Saved.GetHints());
+    }
+
+    static popupQuestionScript Question(string text)
+    {
+        Assert.Equal(text, Shown("QuestionText"));
+        return Player.FindActive("popupQuestionPrefab(Clone)").GetComponent<popupQuestionScript>();
+    }
+
+    [Fact]
+    public void OptionsResetTheGameAfterTwoYesesAndSendSupportMailWithThePlayersId()
+    {
+        Start(Game.NewDataFolder());
+        BuyHints("MenuButton_02");   // 10 hints for 45 credits
+        Tap("EXIT", 2f);
+        Tap("EXIT", 2f);
+        Tap("MenuButton_03");   // OPTIONS
+        string player = GlobalDirector.Service<LoginService>().m_playFabID;
+        Assert.Contains("OpenURL: mailto:gamesupport@publisher.example?subject=Trivialist%20Support%20-%20Version%3A%201.0.0%20-%20UserID%3A%20" + player + "&body=",
+            Logged(() => Tap("MenuButton_04")));
+
+        Tap("MenuButton_02");   // RESET GAME
+        Question("Are you sure you want to delete your save data?").onNoClick();
+        Player.Run(0.5f);
+        Assert.Null(Player.FindActive("popupQuestionPrefab(Clone)"));
+        Assert.Equal(5, Saved.GetCredits());
+
+        Tap("MenuButton_02");
+        Question("Are you sure you want to delete your save data?").onYesClick();
+        Player.Run(0.1f);
+        Question("Are you really sure you want to delete your save data?").onYesClick();
+        Game.RunUntil(() => Game.Scene == "Menu_SP_MP_Select");
+        Assert.Equal(50, Saved.GetCredits());   // topped up again
+        Assert.Equal(21, Saved.GetHints());
+    }
+
+    [Fact]
+    public void AudioSwitchedOffInOptionsStaysOffAtTheNextStart()
+    {
+        string data = Game.NewDataFolder();
+        Start(data);
+        Assert.True(Player.FindActive("FrontendMusic").GetComponent<AudioSource>().isPlaying);
+        Assert.True(AudioManager.Instance.audioEnabled);
+        Tap("MenuButton_03");
+        Assert.Equal("AUDIO OFF", Label("MenuButton_00"));
+        Tap("MenuButton_00");
+        Assert.Equal("AUDIO ON", Label("MenuButton_00"));
+        Assert.False(AudioManager.Instance.audioEnabled);
+        Assert.Equal(0f, AudioListener.volume);
+
+        Start(data);
+        Assert.False(AudioManager.Instance.audioEnabled);
+        Assert.True(AudioListener.pause);
+        Tap("MenuButton_03");
+        Assert.Equal("AUDIO ON", Label("MenuButton_00"));
+        Tap("MenuButton_00");
+        Assert.True(AudioManager.Instance.audioEnabled);
+        Assert.Equal(1f, AudioListener.volume);
+    }
+
+    [Fact]
+    public void FirstLaunchIsReportedOnceAndLaterStartsNameThePlayer()
+    {
+        string data = Game.NewDataFolder();
+        string first = Logged(() => Start(data));
+        Assert.Contains("Analytics: FirstLaunch", first);
+        Assert.Contains("FirebaseAnalytics: enter_main_menu", first);
+
+        string later = Logged(() => Start(data));
+        Assert.DoesNotContain("FirstLaunch", later);
+        Assert.Contains("Analytics: user " + GlobalDirector.Service<LoginService>().m_playFabID, later);
+    }
+
+    [Fact]
+    public void EachStartSetsTheComeBackReminders()
+    {
+        string log = Logged(() => Start(Game.NewDataFolder()));
+        foreach (int days in new[] { 1, 3, 7 })
+        {
+            Assert.Contains("Notification in " + days + " days: RetentionNotification", log);
+        }
     }
 }
