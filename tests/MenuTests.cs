@@ -547,4 +547,23 @@ public class MenuTests
             Assert.Contains("Notification in " + days + " days: RetentionNotification", log);
         }
     }
+
+    [Fact]
+    public void GamesPageListsTheBundledGamesAndTheMenuMarksThisGameInstalledForCrossPromotion()
+    {
+        Start(Game.NewDataFolder());
+        Player.FindActive("Canvas").GetComponent<MainMenu_Script>().OnAchievementsClicked();
+        Player.Run(0.5f);
+        Tap("GamesTab");
+        Assert.Contains("TriviAlist!", Texts("GamesPage"));
+        Player.FindActive("TRIVIALIST").GetComponent<GameItem>().OnPressed();   // its tile's button
+        Player.Run(0.5f);
+        Assert.NotNull(Player.FindActive("GameDetailPage"));
+        Assert.Null(Player.FindActive("StoreButton"));   // no store link to the game itself
+
+        string promo = null;
+        PlayFab.PlayFabClientAPI.GetUserPublisherData(new PlayFab.ClientModels.GetUserDataRequest(), result => promo = result.Data["PromoData"].Value, null);
+        Player.Run(0.1f);
+        Assert.Equal("1,1", promo);   // installed, no level reached yet
+    }
 }
