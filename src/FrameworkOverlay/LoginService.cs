@@ -87,6 +87,11 @@ namespace FrameworkOverlay
                     PlayerPrefs.Save();
                     m_connected = true;
 
+                    // The attribution session starts with the player known.
+                    AttributionService attributionService = GlobalDirector.Service<AttributionService>();
+                    attributionService.Initialise();
+                    attributionService.SetID(m_playFabID);
+
                     callback.SafeInvoke(true);
 
                     List<Action> callbacks = m_connectedCallbacks;
