@@ -526,7 +526,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void FirstLaunchIsReportedOnceAndLaterStartsNameThePlayer()
+    public void FirstLaunchIsReportedOnceAndAnalyticsAndAttributionKnowThePlayer()
     {
         string data = Game.NewDataFolder();
         string first = Logged(() => Start(data));
@@ -534,8 +534,10 @@ public class MenuTests
         Assert.Contains("FirebaseAnalytics: enter_main_menu", first);
 
         string later = Logged(() => Start(data));
+        string player = GlobalDirector.Service<LoginService>().m_playFabID;
         Assert.DoesNotContain("FirstLaunch", later);
-        Assert.Contains("Analytics: user " + GlobalDirector.Service<LoginService>().m_playFabID, later);
+        Assert.Contains("Analytics: user " + player, later);
+        Assert.Contains("Branch: identity " + player, later);
     }
 
     [Fact]
