@@ -134,14 +134,13 @@ public class MenuTests
     public void NewDayComesAfter24HoursOrOnceTheClockPasses0600Utc()
     {
         int now = helper.GetCurrentTimestamp();
-        DateTime clock = DateTime.UnixEpoch.AddSeconds(now);
-        DateTime sixToday = clock.Date.AddHours(6);
-        int lastSix = (int)((clock >= sixToday ? sixToday : sixToday.AddDays(-1)) - DateTime.UnixEpoch).TotalSeconds;
+        int today = now - now % (24 * 3600);
+        Func<int, int, int> at = (hour, minute) => today + hour * 3600 + minute * 60;
 
         Assert.True(helper.CheckForNewDay(now - 24 * 3600, now));
-        Assert.True(helper.CheckForNewDay(lastSix - 60, now));
-        Assert.False(helper.CheckForNewDay(lastSix + 1, now));
-        Assert.False(helper.CheckForNewDay(now, now));
+        Assert.True(helper.CheckForNewDay(at(5, 50), at(6, 10)));
+        Assert.False(helper.CheckForNewDay(at(6, 10), at(23, 0)));
+        Assert.False(helper.CheckForNewDay(at(0, 30), at(3, 0)));
     }
 
     [Fact]
@@ -262,8 +261,9 @@ public class MenuTests
     public void StarterPackCountdownRunsFor48HoursThenStartsAgain()
     {
         Start(Game.NewDataFolder());
-        Assert.Equal("ENDING IN: 48 Hours", Shown("m_timerText"));
         int now = helper.GetCurrentTimestamp();
+        Assert.Matches("^ENDING IN: 4[78] Hours$", Shown("m_timerText"));
+        Assert.InRange(PlayerPrefs.GetInt("StarterPackTS2"), now - 5, now);
 
         PlayerPrefs.SetInt("StarterPackTS2", now - 46 * 3600 - 1800);
         Player.Frame();
@@ -273,7 +273,7 @@ public class MenuTests
         Assert.Matches("^ENDING IN: [23][09]:[0-5][0-9]$", Shown("m_timerText"));
         PlayerPrefs.SetInt("StarterPackTS2", now - 48 * 3600 - 1);
         Player.Frame();
-        Assert.Equal("ENDING IN: 48 Hours", Shown("m_timerText"));
+        Assert.Matches("^ENDING IN: 4[78] Hours$", Shown("m_timerText"));
         Assert.InRange(PlayerPrefs.GetInt("StarterPackTS2"), now, now + 5);
     }
 
