@@ -14,7 +14,7 @@ namespace FrameworkOverlay
     /// </summary>
     public sealed class LoginService : Service
     {
-        private const string k_keyPlayFabID = "PlayFabID";
+        private const string k_keyPlayFabID = "PlayfabUserID";   // the key the game's analytics reads
 
         private FacebookService m_facebookService;
         private List<Action> m_connectedCallbacks = new List<Action>();
@@ -86,6 +86,11 @@ namespace FrameworkOverlay
                     PlayerPrefs.SetString(k_keyPlayFabID, m_playFabID);
                     PlayerPrefs.Save();
                     m_connected = true;
+
+                    // The attribution session starts with the player known.
+                    AttributionService attributionService = GlobalDirector.Service<AttributionService>();
+                    attributionService.Initialise();
+                    attributionService.SetID(m_playFabID);
 
                     callback.SafeInvoke(true);
 
