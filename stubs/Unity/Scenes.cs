@@ -28,6 +28,7 @@ namespace UnityEngine
     static class Scenes
     {
         internal static string s_active, s_pending;
+        static List<Component> s_scripts = new List<Component>();     // the active scene's own scripts
         static readonly Dictionary<string, KeyValuePair<string, List<KeyValuePair<string, List<Type>>>>> s_table =
             new Dictionary<string, KeyValuePair<string, List<KeyValuePair<string, List<Type>>>>>();
 
@@ -63,6 +64,7 @@ namespace UnityEngine
                     var go = new GameObject(root.Key) { m_placeholder = true };
                     foreach (Type t in root.Value) made.Add(go.AddComponentInternal(t, false));
                 }
+                s_scripts = made;
                 foreach (Component c in made) Fill(c, made);
             }
             finally { Engine.s_suspend--; }
@@ -71,9 +73,11 @@ namespace UnityEngine
         }
 
         // Placeholder rule 1: a component's serialized fields get what a scene would at least hold.
-        // A component field finds one of the scene's own scripts (`scene`), else a placeholder of its own.
+        // A component field finds one of the scene's own scripts (`scene`, else the active scene's), or a
+        // placeholder it fills in turn, else a placeholder of its own.
         internal static void Fill(Component c, List<Component> scene = null)
         {
+            scene = scene ?? s_scripts;
             foreach (FieldInfo f in Serialized.Fields(c.GetType()))
                 if (f.DeclaringType.Assembly != typeof(Object).Assembly)
                     f.SetValue(c, Value(f.FieldType, f.GetValue(c), c.gameObject, f.Name, 0, scene));
@@ -92,9 +96,12 @@ namespace UnityEngine
                 if (typeof(Component).IsAssignableFrom(t))
                 {
                     if (typeof(Transform).IsAssignableFrom(t)) return Placeholder(holder, name, true).transform;
-                    Component existing = scene?.Find(t.IsInstanceOfType);
+                    Component existing = scene.Find(c => t.IsInstanceOfType(c) && c != null);
                     if (existing != null) return existing;
-                    return t.IsAbstract ? null : Placeholder(holder, name, true).AddComponentInternal(t, true);
+                    if (t.IsAbstract) return null;
+                    Component made = Placeholder(holder, name, true).AddComponentInternal(t, false);
+                    Fill(made, new List<Component>(scene) { made });     // and a field of its own pointing back finds it
+                    return made;
                 }
                 if (t.IsAbstract) return null;
                 var asset = typeof(ScriptableObject).IsAssignableFrom(t) ? ScriptableObject.CreateInstance(t) : (Object)Activator.CreateInstance(t, true);
