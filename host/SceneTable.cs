@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Trivialist;
+using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -27,6 +28,29 @@ namespace Trivialist.Host
                         Button("STORE", "Menu_Store"),
                         Button("OPTIONS", null, menu.OptionsClicked),
                     };
+                }
+            },
+            { "Menu_TrivSelect", () =>
+                {
+                    Menu_TrivSelectScript menu = Canvas<Menu_TrivSelectScript>();
+                    string[] names = { "TRIVIALIST!", "TRIVIALIST! 2", "SHOWBIZ", "CHRISTMAS" };
+                    string[] gameIDs = { "TRIVIALIST", "TRIVIALIST2", "TRIVIALISTSHOWBIZ", "TRIVIALISTXMAS" };
+                    menu.buttonSettings = new ButtonSettings[names.Length];
+                    menu.m_trivGameButtons = new TrivGameButton[names.Length];
+                    for (int i = 0; i < names.Length; i++)
+                    {
+                        int game = i;
+                        menu.buttonSettings[i] = Button(names[i], null, () => menu.SelectTriv(game));
+                        menu.m_trivGameButtons[i] = GameObject.Find("MenuButton_0" + i).GetComponent<TrivGameButton>();
+                        menu.m_trivGameButtons[i].m_gameID = gameIDs[i];
+                    }
+                    menu.exitScene = "Menu_SP_MP_Select";
+                }
+            },
+            { "Menu_MapScreen", () =>
+                {
+                    // The level tiles find the map through the canvas they sit under, in the scroll snap.
+                    Canvas<Canvas>().transform.Find("Vertical Scroll Snap");
                 }
             },
         };
