@@ -1,5 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using CoreFramework;
 using FrameworkOverlay;
 using UnityEngine;
@@ -24,9 +28,45 @@ public static class Game
         Environment.SetEnvironmentVariable("TRIVIALIST_DATA", data);
         Environment.SetEnvironmentVariable("TRIVIALIST_DEVICE_ID", device);
         Player.Reset();
-        globals.initialized = false;   // a new process
+        NewProcess();
         Trivialist.Host.Program.Start();
         RunUntil(() => Scene == "Menu_DailyReward" || Scene == "Menu_SP_MP_Select");
+    }
+
+    static readonly List<KeyValuePair<FieldInfo, object>> s_statics = new List<KeyValuePair<FieldInfo, object>>();
+
+    /// <summary>Notes the game's own static fields as they are before anything runs.</summary>
+    [ModuleInitializer]
+    internal static void NoteStatics()
+    {
+        foreach (Type type in typeof(globals).Assembly.GetTypes())
+        {
+            if (type.ContainsGenericParameters)
+            {
+                continue;
+            }
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!field.IsLiteral && !field.IsInitOnly)
+                {
+                    s_statics.Add(new KeyValuePair<FieldInfo, object>(field, Copy(field.GetValue(null))));
+                }
+            }
+        }
+    }
+
+    /// <summary>A new process: the game's own static fields back as they were before anything ran.</summary>
+    static void NewProcess()
+    {
+        foreach (KeyValuePair<FieldInfo, object> field in s_statics)
+        {
+            field.Key.SetValue(null, Copy(field.Value));
+        }
+    }
+
+    static object Copy(object value)
+    {
+        return value is Array array ? array.Clone() : value is ICollection ? Activator.CreateInstance(value.GetType(), value) : value;
     }
 
     public static string Scene
