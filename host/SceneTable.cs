@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Trivialist;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 
@@ -53,7 +54,63 @@ namespace Trivialist.Host
                     Canvas<Canvas>().transform.Find("Vertical Scroll Snap");
                 }
             },
+            { "Menu_LevelDetail", () =>
+                {
+                    // The stars ceremony's OK button shows only once its ceremony has played.
+                    Canvas<levelDetailScript>().starsCeremony.OKButton.gameObject.SetActive(false);
+                    Ceremonies();
+                    // The tiles find the screen through the canvas they sit under; each shows up to 3 stars.
+                    Transform panel = Canvas<Canvas>().transform.Find("Tile_Panel");
+                    for (int row = 0; row < 5; row++)
+                    {
+                        for (int col = 0; col < 3; col++)
+                        {
+                            Transform tile = panel.Find("LevelDetail_Tile_" + row + col);
+                            tile.GetComponent<levelDetail_TileScript>().stars = new[]
+                            {
+                                tile.Find("Star_0").gameObject, tile.Find("Star_1").gameObject, tile.Find("Star_2").gameObject,
+                            };
+                        }
+                    }
+                }
+            },
+            { "Sort_Game", () => GameScene("SortTile_0", "SortSlot_0") },
+            { "Match_Game", () => GameScene("MatchTile_0", "MatchSlot_0") },
+            { "Select_Game", () => GameScene(null, null) },
         };
+
+        // A game scene: its timer and exit button on screen, its tutorial popup's buttons, and its
+        // five drag tiles resting on their slots, top down.
+        private static void GameScene(string tile, string slot)
+        {
+            Ceremonies();   // first, so its popup's buttons are found before the HUD's of the same name
+            Canvas<gameMainScript>().GameTimer.SetActive(true);
+            GameObject.Find("HUD").transform.Find("MenuButton").GetComponent<HUD_MenuButtonScript>();
+            for (int i = 1; tile != null && i <= 5; i++)
+            {
+                Vector3 at = new Vector3(0f, 600f - 100f * i);
+                GameObject.Find(slot + i).transform.position = at;
+                Transform dragTile = GameObject.Find(tile + i).transform;
+                dragTile.position = at;
+                dragTile.GetChild(0).GetChild(0);   // its highlight comes first in its panel, before its text
+            }
+        }
+
+        // The tutorial popup the ceremony manager shows closes from plain buttons (no click animation).
+        private static void Ceremonies()
+        {
+            Transform popup = GameObject.Find("CeremonyManager").GetComponent<ceremonyManager_Script>().Popup_Tutorial.transform;
+            PlainButton(popup.Find("TextBox/OKButtonOutline"), "OKButton");
+            PlainButton(popup, "HintIcon");
+        }
+
+        private static void PlainButton(Transform parent, string name)
+        {
+            GameObject button = new GameObject(name);
+            button.transform.SetParent(parent, false);
+            button.AddComponent<EventTrigger>();
+            button.AddComponent<MainMenu_ButtonScript>();
+        }
 
         private static T Canvas<T>()
         {
@@ -103,6 +160,7 @@ namespace Trivialist.Host
             Player.RegisterScene("Menu_MapScreen", "Canvas", typeof(Menu_MapScreenScript));
             Player.RegisterScene("Menu_MapScreen", "UI_Overlay", typeof(Menu_MapScreenUIOverlayScript));
             Player.RegisterScene("Menu_LevelDetail", "Canvas", typeof(levelDetailScript));
+            Player.RegisterScene("Menu_LevelDetail", "StarsCeremony", typeof(levelDetail_StarsCeremony));
             Player.RegisterScene("Menu_TutorialPopUp", "Canvas", typeof(Menu_Tutorial));
             Player.RegisterScene("Sort_Game", "Canvas", typeof(main_SortScript));
             Player.RegisterScene("Match_Game", "Canvas", typeof(main_MatchScript));
