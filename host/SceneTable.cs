@@ -29,6 +29,8 @@ namespace Trivialist.Host
                         Button("STORE", "Menu_Store"),
                         Button("OPTIONS", null, menu.OptionsClicked),
                     };
+                    // The music player's own source, kept with it across scenes.
+                    GameObject.Find("FrontendMusic").transform.SetParent(GameObject.Find("MusicPlayer").transform);
                 }
             },
             { "Menu_TrivSelect", () =>
