@@ -1,0 +1,424 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Plays single player as a player would: taps and drags by object name, and the calls a
+/// scene-wired button or an animation event makes.
+/// </summary>
+static class Play
+{
+    /// <summary>Frames until done, and a few more, so a scene just loaded has started.</summary>
+    public static void Until(Func<bool> done, float seconds = 30)
+    {
+        Game.RunUntil(done, seconds);
+        Wait(0.1f);
+    }
+    public static void Wait(float seconds) { Player.Run(seconds); }
+    public static T Find<T>(string name) { return Player.FindActive(name).GetComponent<T>(); }
+
+    public static void Tap(string name)
+    {
+        Assert.True(Player.Tap(name), "no active " + name);
+        Player.Frame();
+    }
+
+    public static string Text(GameObject gameObject)
+    {
+        return gameObject.GetComponentInChildren<Text>().text;
+    }
+
+    public static bool Shows(string text)
+    {
+        return Player.Roots.Any(root => root.activeInHierarchy && Texts(root.transform).Contains(text));
+    }
+
+    static string[] Texts(Transform transform)
+    {
+        return Enumerable.Range(0, transform.childCount)
+            .SelectMany(i => transform.GetChild(i).gameObject.activeInHierarchy ? Texts(transform.GetChild(i)) : new string[0])
+            .Concat(transform.GetComponents<Text>().Select(t => t.text)).ToArray();
+    }
+
+    /// <summary>The newest popup of that prefab answers, as its button would.</summary>
+    public static void Answer(string prefab, bool yes = true)
+    {
+        popupQuestionScript popup = Player.FindActive(prefab + "(Clone)").GetComponent<popupQuestionScript>();
+        if (prefab == "popupNotificatoinPrefab")
+        {
+            popup.onOKClick();
+        }
+        else if (yes)
+        {
+            popup.onYesClick();
+        }
+        else
+        {
+            popup.onNoClick();
+        }
+        Player.Frame();
+    }
+
+    /// <summary>A new player in the main menu, then on the pack select screen.</summary>
+    public static void ToPacks()
+    {
+        Game.Start(Game.NewDataFolder());
+        Wait(0.1f);
+        Tap("MenuButton_00");
+        Until(() => Game.Scene == "Menu_TrivSelect");
+    }
+
+    /// <summary>A new player, from the main menu to that pack's level map.</summary>
+    public static void ToMap(int pack = 0)
+    {
+        ToPacks();
+        Tap("MenuButton_0" + pack);
+        Until(() => Game.Scene == "Menu_MapScreen");
+    }
+
+    /// <summary>The map's scroll snap settles on the level's page and taps it (pages run down from the last level).</summary>
+    public static void MapTap(int level)
+    {
+        Find<Menu_MapScreenScript>("Canvas").SelectionChangeEndEvent(levelData.GetNumLevels() - 1 - level, true);
+        Player.Frame();
+    }
+
+    /// <summary>A new player on level 1's board, its enter animation played and its tutorial read.</summary>
+    public static void ToBoard()
+    {
+        ToMap();
+        MapTap(0);
+        MapTap(0);
+        Until(() => Game.Scene == "Menu_LevelDetail");
+        Player.Frame();
+        Find<levelDetailScript>("Canvas").HUD_Animation_Finished();
+        Player.Frame();
+        Tap("OKButton");
+        Wait(1.2f);
+        Tap("OKButton");
+        Wait(1.2f);
+    }
+
+    public static string TileName(int list)
+    {
+        return "LevelDetail_Tile_" + list / 3 + list % 3;
+    }
+
+    public static levelDetail_TileScript Tile(int list)
+    {
+        return Find<levelDetail_TileScript>(TileName(list));
+    }
+
+    public static int ListOfType(string gametype)
+    {
+        return Enumerable.Range(0, 15).First(l => Tile(l).GetLevelData().gametype == gametype);
+    }
+
+    /// <summary>Two taps on the list's tile, through its tutorial if one shows, to the game's intro played.</summary>
+    public static void PlayList(int list)
+    {
+        Tap(TileName(list));
+        Tap(TileName(list));
+        Until(() => Game.Scene != "Menu_LevelDetail");
+        if (Game.Scene == "Menu_TutorialPopUp")
+        {
+            Find<Menu_Tutorial>("Canvas").OKClicked();
+            Player.Frame();
+        }
+        Player.Frame();
+        Wait(1.1f);
+    }
+
+    /// <summary>Drags each tile to the slot its order names, top down, as the answers in the tiles have them.</summary>
+    public static void DragIntoOrder(string tile, string slot, int[] order)
+    {
+        for (int s = 0; s < 5; s++)
+        {
+            GameObject dragged = Enumerable.Range(1, 5).Select(i => Player.FindActive(tile + i))
+                .First(t => t.GetComponent<dragTileScript>().GetOrder() == order[s]);
+            float dy = Player.FindActive(slot + (s + 1)).transform.position.y - dragged.transform.position.y;
+            if (dy != 0)
+            {
+                Assert.True(Player.Drag(dragged.name, dy));
+                Wait(1.2f);
+            }
+        }
+    }
+
+    public static void SolveSort() { DragIntoOrder("SortTile_0", "SortSlot_0", new[] { 0, 1, 2, 3, 4 }); }
+    public static void SolveMatch() { DragIntoOrder("MatchTile_0", "MatchSlot_0", new[] { 0, 1, 2, 3, 4 }); }
+
+    /// <summary>Taps select tiles until that many right (among the list's items 1 to 10) and wrong ones are selected.</summary>
+    public static void Select(int right, int wrong)
+    {
+        string[] correct = globals.GetQuestions().Take(10).ToArray();
+        for (int i = 0; i < 10; i++)
+        {
+            string name = "Select_Tile_0" + i;
+            selectTileScript tile = Find<selectTileScript>(name);
+            bool isRight = correct.Contains(Text(tile.gameObject));
+            if ((isRight ? right-- > 0 : wrong-- > 0) != tile.IsSelected())
+            {
+                Tap(name);
+            }
+        }
+    }
+
+    public static void Submit() { Tap("SubmitButton"); }
+
+    /// <summary>A wrong answer's check clip, with the life its animation event takes.</summary>
+    public static void WrongAnswerClip()
+    {
+        Find<hudScript>("HUD").AnimationEvent_UseLife();
+        Wait(1.1f);
+    }
+
+    /// <summary>Leaves a finished list through the HUD's menu button once its check clip has played, back to the board.</summary>
+    public static void LeaveList()
+    {
+        Wait(1.1f);
+        Tap("MenuButton");
+        Until(() => Game.Scene == "Menu_LevelDetail");
+        Player.Frame();
+    }
+}
+
+public class SinglePlayerTests
+{
+    static playerData PlayerData { get { return saveDataManager.Instance.PlayerData; } }
+
+    // J5: the classic and Christmas packs are free, the others cost 250 credits a new player lacks.
+    [Fact]
+    public void PackSelectOpensFreePacksAndAsksCreditsForTheOthers()
+    {
+        Play.ToPacks();
+        Play.Tap("MenuButton_01");
+        Play.Wait(0.5f);
+        Assert.True(Play.Shows("TriviAlist! 2 has over 750 new general knowledge lists for you to solve. Purchase now for 250 credits?\n\nYou have 50 Credits."));
+        Play.Answer("popupQuestionPrefab");
+        Assert.True(Play.Shows("You don't have enough credits! Buy more?"));
+        Assert.Equal(50, PlayerData.GetCredits());
+        Assert.False(PlayerData.IsPackPurchased(0));
+        Play.Answer("popupQuestionPrefab", false);
+
+        Play.Tap("MenuButton_03");
+        Play.Until(() => Game.Scene == "Menu_MapScreen");
+        Assert.Equal(3, globals.selected_game);
+        Assert.Same(saveDataManager.GetGameData(3), saveDataManager.gameData);
+        Assert.True(Play.Shows("Level 1"));
+        Assert.False(Play.Shows("Level 2"));
+    }
+
+    // J6: level 1 opens for free, a locked level costs 25 of the player's credits, and an open
+    // level leads to its board.
+    [Fact]
+    public void MapUnlocksLevelsAndLeadsToTheirBoard()
+    {
+        Play.ToMap();
+        int[] states = saveDataManager.gameData.LevelMapData.LevelMap_LevelStates;
+        Assert.True(Play.Shows("TAP NOW TO UNLOCK"));
+        Play.MapTap(0);
+        Assert.Equal(MapScreen_LevelButtonScript.LEVEL_BUTTON_STATE_UNLOCKED, states[0]);
+        Assert.True(Play.Shows("Warm Up"));
+
+        Play.MapTap(1);
+        Assert.True(Play.Shows("LOCKED"));
+        Play.Answer("popupQuestionPrefab");
+        Assert.Equal(25, PlayerData.GetCredits());
+        Assert.Equal(MapScreen_LevelButtonScript.LEVEL_BUTTON_STATE_UNLOCKED, states[1]);
+
+        Play.MapTap(1);
+        Play.Until(() => Game.Scene == "Menu_LevelDetail");
+        Assert.Equal(1, globals.levelMap_SelectedLevel);
+        Assert.True(Play.Shows("Around the World"));
+    }
+
+    // J7: the board lays out the level's 15 lists, its tutorial explains it once, and a tile's
+    // second tap starts its list.
+    [Fact]
+    public void BoardLaysOutTheLevelsListsAndStartsOne()
+    {
+        Play.ToBoard();
+        Assert.True(Inventory.Instance.HasItem(0));
+        Assert.True(Play.Shows("10 lists to complete before next level is unlocked"));
+        JsonLevelData[] lists = Enumerable.Range(0, 15).Select(l => Play.Tile(l).GetLevelData()).ToArray();
+        Assert.Equal(levelData.GetLevels(0).OrderBy(l => l.questionid), lists.OrderBy(l => l.questionid));
+        Assert.All(Enumerable.Range(0, 15), l => Assert.Equal(levelDetail_TileScript.TILE_STATE_UNLOCKED, Play.Tile(l).GetState()));
+
+        int list = Play.ListOfType("match");
+        Play.Tap(Play.TileName(list));
+        Assert.True(Play.Shows(lists[list].subject.ToUpper()));
+        Play.Tap(Play.TileName(list));
+        Play.Until(() => Game.Scene != "Menu_LevelDetail");
+        Assert.Equal("Menu_TutorialPopUp", Game.Scene);
+        Assert.Same(lists[list], globals.currentLevelDetail);
+        Assert.Equal(list, globals.levelDetail_currentList);
+    }
+
+    // J9 (and J7's results): a wrong answer costs a life, a right one wins the list; back on the
+    // board the list is passed, with a star fewer than the hearts left.
+    [Fact]
+    public void ListIsWonAfterAWrongAnswerAndScoredOnTheBoard()
+    {
+        Play.ToBoard();
+        int list = Play.ListOfType("identify");
+        Play.PlayList(list);
+        Assert.Equal("Select_Game", Game.Scene);
+        Assert.True(Play.Shows(globals.currentLevelDetail.question));
+
+        Play.Select(4, 1);
+        Play.Submit();
+        Assert.True(Play.Shows("Just 1 is wrong!"));
+        Play.WrongAnswerClip();
+        Assert.Equal(3, Play.Find<hudScript>("HUD").GetNumLives());
+
+        Play.Tap("HintIcon");       // the hint tutorial's two bubbles, then the hint it gives
+        Play.Wait(1.2f);
+        Play.Tap("OKButton");
+        Play.Wait(1.2f);
+        Assert.Equal(10, PlayerData.GetHints());
+        Play.Wait(1.1f);
+
+        Play.Select(5, 0);
+        Play.Submit();
+        Assert.Equal(1, globals.level_EndState);
+        Play.LeaveList();
+        Assert.Equal(3, globals.result_hearts);
+        Play.Wait(4.5f);
+        Assert.Equal(levelDetail_TileScript.TILE_STATE_WON, Play.Tile(list).GetState());
+        Assert.Equal(levelDetail_TileScript.TILE_STATE_WON, saveDataManager.gameData.sp_level_data.GetLevelState(list));
+        Assert.Equal(2, saveDataManager.gameData.sp_stars_data.GetStars(list));
+        Assert.True(Play.Shows("Collect STAR POINTS to earn achievements and climb the high score tables!"));
+        Assert.True(Play.Shows("9 lists to complete before next level is unlocked"));
+    }
+
+    // J8: a new player's first list of a type opens its how-to screen once; quitting it is a loss
+    // the fail tutorial explains.
+    [Fact]
+    public void FirstListOfATypeShowsItsTutorialOnce()
+    {
+        Play.ToBoard();
+        int[] sorts = Enumerable.Range(0, 15).Where(l => Play.Tile(l).GetLevelData().gametype == "sort").ToArray();
+        Play.Tap(Play.TileName(sorts[0]));
+        Play.Tap(Play.TileName(sorts[0]));
+        Play.Until(() => Game.Scene != "Menu_LevelDetail");
+        Menu_Tutorial tutorial = Play.Find<Menu_Tutorial>("Canvas");
+        Assert.True(tutorial.sortScreen.activeSelf);
+        Assert.False(tutorial.matchScreen.activeSelf || tutorial.selectScreen.activeSelf);
+        tutorial.OKClicked();
+        Play.Until(() => Game.Scene == "Sort_Game");
+
+        Play.Wait(1.1f);
+        Play.Tap("MenuButton");
+        Play.Answer("popupQuestionPrefab");
+        Play.Until(() => Game.Scene == "Menu_LevelDetail");
+        Play.Wait(4.5f);
+        Assert.Equal(levelDetail_TileScript.TILE_STATE_LOST, Play.Tile(sorts[0]).GetState());
+        Assert.True(Play.Shows("That was difficult! You can try that again soon - tap the red items to see when you'll be able to play them again."));
+        Play.Tap("OKButton");
+        Play.Wait(1.2f);
+
+        Play.PlayList(sorts[1]);
+        Assert.Equal("Sort_Game", Game.Scene);
+    }
+
+    // J10: the sort tiles dragged into order win.
+    [Fact]
+    public void SortListIsWonByDraggingTheTilesIntoOrder()
+    {
+        Play.ToBoard();
+        Play.PlayList(Play.ListOfType("sort"));
+        string[] cue = globals.currentLevelDetail.ordercue.Split('/');
+        Assert.True(Play.Shows(cue[0]) && Play.Shows(cue[1]));
+        Play.SolveSort();
+        Play.Submit();
+        Assert.Equal(1, globals.level_EndState);
+        Assert.Equal(4, Play.Find<hudScript>("HUD").GetNumLives());
+    }
+
+    // J11: each name dragged onto its fact wins; a win shows each tile's answer.
+    [Fact]
+    public void MatchListIsWonByDraggingNamesOntoTheirFacts()
+    {
+        Play.ToBoard();
+        Play.PlayList(Play.ListOfType("match"));
+        Play.SolveMatch();
+        string[] questions = globals.GetQuestions(), answers = globals.GetAnswers();
+        for (int i = 1; i <= 5; i++)
+        {
+            string name = Play.Text(Play.Find<dragSlotScript>("MatchSlot_0" + i).GetTile().gameObject);
+            string fact = Play.Text(Player.FindActive("MatchAnswer_0" + i));
+            Assert.Equal(answers[Array.IndexOf(questions, name)], fact);
+        }
+        Play.Submit();
+        Assert.Equal(1, globals.level_EndState);
+    }
+
+    // J12: the five that belong, tapped, win; the submit asks for exactly five.
+    [Fact]
+    public void SelectListAsksForFiveAndIsWonByTheFiveThatBelong()
+    {
+        Play.ToBoard();
+        Play.PlayList(Play.ListOfType("identify"));
+        Play.Select(4, 0);
+        Play.Submit();
+        Assert.True(Play.Shows("You need to select 5"));
+        Play.Answer("popupNotificatoinPrefab");
+        Play.Select(5, 1);
+        Play.Submit();
+        Assert.True(Play.Shows("You can only select 5"));
+        Play.Answer("popupNotificatoinPrefab");
+        Assert.Equal(4, Play.Find<hudScript>("HUD").GetNumLives());
+
+        Play.Select(5, 0);
+        Play.Submit();
+        Assert.Equal(1, globals.level_EndState);
+        Play.LeaveList();
+        Play.Wait(4.5f);
+        Assert.Equal(3, saveDataManager.gameData.sp_stars_data.GetStars(globals.levelDetail_currentList));
+    }
+
+    // J13: after a wrong answer one hint can be used; with none left the hint offers to sell more
+    // for the player's credits.
+    [Fact]
+    public void HintsFollowAWrongAnswerAndAreBoughtWithCredits()
+    {
+        Play.ToBoard();
+        Play.PlayList(Play.ListOfType("identify"));
+        Play.Select(4, 1);
+        Play.Submit();
+        Play.WrongAnswerClip();
+        Play.Tap("HintIcon");       // the hint tutorial gives the first hint
+        Play.Wait(1.2f);
+        Play.Tap("OKButton");
+        Play.Wait(2.3f);
+        Assert.Equal(10, PlayerData.GetHints());
+
+        Play.Select(3, 2);
+        Play.Submit();
+        Play.WrongAnswerClip();
+        Play.Tap("HintIcon");
+        Play.Wait(1.1f);
+        Play.Tap("HintIcon");
+        Assert.Equal(9, PlayerData.GetHints());
+
+        while (PlayerData.GetHints() > 0)
+        {
+            PlayerData.UseHint();   // a player who has used the rest
+        }
+        Play.Select(2, 3);
+        Play.Submit();
+        Play.WrongAnswerClip();
+        Play.Tap("HintIcon");
+        Assert.True(Play.Shows("You’re out of hints! Do you want to buy more now?"));
+        Play.Answer("popupQuestionPrefab");
+        Player.Frame();
+        Play.Tap("BuyButton_00");
+        Assert.Equal(1, PlayerData.GetHints());
+        Assert.Equal(45, PlayerData.GetCredits());
+        Assert.True(Play.Shows("You just bought 1 hint!"));
+    }
+}
