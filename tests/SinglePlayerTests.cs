@@ -176,6 +176,15 @@ static class Play
         Wait(1.1f);
     }
 
+    /// <summary>Quits a list under way through the HUD's menu button and its confirmation, back to the board.</summary>
+    public static void QuitList()
+    {
+        Tap("MenuButton");
+        Answer("popupQuestionPrefab");
+        Until(() => Game.Scene == "Menu_LevelDetail");
+        Wait(4.5f);
+    }
+
     /// <summary>Leaves a finished list through the HUD's menu button once its check clip has played, back to the board.</summary>
     public static void LeaveList()
     {
@@ -420,5 +429,29 @@ public class SinglePlayerTests
         Assert.Equal(1, PlayerData.GetHints());
         Assert.Equal(45, PlayerData.GetCredits());
         Assert.True(Play.Shows("You just bought 1 hint!"));
+    }
+
+    // The checks count what is out of place: sort names the moves that fix the order (a tile
+    // moved up past two others is one move), match counts the pairs right.
+    [Fact]
+    public void SortAndMatchChecksCountWhatIsOutOfPlace()
+    {
+        Play.ToBoard();
+        Inventory.Instance.SetItem(1, 1);   // a player who has seen the hint tutorial
+        Play.PlayList(Play.ListOfType("sort"));
+        Play.DragIntoOrder("SortTile_0", "SortSlot_0", new[] { 0, 2, 4, 3, 1 });
+        Play.Submit();
+        Assert.True(Play.Shows("3 are in the wrong position... Move 2 items to fix."));
+        Play.WrongAnswerClip();
+        Play.DragIntoOrder("SortTile_0", "SortSlot_0", new[] { 2, 4, 0, 1, 3 });
+        Play.Submit();
+        Assert.True(Play.Shows("All 5 are in the wrong position! Move 2 items to fix."));
+        Play.WrongAnswerClip();
+        Play.QuitList();
+
+        Play.PlayList(Play.ListOfType("match"));
+        Play.DragIntoOrder("MatchTile_0", "MatchSlot_0", new[] { 0, 1, 2, 4, 3 });
+        Play.Submit();
+        Assert.True(Play.Shows("Just 2 are out of order! 3 are correct!"));
     }
 }
