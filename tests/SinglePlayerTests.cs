@@ -31,9 +31,9 @@ static class Play
         return gameObject.GetComponentInChildren<Text>().text;
     }
 
-    public static bool Shows(string text)
+    public static bool Shows(string text, bool part = false)
     {
-        return Player.Roots.Any(root => root.activeInHierarchy && Texts(root.transform).Contains(text));
+        return Player.Roots.Any(root => root.activeInHierarchy && Texts(root.transform).Any(t => part ? t.Contains(text) : t == text));
     }
 
     static string[] Texts(Transform transform)
@@ -46,7 +46,9 @@ static class Play
     /// <summary>The newest popup of that prefab answers, as its button would.</summary>
     public static void Answer(string prefab, bool yes = true)
     {
-        popupQuestionScript popup = Player.FindActive(prefab + "(Clone)").GetComponent<popupQuestionScript>();
+        Transform popups = popupManager.Instance.transform;
+        popupQuestionScript popup = Enumerable.Range(0, popups.childCount).Select(popups.GetChild)
+            .Last(p => p.name == prefab + "(Clone)" && p.gameObject.activeSelf).GetComponent<popupQuestionScript>();
         if (prefab == "popupNotificatoinPrefab")
         {
             popup.onOKClick();
@@ -62,19 +64,19 @@ static class Play
         Player.Frame();
     }
 
-    /// <summary>A new player in the main menu, then on the pack select screen.</summary>
-    public static void ToPacks()
+    /// <summary>A player (new, unless the data folder is given) from the main menu to the pack select screen.</summary>
+    public static void ToPacks(string data = null)
     {
-        Game.Start(Game.NewDataFolder());
+        Game.Start(data ?? Game.NewDataFolder());
         Wait(0.1f);
         Tap("MenuButton_00");
         Until(() => Game.Scene == "Menu_TrivSelect");
     }
 
-    /// <summary>A new player, from the main menu to that pack's level map.</summary>
-    public static void ToMap(int pack = 0)
+    /// <summary>A player from the main menu to that pack's level map.</summary>
+    public static void ToMap(int pack = 0, string data = null)
     {
-        ToPacks();
+        ToPacks(data);
         Tap("MenuButton_0" + pack);
         Until(() => Game.Scene == "Menu_MapScreen");
     }
@@ -86,20 +88,28 @@ static class Play
         Player.Frame();
     }
 
-    /// <summary>A new player on level 1's board, its enter animation played and its tutorial read.</summary>
+    /// <summary>Into the board just chosen, its enter animation played and its tutorial, if it shows, read.</summary>
+    public static void EnterBoard()
+    {
+        Until(() => Game.Scene == "Menu_LevelDetail");
+        Find<levelDetailScript>("Canvas").HUD_Animation_Finished();
+        Player.Frame();
+        if (!Inventory.Instance.HasItem(0))
+        {
+            Tap("OKButton");
+            Wait(1.2f);
+            Tap("OKButton");
+            Wait(1.2f);
+        }
+    }
+
+    /// <summary>A new player on level 1's board.</summary>
     public static void ToBoard()
     {
         ToMap();
         MapTap(0);
         MapTap(0);
-        Until(() => Game.Scene == "Menu_LevelDetail");
-        Player.Frame();
-        Find<levelDetailScript>("Canvas").HUD_Animation_Finished();
-        Player.Frame();
-        Tap("OKButton");
-        Wait(1.2f);
-        Tap("OKButton");
-        Wait(1.2f);
+        EnterBoard();
     }
 
     public static string TileName(int list)
@@ -453,5 +463,262 @@ public class SinglePlayerTests
         Play.DragIntoOrder("MatchTile_0", "MatchSlot_0", new[] { 0, 1, 2, 4, 3 });
         Play.Submit();
         Assert.True(Play.Shows("Just 2 are out of order! 3 are correct!"));
+    }
+
+    /// <summary>A list with these items (and their data), the rest "NULL".</summary>
+    static JsonLevelData List(params string[] items)
+    {
+        JsonLevelData list = new JsonLevelData();
+        for (int i = 1; i <= 20; i++)
+        {
+            string item = i <= items.Length ? items[i - 1] : "NULL";
+            typeof(JsonLevelData).GetField("item" + i).SetValue(list, item);
+            typeof(JsonLevelData).GetField("item" + i + "data").SetValue(list, item == "NULL" ? "NULL" : i.ToString());
+        }
+        return list;
+    }
+
+    static string[] Items(int count)
+    {
+        return Enumerable.Range(1, count).Select(i => "item " + i).ToArray();
+    }
+
+    /// <summary>Every index the draw gives over many seeds, checking each draw has no repeats.</summary>
+    static int[] Drawn(Func<int[]> draw, int count)
+    {
+        return Enumerable.Range(0, 300).SelectMany(seed =>
+        {
+            UnityEngine.Random.InitState(seed);
+            int[] picks = draw();
+            Assert.Equal(count, picks.Distinct().Count());
+            return picks;
+        }).Distinct().OrderBy(i => i).ToArray();
+    }
+
+    // The level files ship with the program; level n is the 15 lists numbered n + 1, in file order.
+    [Fact]
+    public void LevelDataReadsTheShippedFilesAndGivesEachLevelItsFifteenLists()
+    {
+        levelData.LoadLevelData();
+        int[] levels = { 6, 1, 1, 1 };
+        for (int game = 0; game < levels.Length; game++)
+        {
+            levelData.SelectGame(game);
+            Assert.Equal(levels[game], levelData.GetNumLevels());
+            for (int n = 0; n < levels[game]; n++)
+            {
+                JsonLevelData[] lists = levelData.GetLevels(n);
+                Assert.All(lists, list => Assert.Equal(n + 1, list.level));
+                Assert.Equal(Enumerable.Range(0, 15).Select(i => levelData.getListNumber(n * 15 + i)), lists);
+                Assert.Equal(new[] { "identify", "match", "sort" }, lists.Select(l => l.gametype).Distinct().OrderBy(t => t));
+            }
+            Assert.All(levelData.GetLevels(levels[game]), Assert.Null);
+        }
+    }
+
+    // Sort draws 5 different items from those before the first "NULL", all 20 when none is.
+    [Fact]
+    public void SortDrawsFromTheItemsBeforeTheFirstNull()
+    {
+        globals.currentLevelDetail = List(Items(12));
+        Assert.Equal(12, globals.GetNumQuestions());
+        Assert.Equal(Enumerable.Range(0, 12), Drawn(() => globals.GetSortRandomQuestions(5), 5));
+
+        globals.currentLevelDetail = List(Items(20));
+        Assert.Equal(20, globals.GetNumQuestions());
+        Assert.Equal(Enumerable.Range(0, 20), Drawn(() => globals.GetSortRandomQuestions(5), 5));
+    }
+
+    // Match draws from every item up to the last with data, gaps included; select draws its first
+    // five from items 1 to 10 and the rest from items 11 to 20.
+    [Fact]
+    public void MatchAndSelectDrawFromTheirPools()
+    {
+        string[] items = Items(8);
+        items[5] = "NULL";
+        globals.currentLevelDetail = List(items);
+        Assert.Equal(Enumerable.Range(0, 8), Drawn(() => globals.GetRandomQuestions(5, false), 5));
+
+        items = Items(17);
+        items[6] = items[7] = items[8] = items[9] = "NULL";
+        globals.currentLevelDetail = List(items);
+        Assert.Equal(Enumerable.Range(0, 6), Drawn(() => globals.GetRandomQuestions(10, true).Take(5).ToArray(), 5));
+        Assert.Equal(Enumerable.Range(10, 7), Drawn(() => globals.GetRandomQuestions(10, true).Skip(5).ToArray(), 5));
+    }
+
+    // A random order is a shuffle of 0 to n-1; the board's, drawn from seed 200, is the same on every visit.
+    [Fact]
+    public void RandomOrderIsAShuffleAndTheBoardsIsFixed()
+    {
+        Assert.Equal(Enumerable.Range(0, 15), Drawn(() => globals.GetRandomOrder(15), 15));
+        UnityEngine.Random.InitState(200);
+        int[] board = globals.GetRandomOrder(15);
+        UnityEngine.Random.InitState(200);
+        Assert.Equal(board, globals.GetRandomOrder(15));
+        Assert.NotEqual(Enumerable.Range(0, 15), board);
+    }
+
+    // A list lost to four wrong answers is locked for 8 hours by the local clock, or until the
+    // player pays 5 credits.
+    [Fact]
+    public void LostListIsLockedForEightHoursOrFiveCredits()
+    {
+        string data = Game.NewDataFolder();
+        Play.ToMap(0, data);
+        Play.MapTap(0);
+        Play.MapTap(0);
+        Play.EnterBoard();
+        Inventory.Instance.SetItem(1, 1);   // a player who has seen the hint tutorial
+        int[] lists = Enumerable.Range(0, 15).Where(l => Play.Tile(l).GetLevelData().gametype == "identify").ToArray();
+        Play.PlayList(lists[0]);
+        for (int wrong = 0; wrong < 4; wrong++)
+        {
+            Play.Select(wrong % 2, 5 - wrong % 2);
+            Play.Submit();
+            Assert.True(Play.Shows(wrong % 2 == 0 ? "All wrong! Oh no!" : "4 are wrong!"));
+            Play.WrongAnswerClip();
+        }
+        Assert.Equal(0, Play.Find<hudScript>("HUD").GetNumLives());
+        Play.Wait(3.5f);            // the game-over ceremony, with no video to offer
+        Play.LeaveList();
+        Play.Wait(4.5f);
+        Assert.Equal(levelDetail_TileScript.TILE_STATE_LOST, Play.Tile(lists[0]).GetState());
+        Play.Tap("OKButton");       // the fail tutorial
+        Play.Wait(1.2f);
+        Assert.InRange(saveDataManager.gameData.GetTileUnlockTime(0, lists[0]), globals.LIST_UNLOCK_TIME - 60, globals.LIST_UNLOCK_TIME);
+
+        Play.Tap(Play.TileName(lists[0]));
+        Assert.True(Play.Shows("Do you want to unlock this now for 5 credits?\n\nYou have 50 Credits remaining", true));
+        Play.Answer("popupQuestionPrefab");
+        Assert.Equal(45, PlayerData.GetCredits());
+        Assert.Equal(levelDetail_TileScript.TILE_STATE_UNLOCKED, Play.Tile(lists[0]).GetState());
+
+        Play.PlayList(lists[1]);
+        Play.QuitList();
+        Assert.Equal(levelDetail_TileScript.TILE_STATE_LOST, Play.Tile(lists[1]).GetState());
+        string key = "SD_timestamps_SD_level_data_0";
+        int[] stamps = PlayerPrefsX.GetIntArray(key);
+        stamps[lists[1]] -= globals.LIST_UNLOCK_TIME + 1;      // 8 hours on
+        PlayerPrefsX.SetIntArray(key, stamps);
+        Play.ToMap(0, data);
+        Play.MapTap(0);
+        Play.EnterBoard();
+        Assert.Equal(levelDetail_TileScript.TILE_STATE_UNLOCKED, Play.Tile(lists[1]).GetState());
+    }
+
+    // Unlocks cost what the player has: two levels take a new player's 50 credits, then a third
+    // level and a failed list are refused with the way to the store.
+    [Fact]
+    public void CreditGatesRefuseWhatThePlayerCannotPay()
+    {
+        Play.ToMap();
+        int[] states = saveDataManager.gameData.LevelMapData.LevelMap_LevelStates;
+        Play.MapTap(0);
+        for (int level = 1; level <= 3; level++)
+        {
+            Play.MapTap(level);
+            Play.Answer("popupQuestionPrefab");
+        }
+        Assert.Equal(0, PlayerData.GetCredits());
+        Assert.Equal(new[] { 2, 2, 2, 0 }, states.Take(4));
+        Assert.True(Play.Shows("You don't have enough credits! Buy more?"));
+        Play.Answer("popupQuestionPrefab", false);
+
+        Play.MapTap(0);
+        Play.EnterBoard();
+        int list = Play.ListOfType("sort");
+        Play.PlayList(list);
+        Play.QuitList();
+        Play.Tap("OKButton");       // the fail tutorial
+        Play.Wait(1.2f);
+        Play.Tap(Play.TileName(list));
+        Play.Answer("popupQuestionPrefab");
+        Assert.Equal(levelDetail_TileScript.TILE_STATE_LOST, Play.Tile(list).GetState());
+        Assert.True(Play.Shows("You do not have enough credits to unlock this list. Do you want to go to the Store page?"));
+        Play.Answer("popupQuestionPrefab");
+        Play.Until(() => Game.Scene == "Menu_Store");
+    }
+
+    // Stars keep a list's best result; a passed list replayed for fun risks nothing.
+    [Fact]
+    public void StarsKeepTheBestResultAndReplaysForFunRiskNothing()
+    {
+        Play.ToBoard();
+        Inventory.Instance.SetItem(1, 1);   // a player who has seen the hint tutorial
+        int list = Play.ListOfType("identify");
+        Play.PlayList(list);
+        Play.Select(4, 1);
+        Play.Submit();
+        Play.WrongAnswerClip();
+        Play.Select(5, 0);
+        Play.Submit();
+        Play.LeaveList();
+        Play.Wait(4.5f);
+        Play.Answer("popupNotificatoinPrefab");
+        Assert.Equal(2, saveDataManager.gameData.sp_stars_data.GetStars(list));
+
+        for (int replay = 0; replay < 2; replay++)
+        {
+            Play.Tap(Play.TileName(list));
+            Play.Tap(Play.TileName(list));
+            Assert.True(Play.Shows("This list has been completed. Play again just for fun?"));
+            Play.Answer("popupQuestionPrefab");
+            Play.Until(() => Game.Scene == "Select_Game");
+            Play.Wait(1.1f);
+            if (replay == 0)
+            {
+                Play.Select(5, 0);
+                Play.Submit();
+                Play.LeaveList();
+            }
+            else
+            {
+                Play.QuitList();
+            }
+            Play.Wait(1f);
+            Assert.Equal(levelDetail_TileScript.TILE_STATE_WON, Play.Tile(list).GetState());
+            Assert.Equal(3, saveDataManager.gameData.sp_stars_data.GetStars(list));
+        }
+        Assert.Equal(1, PlayerPrefsX.GetIntArray("SD_level_data_0")[2 + list]);      // saved as passed, after the quit too
+    }
+
+    // The level's goal of won lists unlocks the next level on the map; winning all 15 completes
+    // the level, for 5 credits.
+    [Fact]
+    public void LevelGoalUnlocksTheNextLevelAndAllFifteenCompleteIt()
+    {
+        Play.ToMap();
+        Play.MapTap(0);
+        Play.MapTap(0);
+        Play.EnterBoard();
+        Inventory.Instance.SetItem(1, 1);   // a player who has seen the hint tutorial
+        int[] selects = Enumerable.Range(0, 15).Where(l => Play.Tile(l).GetLevelData().gametype == "identify").ToArray();
+        int[] others = Enumerable.Range(0, 15).Except(selects).ToArray();
+        for (int won = 0; won < 2; won++)
+        {
+            foreach (int l in won == 0 ? others.Take(9) : others.Skip(9).Concat(selects.Skip(2)))
+            {
+                saveDataManager.gameData.sp_level_data.SetLevelState(l, 1);     // a player who has won these
+            }
+            Play.PlayList(selects[won]);
+            Play.Select(5, 0);
+            Play.Submit();
+            Play.LeaveList();
+            Play.Wait(4.5f);
+            Assert.True(Play.Shows(won == 0 ? "Next Level Unlocked!" : "You've completed the level!"));
+            Play.Answer("popupNotificatoinPrefab");
+            Play.Until(() => Game.Scene == "Menu_MapScreen");
+            if (won == 0)
+            {
+                Assert.Equal(MapScreen_LevelButtonScript.LEVEL_BUTTON_STATE_LOCKED_AVAILABLE, saveDataManager.gameData.LevelMapData.LevelMap_LevelStates[1]);
+                Assert.True(Play.Shows("TAP NOW TO UNLOCK"));
+                Play.Answer("popupNotificatoinPrefab");     // the first stars' notice
+                Play.MapTap(0);
+                Play.EnterBoard();
+            }
+        }
+        Assert.True(Play.Shows("You just earned 5 credits for completing this level!"));
+        Assert.Equal(55, PlayerData.GetCredits());
+        Assert.Equal(MapScreen_LevelButtonScript.LEVEL_BUTTON_STATE_COMPLETED, saveDataManager.gameData.LevelMapData.LevelMap_LevelStates[0]);
     }
 }
