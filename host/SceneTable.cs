@@ -60,6 +60,7 @@ namespace Trivialist.Host
                 {
                     // The stars ceremony's OK button shows only once its ceremony has played.
                     Canvas<levelDetailScript>().starsCeremony.OKButton.gameObject.SetActive(false);
+                    Canvas<Canvas>().transform.Find("QuitButton").GetComponent<menuLevelDetail_QuitScript>();
                     Ceremonies();
                     // The tiles find the screen through the canvas they sit under; each shows up to 3 stars.
                     Transform panel = Canvas<Canvas>().transform.Find("Tile_Panel");
@@ -98,12 +99,14 @@ namespace Trivialist.Host
             }
         }
 
-        // The tutorial popup the ceremony manager shows closes from plain buttons (no click animation).
+        // The tutorial and achievement popups the ceremony manager shows close from plain buttons
+        // (no click animation).
         private static void Ceremonies()
         {
-            Transform popup = GameObject.Find("CeremonyManager").GetComponent<ceremonyManager_Script>().Popup_Tutorial.transform;
-            PlainButton(popup.Find("TextBox/OKButtonOutline"), "OKButton");
-            PlainButton(popup, "HintIcon");
+            ceremonyManager_Script ceremonies = GameObject.Find("CeremonyManager").GetComponent<ceremonyManager_Script>();
+            PlainButton(ceremonies.Popup_Tutorial.transform.Find("TextBox/OKButtonOutline"), "OKButton");
+            PlainButton(ceremonies.Popup_Tutorial.transform, "HintIcon");
+            PlainButton(ceremonies.Ceremony_Achievement.transform.Find("ROOT/TILE"), "EXIT");
         }
 
         private static void PlainButton(Transform parent, string name)

@@ -720,5 +720,22 @@ public class SinglePlayerTests
         Assert.True(Play.Shows("You just earned 5 credits for completing this level!"));
         Assert.Equal(55, PlayerData.GetCredits());
         Assert.Equal(MapScreen_LevelButtonScript.LEVEL_BUTTON_STATE_COMPLETED, saveDataManager.gameData.LevelMapData.LevelMap_LevelStates[0]);
+
+        Play.Answer("popupNotificatoinPrefab");
+        Play.MapTap(0);
+        Play.EnterBoard();
+        Play.Tap(Play.TileName(selects[0]));
+        Play.Tap(Play.TileName(selects[0]));
+        Play.Answer("popupQuestionPrefab");         // play again for fun
+        Play.Until(() => Game.Scene == "Select_Game");
+        Play.Wait(1.1f);
+        Play.Select(5, 0);
+        Play.Submit();
+        Play.LeaveList();
+        Assert.True(Play.Shows("Completist!"));      // the achievement for a completed level
+        Play.Tap("EXIT");
+        Assert.False(Play.Find<LevelDetail_PanelScript>("Tile_Panel").IsAnimating());
+        Play.Tap("QuitButton");
+        Play.Until(() => Game.Scene == "Menu_MapScreen");
     }
 }
