@@ -53,7 +53,8 @@ namespace Trivialist.Host
             { "Menu_MapScreen", () =>
                 {
                     // The level tiles find the map through the canvas they sit under, in the scroll snap.
-                    Canvas<Canvas>().transform.Find("Vertical Scroll Snap");
+                    Transform scroll = Canvas<Canvas>().transform.Find("Vertical Scroll Snap");
+                    Player.FindActive("UI_Overlay").GetComponent<Menu_MapScreenUIOverlayScript>().scrollView = scroll.gameObject;
                 }
             },
             { "Menu_LevelDetail", () =>
