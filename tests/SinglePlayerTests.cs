@@ -283,6 +283,7 @@ public class SinglePlayerTests
     public void ListIsWonAfterAWrongAnswerAndScoredOnTheBoard()
     {
         Play.ToBoard();
+        Inventory.Instance.SetItem(1, 1);   // a player who has seen the hint tutorial
         int list = Play.ListOfType("identify");
         Play.PlayList(list);
         Assert.Equal("Select_Game", Game.Scene);
@@ -293,13 +294,6 @@ public class SinglePlayerTests
         Assert.True(Play.Shows("Just 1 is wrong!"));
         Play.WrongAnswerClip();
         Assert.Equal(3, Play.Find<hudScript>("HUD").GetNumLives());
-
-        Play.Tap("HintIcon");       // the hint tutorial's two bubbles, then the hint it gives
-        Play.Wait(1.2f);
-        Play.Tap("OKButton");
-        Play.Wait(1.2f);
-        Assert.Equal(10, PlayerData.GetHints());
-        Play.Wait(1.1f);
 
         Play.Select(5, 0);
         Play.Submit();
@@ -358,7 +352,7 @@ public class SinglePlayerTests
         Assert.Equal(4, Play.Find<hudScript>("HUD").GetNumLives());
     }
 
-    // J11: each name dragged onto its fact wins; a win shows each tile's answer.
+    // J11: each name dragged onto its fact wins.
     [Fact]
     public void MatchListIsWonByDraggingNamesOntoTheirFacts()
     {
@@ -400,8 +394,8 @@ public class SinglePlayerTests
         Assert.Equal(3, saveDataManager.gameData.sp_stars_data.GetStars(globals.levelDetail_currentList));
     }
 
-    // J13: after a wrong answer one hint can be used; with none left the hint offers to sell more
-    // for the player's credits.
+    // J13 (and J8's hint tutorial): the first wrong answer's tutorial gives a hint; later a wrong
+    // answer allows one hint; with none left the hint offers to sell more for the player's credits.
     [Fact]
     public void HintsFollowAWrongAnswerAndAreBoughtWithCredits()
     {
