@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using PlayFab;
+using PlayFab.ClientModels;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -209,11 +212,14 @@ public class SinglePlayerTests
 {
     static playerData PlayerData { get { return saveDataManager.Instance.PlayerData; } }
 
-    // J5: the classic and Christmas packs are free, the others cost 250 credits a new player lacks.
+    // J5: the classic and Christmas packs are free, the others cost 250 credits a new player lacks,
+    // unless the account owns the pack's own game.
     [Fact]
     public void PackSelectOpensFreePacksAndAsksCreditsForTheOthers()
     {
-        Play.ToPacks();
+        string data = Game.NewDataFolder();
+        Play.ToPacks(data);
+        string game = Play.Find<TrivGameButton>("MenuButton_01").m_gameID;
         Play.Tap("MenuButton_01");
         Play.Wait(0.5f);
         Assert.True(Play.Shows("TriviAlist! 2 has over 750 new general knowledge lists for you to solve. Purchase now for 250 credits?\n\nYou have 50 Credits."));
@@ -229,6 +235,13 @@ public class SinglePlayerTests
         Assert.Same(saveDataManager.GetGameData(3), saveDataManager.gameData);
         Assert.True(Play.Shows("Level 1"));
         Assert.False(Play.Shows("Level 2"));
+
+        PlayFabClientAPI.UpdateUserPublisherData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { game, "{}" } } }, null, null);
+        Player.Frame();
+        Play.ToPacks(data);         // another day, the account owning that game
+        Assert.False(Play.Find<TrivGameButton>("MenuButton_01").m_isLocked);
+        Assert.True(PlayerData.IsPackPurchased(0));
+        Assert.True(Play.Find<TrivGameButton>("MenuButton_02").m_isLocked);
     }
 
     // J6: level 1 opens for free, a locked level costs 25 of the player's credits, and an open
