@@ -4,6 +4,7 @@ using System.Linq;
 using Trivialist;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -137,7 +138,90 @@ namespace Trivialist.Host
                     };
                 }
             },
+            { "Menu_TrivSelect", () =>
+                {
+                    Menu_TrivSelectScript menu = Canvas<Menu_TrivSelectScript>();
+                    string[] names = { "TRIVIALIST!", "TRIVIALIST! 2", "SHOWBIZ", "CHRISTMAS" };
+                    string[] gameIDs = { "TRIVIALIST", "TRIVIALIST2", "TRIVIALISTSHOWBIZ", "TRIVIALISTXMAS" };
+                    menu.buttonSettings = new ButtonSettings[names.Length];
+                    menu.m_trivGameButtons = new TrivGameButton[names.Length];
+                    for (int i = 0; i < names.Length; i++)
+                    {
+                        int game = i;
+                        menu.buttonSettings[i] = Button(names[i], null, () => menu.SelectTriv(game));
+                        menu.m_trivGameButtons[i] = GameObject.Find("MenuButton_0" + i).GetComponent<TrivGameButton>();
+                        menu.m_trivGameButtons[i].m_gameID = gameIDs[i];
+                    }
+                    menu.exitScene = "Menu_SP_MP_Select";
+                }
+            },
+            { "Menu_MapScreen", () =>
+                {
+                    // The level tiles find the map through the canvas they sit under, in the scroll snap.
+                    Transform scroll = Canvas<Canvas>().transform.Find("Vertical Scroll Snap");
+                    Player.FindActive("UI_Overlay").GetComponent<Menu_MapScreenUIOverlayScript>().scrollView = scroll.gameObject;
+                }
+            },
+            { "Menu_LevelDetail", () =>
+                {
+                    // The stars ceremony's OK button shows only once its ceremony has played.
+                    Canvas<levelDetailScript>().starsCeremony.OKButton.gameObject.SetActive(false);
+                    Canvas<Canvas>().transform.Find("QuitButton").GetComponent<menuLevelDetail_QuitScript>();
+                    Ceremonies();
+                    // The tiles find the screen through the canvas they sit under; each shows up to 3 stars.
+                    Transform panel = Canvas<Canvas>().transform.Find("Tile_Panel");
+                    for (int row = 0; row < 5; row++)
+                    {
+                        for (int col = 0; col < 3; col++)
+                        {
+                            Transform tile = panel.Find("LevelDetail_Tile_" + row + col);
+                            tile.GetComponent<levelDetail_TileScript>().stars = new[]
+                            {
+                                tile.Find("Star_0").gameObject, tile.Find("Star_1").gameObject, tile.Find("Star_2").gameObject,
+                            };
+                        }
+                    }
+                }
+            },
+            { "Sort_Game", () => GameScene("SortTile_0", "SortSlot_0") },
+            { "Match_Game", () => GameScene("MatchTile_0", "MatchSlot_0") },
+            { "Select_Game", () => GameScene(null, null) },
         };
+
+        // A game scene: its timer and exit button on screen, its tutorial popup's buttons, and its
+        // five drag tiles resting on their slots, top down.
+        private static void GameScene(string tile, string slot)
+        {
+            Ceremonies();   // first, so its popup's buttons are found before the HUD's of the same name
+            Canvas<gameMainScript>().GameTimer.SetActive(true);
+            GameObject.Find("HUD").transform.Find("MenuButton").GetComponent<HUD_MenuButtonScript>();
+            for (int i = 1; tile != null && i <= 5; i++)
+            {
+                Vector3 at = new Vector3(0f, 600f - 100f * i);
+                GameObject.Find(slot + i).transform.position = at;
+                Transform dragTile = GameObject.Find(tile + i).transform;
+                dragTile.position = at;
+                dragTile.GetChild(0).GetChild(0);   // its highlight comes first in its panel, before its text
+            }
+        }
+
+        // The tutorial and achievement popups the ceremony manager shows close from plain buttons
+        // (no click animation).
+        private static void Ceremonies()
+        {
+            ceremonyManager_Script ceremonies = GameObject.Find("CeremonyManager").GetComponent<ceremonyManager_Script>();
+            PlainButton(ceremonies.Popup_Tutorial.transform.Find("TextBox/OKButtonOutline"), "OKButton");
+            PlainButton(ceremonies.Popup_Tutorial.transform, "HintIcon");
+            PlainButton(ceremonies.Ceremony_Achievement.transform.Find("ROOT/TILE"), "EXIT");
+        }
+
+        private static void PlainButton(Transform parent, string name)
+        {
+            GameObject button = new GameObject(name);
+            button.transform.SetParent(parent, false);
+            button.AddComponent<EventTrigger>();
+            button.AddComponent<MainMenu_ButtonScript>();
+        }
 
         /// <summary>A child of a scene or prefab object (copied with it).</summary>
         private static GameObject Part(GameObject parent, string name)
@@ -209,6 +293,7 @@ namespace Trivialist.Host
             Player.RegisterScene("Menu_MapScreen", "Canvas", typeof(Menu_MapScreenScript));
             Player.RegisterScene("Menu_MapScreen", "UI_Overlay", typeof(Menu_MapScreenUIOverlayScript));
             Player.RegisterScene("Menu_LevelDetail", "Canvas", typeof(levelDetailScript));
+            Player.RegisterScene("Menu_LevelDetail", "StarsCeremony", typeof(levelDetail_StarsCeremony));
             Player.RegisterScene("Menu_TutorialPopUp", "Canvas", typeof(Menu_Tutorial));
             Player.RegisterScene("Sort_Game", "Canvas", typeof(main_SortScript));
             Player.RegisterScene("Match_Game", "Canvas", typeof(main_MatchScript));
