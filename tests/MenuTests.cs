@@ -546,7 +546,7 @@ public class MenuTests
         string log = Logged(() => Start(Game.NewDataFolder()));
         foreach (int days in new[] { 1, 3, 7 })
         {
-            Assert.Contains("Notification in " + days + " days: RetentionNotification", log);
+            Assert.Contains("Notification in " + days + " days: Your lists are waiting for you!", log);
         }
     }
 
