@@ -31,7 +31,7 @@ public class main_SortScript : gameMainScript {
         { 1, 1, 3, 4, 2, 5 }, // Move 1 of the items
         { 1, 1, 3, 4, 5, 2 }, // Move 1 of the items
         { 2, 1, 3, 5, 2, 4 }, // Move 2 of the items
-        { 2, 1, 3, 5, 4, 2 }, // Move 2 of the items (was 1: both 2 and 4 have to move)
+        { 2, 1, 3, 5, 4, 2 }, // Move 2 of the items
         { 1, 1, 4, 2, 3, 5 }, // Move 1 of the items
         { 2, 1, 4, 2, 5, 3 }, // Move 2 of the items
         { 2, 1, 4, 3, 2, 5 }, // Move 2 of the items
@@ -78,7 +78,7 @@ public class main_SortScript : gameMainScript {
         { 3, 3, 2, 1, 5, 4 }, // Move 3 of the items
         { 2, 3, 4, 1, 2, 5 }, // Move 2 of the items
         { 2, 3, 4, 1, 5, 2 }, // Move 2 of the items
-        { 2, 3, 5, 1, 2, 4 }, // Move 2 of the items (was 3: moving 3 and 5 is enough)
+        { 2, 3, 5, 1, 2, 4 }, // Move 2 of the items
         { 3, 3, 5, 1, 4, 2 }, // Move 3 of the items
         { 2, 4, 2, 1, 3, 5 }, // Move 2 of the items
         { 3, 4, 2, 1, 5, 3 }, // Move 3 of the items
