@@ -15,9 +15,8 @@ namespace CoreFramework
         public bool m_allowOffline { get; set; }
 
         private Action<Action<bool>> m_loginHandler;
-        private List<Action> m_connectedCallbacks = new List<Action>();
+        private readonly Callback m_connected = new Callback();
         private List<Action> m_requestCallbacks = new List<Action>();
-        private bool m_connected;
 
         /// <summary>
         /// The handler logs in and calls back with its success.
@@ -29,14 +28,7 @@ namespace CoreFramework
 
         public void CallWhenConnected(Action callback)
         {
-            if (m_connected)
-            {
-                callback.SafeInvoke();
-            }
-            else
-            {
-                m_connectedCallbacks.Add(callback);
-            }
+            m_connected.CallWhenTriggered(callback);
         }
 
         /// <summary>
@@ -69,10 +61,9 @@ namespace CoreFramework
         {
             m_isOnline = success;
 
-            if (!m_connected && (success || m_allowOffline))
+            if (success || m_allowOffline)
             {
-                m_connected = true;
-                Flush(ref m_connectedCallbacks);
+                m_connected.SafeInvoke();
             }
 
             Flush(ref m_requestCallbacks);

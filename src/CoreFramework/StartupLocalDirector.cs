@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace CoreFramework
@@ -17,20 +16,12 @@ namespace CoreFramework
 
         protected ConnectionService m_connectionService;
 
-        private List<Action> m_connectedCallbacks = new List<Action>();
+        private readonly Callback m_connected = new Callback();
         private bool m_waitingForServices;
-        private bool m_connected;
 
         public void CallWhenConnected(Action callback)
         {
-            if (m_connected)
-            {
-                callback.SafeInvoke();
-            }
-            else
-            {
-                m_connectedCallbacks.Add(callback);
-            }
+            m_connected.CallWhenTriggered(callback);
         }
 
         protected override void StartInitialisedState()
@@ -47,14 +38,7 @@ namespace CoreFramework
 
         protected virtual void OnSuccessfullyConnected()
         {
-            m_connected = true;
-
-            List<Action> callbacks = m_connectedCallbacks;
-            m_connectedCallbacks = new List<Action>();
-            foreach (Action callback in callbacks)
-            {
-                callback.SafeInvoke();
-            }
+            m_connected.SafeInvoke();
         }
 
         protected override void Update()
