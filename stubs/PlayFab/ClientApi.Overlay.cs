@@ -32,18 +32,7 @@ namespace PlayFab
     {
         /// <summary>Another player's publisher data answers only its public records.</summary>
         public static void GetUserPublisherData(GetUserDataRequest request, Action<GetUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, b =>
-            {
-                string id = request.PlayFabId ?? LoggedInId;
-                return new GetUserDataResult
-                {
-                    Data = Player(b, id).PublisherData
-                        .Where(p => (request.Keys == null || request.Keys.Contains(p.Key)) && (id == LoggedInId || p.Value.Permission == UserDataPermission.Public))
-                        .ToDictionary(p => p.Key, p => p.Value)
-                };
-            });
-        }
+            => Call(resultCallback, errorCallback, b => Read(b, request, account => account.PublisherData));
 
         public static void UpdatePlayerStatistics(UpdatePlayerStatisticsRequest request, Action<UpdatePlayerStatisticsResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {

@@ -2,24 +2,10 @@
 // answered by the one back end kept in <data>/backend.json (PlayFab.Internal.Backend). Results and
 // errors reach the game on a later frame.
 //
-// Another part adds a call in its own partial file (ClientApi.Core.cs, ClientApi.Overlay.cs), with
-// the request and result classes it needs in PlayFab.ClientModels:
-//
-//     public static partial class PlayFabClientAPI
-//     {
-//         public static void GetTitleData(GetTitleDataRequest request, Action<GetTitleDataResult> resultCallback,
-//             Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-//         {
-//             Call(resultCallback, errorCallback, backend => new GetTitleDataResult { Data = backend.TitleData });
-//         }
-//     }
-//
 // Call(resultCallback, errorCallback, work) runs work at once on the back end (read from its file,
-// saved after) and hands its result to resultCallback on a later frame. Inside work:
-// Me(backend) is the logged-in player's Account (or the NotAuthenticated error), LoggedInId their
-// PlayFabId, and `throw new PlayFabException(code, message)` answers errorCallback instead. A store
-// of its own goes in a partial Backend (title-wide) or a partial Account (per player) as a public
-// field; it is saved with the rest.
+// saved after) and hands its result to resultCallback on a later frame. Inside work, Me(backend) is
+// the logged-in player's Account (or the NotAuthenticated error), and a thrown PlayFabException
+// answers errorCallback instead.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,8 +21,6 @@ namespace PlayFab
         const string k_catalogVersion = "1";
 
         static string s_playFabId;
-
-        internal static string LoggedInId { get { return s_playFabId; } }
 
         internal static void Call<TResult>(Action<TResult> resultCallback, Action<PlayFabError> errorCallback, Func<Backend, TResult> work)
         {
@@ -139,18 +123,7 @@ namespace PlayFab
 
         /// <summary>Another player's data answers only its public records.</summary>
         public static void GetUserData(GetUserDataRequest request, Action<GetUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            Call(resultCallback, errorCallback, b =>
-            {
-                string id = request.PlayFabId ?? s_playFabId;
-                return new GetUserDataResult
-                {
-                    Data = Player(b, id).Data
-                        .Where(p => (request.Keys == null || request.Keys.Contains(p.Key)) && (id == s_playFabId || p.Value.Permission == UserDataPermission.Public))
-                        .ToDictionary(p => p.Key, p => p.Value)
-                };
-            });
-        }
+            => Call(resultCallback, errorCallback, b => Read(b, request, account => account.Data));
 
         public static void UpdateUserData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
             => Call(resultCallback, errorCallback, b => Update(Me(b).Data, request));
@@ -297,6 +270,17 @@ namespace PlayFab
                 throw new PlayFabException(PlayFabErrorCode.AccountNotFound, "User not found");
             }
             return account;
+        }
+
+        static GetUserDataResult Read(Backend backend, GetUserDataRequest request, Func<Account, Dictionary<string, UserDataRecord>> store)
+        {
+            string id = request.PlayFabId ?? s_playFabId;
+            return new GetUserDataResult
+            {
+                Data = store(Player(backend, id))
+                    .Where(p => (request.Keys == null || request.Keys.Contains(p.Key)) && (id == s_playFabId || p.Value.Permission == UserDataPermission.Public))
+                    .ToDictionary(p => p.Key, p => p.Value)
+            };
         }
 
         static UpdateUserDataResult Update(Dictionary<string, UserDataRecord> records, UpdateUserDataRequest request)

@@ -13,10 +13,8 @@ using UnityEngine;
 
 namespace PlayFab.Internal
 {
-    /// <summary>
-    /// The whole server state. Partial: another part may add a store of its own as a public field.
-    /// </summary>
-    internal sealed partial class Backend
+    /// <summary>The whole server state.</summary>
+    internal sealed class Backend
     {
         // "custom:<id>", "android:<id>", "ios:<id>", "facebook:<id>" -> PlayFabId
         public Dictionary<string, string> Logins = new Dictionary<string, string>();
@@ -75,7 +73,7 @@ namespace PlayFab.Internal
         }
     }
 
-    /// <summary>A player. Partial: another part may add a store of its own as a public field.</summary>
+    /// <summary>A player (its statistics are declared beside the calls that use them).</summary>
     internal sealed partial class Account
     {
         public string DisplayName;
