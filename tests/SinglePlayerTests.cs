@@ -212,7 +212,7 @@ public class SinglePlayerTests
 {
     static playerData PlayerData { get { return saveDataManager.Instance.PlayerData; } }
 
-    // J5: the classic and Christmas packs are free, the others cost 250 credits a new player lacks,
+    // The classic and Christmas packs are free, the others cost 250 credits a new player lacks,
     // unless the account owns the pack's own game.
     [Fact]
     public void PackSelectOpensFreePacksAndAsksCreditsForTheOthers()
@@ -244,7 +244,7 @@ public class SinglePlayerTests
         Assert.True(Play.Find<TrivGameButton>("MenuButton_02").m_isLocked);
     }
 
-    // J6: level 1 opens for free, a locked level costs 25 of the player's credits, and an open
+    // Level 1 opens for free, a locked level costs 25 of the player's credits, and an open
     // level leads to its board.
     [Fact]
     public void MapUnlocksLevelsAndLeadsToTheirBoard()
@@ -268,7 +268,7 @@ public class SinglePlayerTests
         Assert.True(Play.Shows("Around the World"));
     }
 
-    // J7: the board lays out the level's 15 lists, its tutorial explains it once, and a tile's
+    // The board lays out the level's 15 lists, its tutorial explains it once, and a tile's
     // second tap starts its list.
     [Fact]
     public void BoardLaysOutTheLevelsListsAndStartsOne()
@@ -290,7 +290,7 @@ public class SinglePlayerTests
         Assert.Equal(list, globals.levelDetail_currentList);
     }
 
-    // J9 (and J7's results): a wrong answer costs a life, a right one wins the list; back on the
+    // A wrong answer costs a life, a right one wins the list; back on the
     // board the list is passed, with a star fewer than the hearts left.
     [Fact]
     public void ListIsWonAfterAWrongAnswerAndScoredOnTheBoard()
@@ -321,7 +321,7 @@ public class SinglePlayerTests
         Assert.True(Play.Shows("9 lists to complete before next level is unlocked"));
     }
 
-    // J8: a new player's first list of a type opens its how-to screen once; quitting it is a loss
+    // A new player's first list of a type opens its how-to screen once; quitting it is a loss
     // the fail tutorial explains.
     [Fact]
     public void FirstListOfATypeShowsItsTutorialOnce()
@@ -351,7 +351,7 @@ public class SinglePlayerTests
         Assert.Equal("Sort_Game", Game.Scene);
     }
 
-    // J10: the sort tiles dragged into order win.
+    // The sort tiles dragged into order win.
     [Fact]
     public void SortListIsWonByDraggingTheTilesIntoOrder()
     {
@@ -365,7 +365,7 @@ public class SinglePlayerTests
         Assert.Equal(4, Play.Find<hudScript>("HUD").GetNumLives());
     }
 
-    // J11: each name dragged onto its fact wins.
+    // Each name dragged onto its fact wins.
     [Fact]
     public void MatchListIsWonByDraggingNamesOntoTheirFacts()
     {
@@ -383,7 +383,7 @@ public class SinglePlayerTests
         Assert.Equal(1, globals.level_EndState);
     }
 
-    // J12: the five that belong, tapped, win; the submit asks for exactly five.
+    // The five that belong, tapped, win; the submit asks for exactly five.
     [Fact]
     public void SelectListAsksForFiveAndIsWonByTheFiveThatBelong()
     {
@@ -407,7 +407,7 @@ public class SinglePlayerTests
         Assert.Equal(3, saveDataManager.gameData.sp_stars_data.GetStars(globals.levelDetail_currentList));
     }
 
-    // J13 (and J8's hint tutorial): the first wrong answer's tutorial gives a hint; later a wrong
+    // The first wrong answer's tutorial gives a hint; later a wrong
     // answer allows one hint; with none left the hint offers to sell more for the player's credits.
     [Fact]
     public void HintsFollowAWrongAnswerAndAreBoughtWithCredits()
