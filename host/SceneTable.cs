@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
@@ -270,10 +269,10 @@ namespace Trivialist.Host
             }
             s_registered = true;
 
-            SceneManager.sceneLoaded += (scene, mode) =>
+            Player.SceneLoaded += (scene) =>
             {
                 Action fill;
-                if (s_inspector.TryGetValue(scene.name, out fill))
+                if (s_inspector.TryGetValue(scene, out fill))
                 {
                     fill();
                 }

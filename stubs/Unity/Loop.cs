@@ -286,6 +286,9 @@ namespace UnityEngine.StandIn
         public const float FrameTime = 1f / 30f;
 
         public static void RegisterScene(string scene, string rootObject, params Type[] components) { Scenes.Register(scene, rootObject, components); }
+        // Raised when a scene has loaded: after its objects have woken and before their Start, as Unity's sceneLoaded.
+        public static event Action<string> SceneLoaded;
+        internal static void OnSceneLoaded(string scene) { SceneLoaded?.Invoke(scene); }
         public static void Frame() { Engine.Frame(); }
         public static void Run(float seconds)
         {

@@ -11,13 +11,8 @@ namespace UnityEngine.SceneManagement
         public string name { get { return m_name ?? ""; } }
     }
 
-    public enum LoadSceneMode { Single }
-
     public class SceneManager
     {
-        // Raised after the scene's objects have woken and before their Start, as in Unity.
-        public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        internal static void OnLoaded() { sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single); }
         public static Scene GetActiveScene() { return new Scene { m_name = Scenes.s_active }; }
         public static void LoadScene(string sceneName) { Scenes.s_pending = sceneName; }
     }
@@ -69,7 +64,7 @@ namespace UnityEngine
             }
             finally { Engine.s_suspend--; }
             Engine.RefreshAll();
-            SceneManagement.SceneManager.OnLoaded();
+            StandIn.Player.OnSceneLoaded(s_active);
         }
 
         // Placeholder rule 1: a component's serialized fields get what a scene would at least hold.
