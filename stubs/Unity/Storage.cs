@@ -9,7 +9,8 @@ using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
 {
-    // Kept in <data>/prefs_<deviceUniqueIdentifier>.json, written on each change.
+    // Kept in <data>/prefs_<deviceUniqueIdentifier>.json: read at first use (again after the player's Reset),
+    // written on each change.
     public static class PlayerPrefs
     {
         static JObject s_data;
@@ -19,11 +20,10 @@ namespace UnityEngine
         {
             get
             {
-                string file = Path.Combine(Application.persistentDataPath, "prefs_" + SystemInfo.deviceUniqueIdentifier + ".json");
-                if (file != s_file)
+                if (s_file == null)
                 {
-                    s_file = file;
-                    s_data = File.Exists(file) ? JObject.Parse(File.ReadAllText(file)) : new JObject();
+                    s_file = Path.Combine(Application.persistentDataPath, "prefs_" + SystemInfo.deviceUniqueIdentifier + ".json");
+                    s_data = File.Exists(s_file) ? JObject.Parse(File.ReadAllText(s_file)) : new JObject();
                 }
                 return s_data;
             }
