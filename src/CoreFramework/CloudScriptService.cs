@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CoreFramework.Json;
+using FrameworkOverlay;
 using PlayFab;
 using PlayFab.ClientModels;
 using UnityEngine;
@@ -21,7 +22,7 @@ namespace CoreFramework
             PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest { FunctionName = functionName, FunctionParameter = args },
                 (result) =>
                 {
-                    if (result.Error != null)
+                    if (!result.IsSuccess())
                     {
                         Debug.LogError("CloudScript " + functionName + " failed");
                         onError.SafeInvoke();
