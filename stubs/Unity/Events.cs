@@ -22,7 +22,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { m_calls.Add(call); }
-        public void RemoveListener(UnityAction call) { m_calls.Remove(call); }
         public void Invoke() { foreach (UnityAction a in Calls()) a(); }
     }
 
@@ -30,7 +29,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { m_calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_calls.Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls()) a(arg0); }
     }
 
@@ -38,7 +36,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) { m_calls.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { m_calls.Remove(call); }
         public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in Calls()) a(arg0, arg1); }
     }
 }
@@ -47,14 +44,12 @@ namespace UnityEngine.EventSystems
 {
     using UnityEngine.Events;
 
-    public abstract class AbstractEventData { }
-    public class BaseEventData : AbstractEventData { }
+    public class BaseEventData { }
 
     public class PointerEventData : BaseEventData
     {
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
     }
 
     public interface IEventSystemHandler { }
@@ -65,12 +60,7 @@ namespace UnityEngine.EventSystems
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
-    public enum EventTriggerType
-    {
-        PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5, Drop = 6, Scroll = 7,
-        UpdateSelected = 8, Select = 9, Deselect = 10, Move = 11, InitializePotentialDrag = 12, BeginDrag = 13, EndDrag = 14,
-        Submit = 15, Cancel = 16
-    }
+    public enum EventTriggerType { PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5, BeginDrag = 13, EndDrag = 14 }
 
     public abstract class UIBehaviour : MonoBehaviour { }
 
@@ -146,7 +136,7 @@ namespace UnityEngine.EventSystems
         {
             Vector3 p = go.transform.position;
             Input.mousePosition = p;
-            return new PointerEventData { position = new Vector2(p.x, p.y), pressPosition = new Vector2(p.x, p.y) };
+            return new PointerEventData { position = new Vector2(p.x, p.y) };
         }
 
         static void Send<T>(GameObject go, Action<T> call) where T : class

@@ -140,7 +140,7 @@ namespace UnityEngine
                     b.m_ready = true;
                     on = activeInHierarchy;
                 }
-                bool live = on && b.m_Enabled && b.m_ready && !b.m_destroyed;
+                bool live = on && b.m_ready && !b.m_destroyed;
                 if (live && !b.m_live && Engine.s_suspend == 0)
                 {
                     b.m_live = true;
@@ -166,7 +166,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject.transform; } }
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
         public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
@@ -174,15 +173,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        [SerializeField] internal bool m_Enabled = true;
         internal bool m_awake, m_ready, m_live, m_started;     // m_ready: Awake has returned
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { if (m_Enabled != value) { m_Enabled = value; m_gameObject.Refresh(false); } }
-        }
-        public bool isActiveAndEnabled { get { return m_live; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -201,6 +192,5 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
     }
 }

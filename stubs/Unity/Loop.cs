@@ -2,29 +2,23 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Reflection;
 
 namespace UnityEngine
 {
     public static class Time
     {
-        static readonly Stopwatch s_clock = Stopwatch.StartNew();
         public static float time { get { return (float)Engine.s_time; } }
         public static float deltaTime { get { return StandIn.Player.FrameTime; } }
-        public static float realtimeSinceStartup { get { return (float)s_clock.Elapsed.TotalSeconds; } }
-        public static int frameCount { get { return Engine.s_frame; } }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float m_seconds;
         public WaitForSeconds(float seconds) { m_seconds = seconds; }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour m_owner;
         internal string m_name;

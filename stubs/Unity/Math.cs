@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static Vector2 zero { get { return new Vector2(0f, 0f); } }
         public bool Equals(Vector2 o) { return x == o.x && y == o.y; }
         public override bool Equals(object o) { return o is Vector2 v && Equals(v); }
         public override int GetHashCode() { return HashCode.Combine(x, y); }
@@ -19,7 +18,6 @@ namespace UnityEngine
         public float x, y, z;
         public Vector3(float x, float y) : this(x, y, 0f) { }
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public bool Equals(Vector3 o) { return x == o.x && y == o.y && z == o.z; }
@@ -77,8 +75,6 @@ namespace UnityEngine
             return s_w = s_w ^ (s_w >> 19) ^ t ^ (t >> 8);
         }
 
-        public static float value { get { return (Next() & 0x7FFFFF) / 8388607f; } }
-
         // Integers: min inclusive, max exclusive (max itself when the range is empty).
         public static int Range(int min, int max)
         {
@@ -86,8 +82,5 @@ namespace UnityEngine
             if (min > max) return max + (int)(Next() % (uint)(min - max)) + 1;
             return min + (int)(Next() % (uint)(max - min));
         }
-
-        // Floats: both ends inclusive.
-        public static float Range(float min, float max) { return min + (max - min) * value; }
     }
 }

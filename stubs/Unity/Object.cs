@@ -147,7 +147,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
         public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
     }
 
@@ -175,12 +174,10 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         Rect m_rect;
-        Texture2D m_texture;
         public Rect rect { get { return m_rect; } }
-        public Texture2D texture { get { return m_texture; } }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { m_texture = texture, m_rect = rect, name = texture != null ? texture.name : "" };
+            return new Sprite { m_rect = rect, name = texture != null ? texture.name : "" };
         }
     }
 

@@ -43,7 +43,6 @@ namespace UnityEngine
             gameObject.Refresh();
         }
 
-        public int GetSiblingIndex() { return m_parent != null ? m_parent.m_children.IndexOf(this) : Engine.s_roots.IndexOf(gameObject); }
         public void SetSiblingIndex(int index)
         {
             if (m_parent != null) Move(m_parent.m_children, this, index);

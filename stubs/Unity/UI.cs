@@ -80,21 +80,8 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string> { }
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string> { }
-
         [SerializeField] string m_Text = "";
-        [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-        public string text
-        {
-            get { return m_Text; }
-            set { value = value ?? ""; if (m_Text != value) { m_Text = value; m_OnValueChanged.Invoke(value); } }
-        }
+        public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
     }
 
     public class ScrollRect : UIBehaviour
@@ -139,7 +126,6 @@ namespace UnityEngine.UI.Extensions
     {
         internal int m_page;
 
-        public int CurrentPage { get { return m_page; } }
         public virtual void OnBeginDrag(PointerEventData eventData) { }
         public virtual void OnDrag(PointerEventData eventData) { }
         public virtual void OnPointerClick(PointerEventData eventData) { }
