@@ -13,7 +13,7 @@ namespace PlayFab.ClientModels
     public class UpdatePlayerStatisticsRequest { public List<StatisticUpdate> Statistics; }
     public class UpdatePlayerStatisticsResult { }
 
-    public class GetLeaderboardRequest { public string StatisticName; public int StartPosition; public int? MaxResultsCount; }
+    public class GetLeaderboardRequest { public string StatisticName; public int? MaxResultsCount; }
     public class GetLeaderboardResult { public List<PlayerLeaderboardEntry> Leaderboard; }
     public class PlayerLeaderboardEntry { public string PlayFabId, DisplayName; public int StatValue, Position; }
 }
@@ -47,7 +47,7 @@ namespace PlayFab
             });
         }
 
-        /// <summary>The players with the statistic, highest first, from StartPosition (0 is the top).</summary>
+        /// <summary>The players with the statistic, highest first.</summary>
         public static void GetLeaderboard(GetLeaderboardRequest request, Action<GetLeaderboardResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
             Call(resultCallback, errorCallback, b =>
@@ -58,7 +58,7 @@ namespace PlayFab
                     Leaderboard = b.Accounts.Where(p => p.Value.Statistics.ContainsKey(request.StatisticName))
                         .OrderByDescending(p => p.Value.Statistics[request.StatisticName])
                         .Select((p, i) => new PlayerLeaderboardEntry { PlayFabId = p.Key, DisplayName = p.Value.DisplayName, StatValue = p.Value.Statistics[request.StatisticName], Position = i })
-                        .Skip(request.StartPosition).Take(request.MaxResultsCount ?? 10).ToList()
+                        .Take(request.MaxResultsCount ?? 10).ToList()
                 };
             });
         }

@@ -206,8 +206,7 @@ namespace PlayFab
             {
                 throw new PlayFabException(PlayFabErrorCode.InvalidParams, "No " + kind + " id given");
             }
-            bool created = !backend.Logins.TryGetValue(kind + ":" + id, out string playFabId);
-            if (created)
+            if (!backend.Logins.TryGetValue(kind + ":" + id, out string playFabId))
             {
                 if (createAccount != true)
                 {
@@ -218,7 +217,7 @@ namespace PlayFab
                 backend.Logins[kind + ":" + id] = playFabId;
             }
             s_playFabId = playFabId;
-            return new LoginResult { PlayFabId = playFabId, SessionTicket = playFabId + "-" + Guid.NewGuid().ToString("N"), NewlyCreated = created };
+            return new LoginResult { PlayFabId = playFabId };
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace PlayFab.ClientModels
     public class LoginWithCustomIDRequest { public string CustomId, TitleId; public bool? CreateAccount; }
     public class LoginWithAndroidDeviceIDRequest { public string AndroidDeviceId, TitleId; public bool? CreateAccount; }
     public class LoginWithIOSDeviceIDRequest { public string DeviceId, TitleId; public bool? CreateAccount; }
-    public class LoginResult { public string PlayFabId, SessionTicket; public bool NewlyCreated; }
+    public class LoginResult { public string PlayFabId; }
 
     public class LinkCustomIDRequest { public string CustomId; public bool? ForceLink; }
     public class LinkAndroidDeviceIDRequest { public string AndroidDeviceId; public bool? ForceLink; }
