@@ -42,8 +42,7 @@ public class CoreFrameworkTests
 
     static void Start()
     {
-        string data = Path.Combine(Path.GetTempPath(), "trivialist-core-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("TRIVIALIST_DATA", data);
+        Environment.SetEnvironmentVariable("TRIVIALIST_DATA", Game.NewDataFolder());
         Player.Reset();
         s_log.Clear();
         s_loginSucceeds = true;

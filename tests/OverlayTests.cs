@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using CoreFramework;
 using FrameworkOverlay;
 using Trivialist;
@@ -13,11 +12,6 @@ public class OverlayTests
     {
         Player.RegisterScene("OverlayTestStartup", "GlobalDirector", typeof(TrivialistGlobalDirector));
         Player.RegisterScene("OverlayTestStartup", "StartupDirector", typeof(StartupLocalDirector));
-    }
-
-    static string NewDataFolder()
-    {
-        return Path.Combine(Path.GetTempPath(), "trivialist-overlay-" + Guid.NewGuid().ToString("N"));
     }
 
     /// <summary>
@@ -43,7 +37,7 @@ public class OverlayTests
     [Fact]
     public void LoginGivesANewDeviceAPlayerThatItKeeps()
     {
-        string data = NewDataFolder();
+        string data = Game.NewDataFolder();
         Run(data);
         LoginService login = GlobalDirector.Service<LoginService>();
         string player = login.m_playFabID;
@@ -60,7 +54,7 @@ public class OverlayTests
     [Fact]
     public void PlayerHasAProfileOnceADisplayNameIsSet()
     {
-        string data = NewDataFolder();
+        string data = Game.NewDataFolder();
         Run(data);
         ProfileService profiles = GlobalDirector.Service<ProfileService>();
         Assert.False(profiles.HasProfile());
