@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using TMPro;
-using UnityEngine;
 
 namespace FrameworkOverlay
 {
@@ -11,9 +10,9 @@ namespace FrameworkOverlay
     {
         public void AddLeaderboard(string leaderboardID, List<string> rows)
         {
-            Transform board = AddPart<TextMeshProUGUI>(transform, leaderboardID).transform;
-            board.GetComponent<TextMeshProUGUI>().text = leaderboardID;
-            ShowRows(board, rows);
+            TextMeshProUGUI board = AddPart<TextMeshProUGUI>(transform, leaderboardID);
+            board.text = leaderboardID;
+            ShowRows(board.transform, rows);
         }
 
         public void ClearLeaderboards()
