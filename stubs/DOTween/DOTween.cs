@@ -6,19 +6,10 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public abstract class Tween
-    {
-    }
-
-    public abstract class Tweener : Tween
-    {
-    }
-
     public static class ShortcutExtensions
     {
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static void DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            MoveY tween = new MoveY();
             float startValue = target.position.y;
             float elapsed = 0f;
             Later.Every(() =>
@@ -34,11 +25,6 @@ namespace DG.Tweening
                 target.position = new Vector3(position.x, snapping ? (float)Math.Round(y) : y, position.z);
                 return t < 1f;
             });
-            return tween;
-        }
-
-        sealed class MoveY : Tweener
-        {
         }
     }
 }
