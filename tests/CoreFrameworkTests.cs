@@ -30,6 +30,7 @@ public class CoreFrameworkTests
         {
             base.OnStartAddServicesState();
             m_serviceSupplier.RegisterService<AccountService>();
+            m_serviceSupplier.RegisterService<LegalService>();
         }
     }
 
@@ -94,6 +95,9 @@ public class CoreFrameworkTests
         Player.Frame();
         bool connected = false;
         Player.FindActive("StartupDirector").GetComponent<StartupLocalDirector>().CallWhenConnected(() => connected = true);
+        Player.Run(1.0f);
+        Assert.DoesNotContain("logged in", s_log);
+        Assert.True(Player.Tap("ConfirmButton"));   // the terms
 
         Player.Run(1.0f);
         Assert.False(connected);

@@ -189,6 +189,7 @@ public class MenuTests
         Assert.Equal("Menu_MultiplayerOnline", Game.Scene);
 
         Start(data);
+        Assert.True(GlobalDirector.Service<ProfileService>().HasProfile());
         Tap("MenuButton_03");
         Tap("MenuButton_01");   // PROFILE
         Assert.Equal("Alice", Shown("DisplayName"));

@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Reflection.Emit;
 using CoreFramework;
 using FrameworkOverlay;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -20,9 +21,21 @@ public static class Game
 
     /// <summary>
     /// A new run of the program on that data folder and device, frame by frame until startup has
-    /// landed in the daily reward or the main menu.
+    /// landed in the daily reward or the main menu; a new player accepts the terms on the way.
     /// </summary>
     public static void Start(string data, string device = null)
+    {
+        Launch(data, device);
+        RunUntil(() => InMenu || Player.FindActive("PopupPrivacyNotice") != null);
+        if (!InMenu)
+        {
+            Player.Tap("ConfirmButton");
+            RunUntil(() => InMenu);
+        }
+    }
+
+    /// <summary>A new run of the program on that data folder and device, its first scene loaded.</summary>
+    public static void Launch(string data, string device = null)
     {
         Environment.SetEnvironmentVariable("TRIVIALIST_DATA", data);
         Environment.SetEnvironmentVariable("TRIVIALIST_DEVICE_ID", device);
@@ -43,7 +56,11 @@ public static class Game
             }
         }
         Trivialist.Host.Program.Start();
-        RunUntil(() => Scene == "Menu_DailyReward" || Scene == "Menu_SP_MP_Select");
+    }
+
+    public static bool InMenu
+    {
+        get { return Scene == "Menu_DailyReward" || Scene == "Menu_SP_MP_Select"; }
     }
 
     public static string Scene
@@ -73,7 +90,31 @@ public class StartTests
         Assert.Equal(player, GlobalDirector.Service<LoginService>().m_playFabID);
         Assert.Null(Player.FindActive("MessageText"));   // the loading popup is gone
 
+        Game.Start(data, "another-device");
+        Assert.NotEqual(player, GlobalDirector.Service<LoginService>().m_playFabID);
+
         Game.Start(data);
+        Assert.True(GlobalDirector.Service<LoginService>().IsConnected());
         Assert.Equal(player, GlobalDirector.Service<LoginService>().m_playFabID);
+    }
+
+    [Fact]
+    public void ANewPlayerAcceptsTheTermsBeforeTheMenuAndOnlyOnce()
+    {
+        string data = Game.NewDataFolder();
+        Game.Launch(data);
+        Game.RunUntil(() => Player.FindActive("PopupPrivacyNotice") != null);
+        Player.Run(10);
+        Assert.Equal("Startup", Game.Scene);
+        Assert.Equal("Terms of Service", Player.FindActive("Header").GetComponent<TMP_Text>().text);
+        Assert.StartsWith("Please read and accept", Player.FindActive("Body").GetComponent<TMP_Text>().text);
+        Assert.Null(Player.FindActive("BackButton"));
+
+        Assert.True(Player.Tap("ConfirmButton"));
+        Game.RunUntil(() => Game.InMenu);
+
+        Game.Launch(data);
+        Game.RunUntil(() => Game.InMenu || Player.FindActive("PopupPrivacyNotice") != null);
+        Assert.True(Game.InMenu);
     }
 }

@@ -1,14 +1,15 @@
 using System;
 using System.Collections;
+using FrameworkOverlay;
 using UnityEngine;
 
 namespace CoreFramework
 {
     /// <summary>
-    /// Director of the startup scene: loads the language, connects (logging in through the handler
-    /// the login layer gives the ConnectionService), waits for the connected services to load
-    /// their data, then releases the CallWhenConnected callbacks. Without a connection it tries
-    /// again, unless offline play is allowed.
+    /// Director of the startup scene: loads the language, waits for the player to accept the terms,
+    /// connects (logging in through the handler the login layer gives the ConnectionService), waits
+    /// for the connected services to load their data, then releases the CallWhenConnected
+    /// callbacks. Without a connection it tries again, unless offline play is allowed.
     /// </summary>
     public class StartupLocalDirector : LocalDirector
     {
@@ -33,7 +34,7 @@ namespace CoreFramework
 
         protected virtual void OnLanguageLoaded()
         {
-            Connect();
+            GlobalDirector.Service<LegalService>().CheckTerms(Connect);
         }
 
         protected virtual void OnSuccessfullyConnected()
