@@ -297,7 +297,26 @@ public class MenuTests
     [Fact]
     public void PerfectListsCountForTheirOwnGameTypesAwardAndShowOnTheAchievementsPage()
     {
-        Start(Game.NewDataFolder());
+        Play.ToBoard();
+        Play.PlayList(Play.ListOfType("identify"));
+        Play.Select(5, 0);
+        Play.Submit();
+        Play.LeaveList();
+        Play.Wait(4.5f);
+        Play.Answer("popupNotificatoinPrefab");     // the first stars' notice
+        Tap("QuitButton");
+        Play.Until(() => Game.Scene == "Menu_MapScreen");
+        Play.Find<Menu_MapScreenScript>("Canvas").ExitClicked();
+        Play.Until(() => Game.Scene == "Menu_TrivSelect");
+        Tap("EXIT");
+        Play.Until(() => Game.Scene == "Menu_SP_MP_Select");
+        Player.FindActive("Canvas").GetComponent<MainMenu_Script>().OnAchievementsClicked();
+        Player.Run(0.5f);
+        Assert.Contains("Achievement 15: 1", Texts("AchievementsPage"));
+        Assert.Contains("Achievement 13: 0", Texts("AchievementsPage"));
+        Assert.Contains("Achievement 18: 3", Texts("AchievementsPage"));     // the list's stars
+        Assert.Contains("PerfectSelect: 1", Texts("AchievementsPage"));
+
         for (int i = 0; i < 10; ++i)
         {
             achievementManager.Instance.AddPerfectedGame(globals.GAME_TYPE_MATCH);
@@ -305,13 +324,6 @@ public class MenuTests
         int unlocked = achievementManager.Instance.AchievementUnlocked();
         Assert.Equal("Magic Matcher!", achievementManager.Instance.GetAchievementName(unlocked));
         Assert.Equal(-1, achievementManager.Instance.AchievementUnlocked());
-
-        achievementManager.Instance.RefreshProgress();
-        Player.FindActive("Canvas").GetComponent<MainMenu_Script>().OnAchievementsClicked();
-        Player.Run(0.5f);
-        Assert.Contains("Achievement 13: 10", Texts("AchievementsPage"));
-        Assert.Contains("Achievement 15: 0", Texts("AchievementsPage"));
-        Assert.Contains("PerfectMatch: 10", Texts("AchievementsPage"));
     }
 
     [Fact]

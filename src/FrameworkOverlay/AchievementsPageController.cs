@@ -5,7 +5,7 @@ using CoreFramework;
 namespace FrameworkOverlay
 {
     /// <summary>
-    /// Shows the AchievementService's progress.
+    /// Shows the AchievementService's progress, brought up to date with the game's as the page opens.
     /// </summary>
     public sealed class AchievementsPageController : PageController
     {
@@ -24,6 +24,7 @@ namespace FrameworkOverlay
 
         protected override void RefreshInternal(Action callback)
         {
+            achievementManager.Instance.RefreshProgress();
             AchievementService achievementService = GlobalDirector.Service<AchievementService>();
             List<string> rows = new List<string>();
             foreach (KeyValuePair<int, int> progress in achievementService.m_progress)
