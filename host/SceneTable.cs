@@ -27,6 +27,12 @@ namespace Trivialist.Host
                     Popup_RateAppScript rate = Root("popupManager").GetComponent<popupManager>().popupRateApp.GetComponent<Popup_RateAppScript>();
                     rate.m_Stars = new[] { 1, 2, 3, 4, 5 }.Select(i => rate.transform.Find("Star_0" + i).GetComponent<rateStarScript>()).ToArray();
                     rate.ratingText = new[] { "1 STAR", "2 STARS", "3 STARS", "4 STARS", "5 STARS" };
+                    // The buy-hints popup's buttons and credits line, its own parts, gone with it.
+                    Transform buyHints = Root("popupManager").GetComponent<popupManager>().popupBuyHintsPrefab.transform;
+                    foreach (string part in new[] { "BuyButton_00", "BuyButton_01", "BuyButton_02", "BuyButton_03", "CreditsText" })
+                    {
+                        buyHints.Find(part);
+                    }
                 }
             },
             { "Menu_SP_MP_Select", () =>

@@ -446,6 +446,13 @@ public class SinglePlayerTests
         Assert.Equal(1, PlayerData.GetHints());
         Assert.Equal(45, PlayerData.GetCredits());
         Assert.True(Play.Shows("You just bought 1 hint!"));
+
+        Play.Answer("popupNotificatoinPrefab");
+        Play.Tap("BuyButton_03");   // RETURN TO GAME
+        Play.Wait(0.1f);
+        Assert.Null(Player.FindActive("BuyButton_00"));
+        Assert.Null(Player.FindActive("CreditsText"));
+        Assert.Equal(1, PlayerData.GetHints());
     }
 
     // The checks count what is out of place: sort names the moves that fix the order (a tile
