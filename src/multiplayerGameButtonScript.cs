@@ -164,7 +164,7 @@ public class multiplayerGameButtonScript : MonoBehaviour {
         }
         else
         {
-            if (game.m_sPlayerPlayfabIds[ opponentIndex ] == string.Empty)
+            if (string.IsNullOrEmpty(game.m_sPlayerPlayfabIds[ opponentIndex ]))
             {
                 resultsText = "WAITING FOR PLAYER TO JOIN";
             }

@@ -274,6 +274,9 @@ public class VersusTests
         string round1 = StartList();
         PlayRound();
         Tally().BackClicked();
+        Game.RunUntil(() => Game.Scene == "Menu_MultiplayerOnline");
+        Player.Run(2);
+        Assert.Equal("WAITING FOR PLAYER TO JOIN", Text("Results_Text"));
 
         Lobby(data, "device-b", "Bob");
         Search();
@@ -294,6 +297,9 @@ public class VersusTests
         Assert.NotEqual(round1, round2);
         PlayRound();
         Tally().BackClicked();
+        Game.RunUntil(() => Game.Scene == "Menu_MultiplayerOnline");
+        Player.Run(2);
+        Assert.Equal("Bob TO PLAY", Text("Results_Text"));
 
         Lobby(data, "device-b");
         results = Results();
