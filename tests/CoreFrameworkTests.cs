@@ -43,8 +43,7 @@ public class CoreFrameworkTests
 
     static void Start()
     {
-        Environment.SetEnvironmentVariable("TRIVIALIST_DATA", Game.NewDataFolder());
-        Player.Reset();
+        Game.NewProcess(Game.NewDataFolder());
         s_log.Clear();
         s_loginSucceeds = true;
     }
@@ -111,21 +110,5 @@ public class CoreFrameworkTests
         GlobalDirector.Service<AccountService>().Loaded();
         Player.Frame();
         Assert.True(connected);
-    }
-
-    [Fact]
-    public void BankTellsListenersOfEachChangeOfTheirCurrency()
-    {
-        BankService bank = new BankService();
-        List<string> changes = new List<string>();
-        bank.AddCurrencyListener("credits", (currency, balance) => changes.Add(currency + " " + balance.m_previous + ">" + balance.m_current));
-
-        bank.SetBalance("credits", 50);
-        bank.Deposit("credits", 20);
-        bank.SetBalance("credits", 70);
-        bank.Deposit("Hint", 3);
-        bank.Deposit(new CurrencyItem("credits", -30));
-
-        Assert.Equal(new[] { "credits 0>50", "credits 50>70", "credits 70>40" }, changes);
     }
 }

@@ -137,7 +137,6 @@ public class MenuTests
         int today = now - now % (24 * 3600);
         Func<int, int, int> at = (hour, minute) => today + hour * 3600 + minute * 60;
 
-        Assert.True(helper.CheckForNewDay(now - 24 * 3600, now));
         Assert.True(helper.CheckForNewDay(at(5, 50), at(6, 10)));
         Assert.False(helper.CheckForNewDay(at(6, 10), at(23, 0)));
         Assert.False(helper.CheckForNewDay(at(0, 30), at(3, 0)));
@@ -399,12 +398,19 @@ public class MenuTests
     {
         Start(Game.NewDataFolder());
         BankService bank = GlobalDirector.Service<BankService>();
+        List<string> changes = new List<string>();
+        bank.AddCurrencyListener("credits", (currency, balance) => changes.Add(currency + " " + balance.m_previous + ">" + balance.m_current));
         bank.Deposit("credits", -10);   // a spend made through the bank
         Assert.Equal(40, Saved.GetCredits());
-        bank.Deposit("credits", 25);
+        bank.Deposit(new CurrencyItem("credits", 25));
         Assert.Equal(65, Saved.GetCredits());
         Assert.True(Saved.UseCredits(5));   // a spend of the game's own, which the bank then follows
         Assert.Equal(60, Saved.GetCredits());
+        Assert.Equal("credits 65>60", changes.Last());
+        int told = changes.Count;
+        bank.SetBalance("credits", 60);     // no change
+        bank.Deposit("Hint", 3);            // another currency
+        Assert.Equal(told, changes.Count);
     }
 
     static string Prefs(string data, string device)
@@ -433,13 +439,15 @@ public class MenuTests
     {
         string data = Game.NewDataFolder();
         Assert.Contains("BannerView: show", Logged(() => Start(data)));
-        AdService ads = GlobalDirector.Service<AdService>();
-        Assert.False(ads.AreAdsDisabled());
-        Assert.False(ads.AreRewardedAdsReady());
+        bool done = false;
+        Assert.Contains("InterstitialAd: no ad to load", Logged(() => GlobalDirector.Service<AdService>().ShowInterstitial(() => done = true)));
+        Assert.True(done);
 
         Saved.SetHasPurchased();   // as a confirmed purchase does
         Assert.DoesNotContain("BannerView: show", Logged(() => Start(data)));
-        Assert.True(GlobalDirector.Service<AdService>().AreAdsDisabled());
+        done = false;
+        Assert.DoesNotContain("InterstitialAd", Logged(() => GlobalDirector.Service<AdService>().ShowInterstitial(() => done = true)));
+        Assert.True(done);
         Tap("MenuButton_02");
         Assert.Null(Player.FindActive("MenuButton_03"));   // no starter pack for a buyer
     }

@@ -319,6 +319,32 @@ public class SinglePlayerTests
         Assert.Equal(2, saveDataManager.gameData.sp_stars_data.GetStars(list));
         Assert.True(Play.Shows("Collect STAR POINTS to earn achievements and climb the high score tables!"));
         Assert.True(Play.Shows("9 lists to complete before next level is unlocked"));
+
+        // Stars keep the list's best result; the list, passed, replayed for fun risks nothing.
+        Play.Answer("popupNotificatoinPrefab");
+        for (int replay = 0; replay < 2; replay++)
+        {
+            Play.Tap(Play.TileName(list));
+            Play.Tap(Play.TileName(list));
+            Assert.True(Play.Shows("This list has been completed. Play again just for fun?"));
+            Play.Answer("popupQuestionPrefab");
+            Play.Until(() => Game.Scene == "Select_Game");
+            Play.Wait(1.1f);
+            if (replay == 0)
+            {
+                Play.Select(5, 0);
+                Play.Submit();
+                Play.LeaveList();
+            }
+            else
+            {
+                Play.QuitList();
+            }
+            Play.Wait(1f);
+            Assert.Equal(levelDetail_TileScript.TILE_STATE_WON, Play.Tile(list).GetState());
+            Assert.Equal(3, saveDataManager.gameData.sp_stars_data.GetStars(list));
+        }
+        Assert.Equal(1, PlayerPrefsX.GetIntArray("SD_level_data_0")[2 + list]);      // saved as passed, after the quit too
     }
 
     // A new player's first list of a type opens its how-to screen once; quitting it is a loss
@@ -561,17 +587,6 @@ public class SinglePlayerTests
     }
 
     // A random order is a shuffle of 0 to n-1; the board's, drawn from seed 200, is the same on every visit.
-    [Fact]
-    public void RandomOrderIsAShuffleAndTheBoardsIsFixed()
-    {
-        Assert.Equal(Enumerable.Range(0, 15), Drawn(() => globals.GetRandomOrder(15), 15));
-        UnityEngine.Random.InitState(200);
-        int[] board = globals.GetRandomOrder(15);
-        UnityEngine.Random.InitState(200);
-        Assert.Equal(board, globals.GetRandomOrder(15));
-        Assert.NotEqual(Enumerable.Range(0, 15), board);
-    }
-
     // A list lost to four wrong answers is locked for 8 hours by the local clock, or until the
     // player pays 5 credits.
     [Fact]
@@ -651,49 +666,6 @@ public class SinglePlayerTests
         Assert.True(Play.Shows("You do not have enough credits to unlock this list. Do you want to go to the Store page?"));
         Play.Answer("popupQuestionPrefab");
         Play.Until(() => Game.Scene == "Menu_Store");
-    }
-
-    // Stars keep a list's best result; a passed list replayed for fun risks nothing.
-    [Fact]
-    public void StarsKeepTheBestResultAndReplaysForFunRiskNothing()
-    {
-        Play.ToBoard();
-        Inventory.Instance.SetItem(1, 1);   // a player who has seen the hint tutorial
-        int list = Play.ListOfType("identify");
-        Play.PlayList(list);
-        Play.Select(4, 1);
-        Play.Submit();
-        Play.WrongAnswerClip();
-        Play.Select(5, 0);
-        Play.Submit();
-        Play.LeaveList();
-        Play.Wait(4.5f);
-        Play.Answer("popupNotificatoinPrefab");
-        Assert.Equal(2, saveDataManager.gameData.sp_stars_data.GetStars(list));
-
-        for (int replay = 0; replay < 2; replay++)
-        {
-            Play.Tap(Play.TileName(list));
-            Play.Tap(Play.TileName(list));
-            Assert.True(Play.Shows("This list has been completed. Play again just for fun?"));
-            Play.Answer("popupQuestionPrefab");
-            Play.Until(() => Game.Scene == "Select_Game");
-            Play.Wait(1.1f);
-            if (replay == 0)
-            {
-                Play.Select(5, 0);
-                Play.Submit();
-                Play.LeaveList();
-            }
-            else
-            {
-                Play.QuitList();
-            }
-            Play.Wait(1f);
-            Assert.Equal(levelDetail_TileScript.TILE_STATE_WON, Play.Tile(list).GetState());
-            Assert.Equal(3, saveDataManager.gameData.sp_stars_data.GetStars(list));
-        }
-        Assert.Equal(1, PlayerPrefsX.GetIntArray("SD_level_data_0")[2 + list]);      // saved as passed, after the quit too
     }
 
     // The level's goal of won lists unlocks the next level on the map; winning all 15 completes

@@ -37,6 +37,13 @@ public static class Game
     /// <summary>A new run of the program on that data folder and device, its first scene loaded.</summary>
     public static void Launch(string data, string device = null)
     {
+        NewProcess(data, device);
+        Trivialist.Host.Program.Start();
+    }
+
+    /// <summary>A new process on that data folder and device, before any scene is loaded.</summary>
+    public static void NewProcess(string data, string device = null)
+    {
         Environment.SetEnvironmentVariable("TRIVIALIST_DATA", data);
         Environment.SetEnvironmentVariable("TRIVIALIST_DEVICE_ID", device);
         Player.Reset();
@@ -55,7 +62,6 @@ public static class Game
                 rerun.Invoke(null, null);
             }
         }
-        Trivialist.Host.Program.Start();
     }
 
     public static bool InMenu

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace CoreFramework
 {
@@ -16,7 +15,7 @@ namespace CoreFramework
 
         private Action<Action<bool>> m_loginHandler;
         private readonly Callback m_connected = new Callback();
-        private List<Action> m_requestCallbacks = new List<Action>();
+        private Callback m_attempt;
 
         /// <summary>
         /// The handler logs in and calls back with its success.
@@ -43,8 +42,14 @@ namespace CoreFramework
                 return;
             }
 
-            m_requestCallbacks.Add(callback);
-            if (m_requestCallbacks.Count == 1)
+            bool attempting = m_attempt != null;
+            if (!attempting)
+            {
+                m_attempt = new Callback();
+            }
+
+            m_attempt.CallWhenTriggered(callback);
+            if (!attempting)
             {
                 if (m_loginHandler != null)
                 {
@@ -66,18 +71,9 @@ namespace CoreFramework
                 m_connected.SafeInvoke();
             }
 
-            Flush(ref m_requestCallbacks);
-        }
-
-        private static void Flush(ref List<Action> callbacks)
-        {
-            List<Action> pending = callbacks;
-            callbacks = new List<Action>();
-
-            foreach (Action callback in pending)
-            {
-                callback.SafeInvoke();
-            }
+            Callback attempt = m_attempt;
+            m_attempt = null;
+            attempt.SafeInvoke();
         }
     }
 }

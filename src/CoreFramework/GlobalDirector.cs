@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using CoreFramework.GameFlow;
 using UnityEngine;
 
@@ -13,7 +12,7 @@ namespace CoreFramework
     public abstract class GlobalDirector : Director
     {
         private static GlobalDirector s_instance;
-        private static List<Action> s_readyCallbacks = new List<Action>();
+        private static readonly Callback s_ready = new Callback();
 
         public static bool HasInstance()
         {
@@ -36,14 +35,7 @@ namespace CoreFramework
         /// </summary>
         public static void CallWhenReady(Action callback)
         {
-            if (HasInstance() && s_instance.m_state == DirectorState.Initialised)
-            {
-                callback.SafeInvoke();
-            }
-            else
-            {
-                s_readyCallbacks.Add(callback);
-            }
+            s_ready.CallWhenTriggered(callback);
         }
 
         internal static bool AreServicesConnected()
@@ -97,13 +89,7 @@ namespace CoreFramework
 
         protected override void StartInitialisedState()
         {
-            List<Action> callbacks = s_readyCallbacks;
-            s_readyCallbacks = new List<Action>();
-
-            foreach (Action callback in callbacks)
-            {
-                callback.SafeInvoke();
-            }
+            s_ready.SafeInvoke();
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using CoreFramework;
 using PlayFab;
 using PlayFab.ClientModels;
@@ -17,7 +16,7 @@ namespace FrameworkOverlay
         private const string k_keyPlayFabID = "PlayfabUserID";   // the key the game's analytics reads
 
         private FacebookService m_facebookService;
-        private List<Action> m_connectedCallbacks = new List<Action>();
+        private Callback m_connectedCallbacks = new Callback();
         private bool m_connected;
 
         public string m_playFabID { get; private set; } = string.Empty;
@@ -45,14 +44,7 @@ namespace FrameworkOverlay
         /// </summary>
         public void CallWhenConnected(Action callback)
         {
-            if (m_connected)
-            {
-                callback.SafeInvoke();
-            }
-            else
-            {
-                m_connectedCallbacks.Add(callback);
-            }
+            m_connectedCallbacks.CallWhenTriggered(callback);
         }
 
         /// <summary>
@@ -60,7 +52,11 @@ namespace FrameworkOverlay
         /// </summary>
         public void ResetPlayFabID()
         {
-            m_connected = false;
+            if (m_connected)
+            {
+                m_connected = false;
+                m_connectedCallbacks = new Callback();   // what asks from now on waits for the next login
+            }
             m_playFabID = string.Empty;
             PlayerPrefs.DeleteKey(k_keyPlayFabID);
 
@@ -94,12 +90,7 @@ namespace FrameworkOverlay
 
                     callback.SafeInvoke(true);
 
-                    List<Action> callbacks = m_connectedCallbacks;
-                    m_connectedCallbacks = new List<Action>();
-                    foreach (Action connectedCallback in callbacks)
-                    {
-                        connectedCallback.SafeInvoke();
-                    }
+                    m_connectedCallbacks.SafeInvoke();
                 },
                 (PlayFabError error) =>
                 {
