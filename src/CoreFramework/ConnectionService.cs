@@ -42,23 +42,21 @@ namespace CoreFramework
                 return;
             }
 
-            bool attempting = m_attempt != null;
-            if (!attempting)
+            if (m_attempt != null)
             {
-                m_attempt = new Callback();
+                m_attempt.CallWhenTriggered(callback);
+                return;
             }
 
+            m_attempt = new Callback();
             m_attempt.CallWhenTriggered(callback);
-            if (!attempting)
+            if (m_loginHandler != null)
             {
-                if (m_loginHandler != null)
-                {
-                    m_loginHandler(OnConnectAttempted);
-                }
-                else
-                {
-                    OnConnectAttempted(true);
-                }
+                m_loginHandler(OnConnectAttempted);
+            }
+            else
+            {
+                OnConnectAttempted(true);
             }
         }
 
