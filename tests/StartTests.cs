@@ -26,7 +26,7 @@ public static class Game
     public static void Start(string data, string device = null)
     {
         Launch(data, device);
-        RunUntil(() => InMenu || Player.FindActive("PopupPrivacyNotice") != null);
+        RunUntil(() => InMenu || AskingTerms);
         if (!InMenu)
         {
             Player.Tap("ConfirmButton");
@@ -69,6 +69,12 @@ public static class Game
         get { return Scene == "Menu_DailyReward" || Scene == "Menu_SP_MP_Select"; }
     }
 
+    /// <summary>The terms notice is showing.</summary>
+    public static bool AskingTerms
+    {
+        get { return Player.FindActive("PopupPrivacyNotice") != null; }
+    }
+
     public static string Scene
     {
         get { return SceneManager.GetActiveScene().name; }
@@ -109,7 +115,7 @@ public class StartTests
     {
         string data = Game.NewDataFolder();
         Game.Launch(data);
-        Game.RunUntil(() => Player.FindActive("PopupPrivacyNotice") != null);
+        Game.RunUntil(() => Game.AskingTerms);
         Player.Run(10);
         Assert.Equal("Startup", Game.Scene);
         Assert.Equal("Terms of Service", Player.FindActive("Header").GetComponent<TMP_Text>().text);
@@ -120,7 +126,7 @@ public class StartTests
         Game.RunUntil(() => Game.InMenu);
 
         Game.Launch(data);
-        Game.RunUntil(() => Game.InMenu || Player.FindActive("PopupPrivacyNotice") != null);
+        Game.RunUntil(() => Game.InMenu || Game.AskingTerms);
         Assert.True(Game.InMenu);
     }
 }
