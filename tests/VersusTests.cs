@@ -266,6 +266,46 @@ public class VersusTests
     }
 
     [Fact]
+    public void AFriendChallengedFromTheFriendsScreenIsOfferedTheRound()
+    {
+        string data = Game.NewDataFolder();
+        Lobby(data, "device-b", "Bob");
+        Lobby(data, "device-a", "Alice");
+        JObject backend = Backend(data);   // friends are kept by the server
+        JProperty[] accounts = ((JObject)backend["Accounts"]).Properties().ToArray();
+        accounts[0].Value["Friends"] = new JArray(accounts[1].Name);
+        accounts[1].Value["Friends"] = new JArray(accounts[0].Name);
+        File.WriteAllText(Path.Combine(data, "backend.json"), backend.ToString());
+
+        Lobby(data, "device-a");
+        On<Menu_MultiplayerScript>("Canvas").StartFriendChallenge();
+        Game.RunUntil(() => Shown("friendButtonPrefab(Clone)"));
+        On<Menu_MultiplayerFriendsButton>("friendButtonPrefab(Clone)").ChallengePlayer();
+        Assert.Equal("Bob", On<popupChallengeFriend>("popupChallengeFriend(Clone)").nameText.text);
+        On<popupChallengeFriend>("popupChallengeFriend(Clone)").OKClicked();
+        Player.Run(1);
+        string list = StartList();
+        PlayRound(false);
+        Tally().BackClicked();
+        Game.RunUntil(() => Game.Scene == "Menu_MultiplayerOnline");
+        Player.Run(2);
+        Assert.Equal("Bob TO PLAY", Text("Results_Text"));
+
+        Game.Start(data, "device-b");
+        Game.RunUntil(() => Shown("popupQuestionPrefab(Clone)"));
+        Assert.Equal("You have been challenged. Go there now?", Text("QuestionText"));
+        On<popupQuestionScript>("popupQuestionPrefab(Clone)").onYesClick();
+        Game.RunUntil(() => Game.Scene == "Menu_MultiplayerOnline");
+        Player.Run(2);
+        Assert.Equal("Alice has challenged you!", Text("Results_Text"));
+        Player.Tap("Panel");
+        Assert.Equal("Do you accept the challenge?", Text("QuestionText"));
+        On<popupQuestionScript>("popupQuestionPrefab(Clone)").onYesClick();
+        Player.Run(1);
+        Assert.Equal(list, StartList());
+    }
+
+    [Fact]
     public void MatchPlayedInTurnsEndsWithTheWinnerPopupForBothAndIsGone()
     {
         string data = Game.NewDataFolder();

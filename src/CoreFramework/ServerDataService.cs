@@ -68,7 +68,7 @@ namespace CoreFramework
 
         public void UpdateGlobalData(string key, Dictionary<string, object> data, Action<bool> callback)
         {
-            PlayFabClientAPI.UpdateUserPublisherData(new UpdateUserDataRequest { Data = Entry(key, data) },
+            PlayFabClientAPI.UpdateUserPublisherData(new UpdateUserDataRequest { Data = Entry(key, data), Permission = UserDataPermission.Public },
                 (result) => callback.SafeInvoke(true),
                 (error) => callback.SafeInvoke(false));
         }

@@ -131,13 +131,10 @@ namespace PlayFab
         public static void UpdateUserPublisherData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
             => Call(resultCallback, errorCallback, b => Update(Me(b).PublisherData, request));
 
+        /// <summary>The friends the server keeps for the player (none of them Facebook friends).</summary>
         public static void GetFriendsList(GetFriendsListRequest request, Action<GetFriendsListResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
-            Call(resultCallback, errorCallback, b =>
-            {
-                Me(b);
-                return new GetFriendsListResult { Friends = new List<FriendInfo>() };
-            });
+            Call(resultCallback, errorCallback, b => new GetFriendsListResult { Friends = Me(b).Friends.Select(id => new FriendInfo { FriendPlayFabId = id }).ToList() });
         }
 
         /// <summary>A group that does not exist reads as empty.</summary>

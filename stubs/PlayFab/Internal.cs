@@ -79,6 +79,8 @@ namespace PlayFab.Internal
         public string DisplayName;
         public Dictionary<string, UserDataRecord> Data = new Dictionary<string, UserDataRecord>();
         public Dictionary<string, UserDataRecord> PublisherData = new Dictionary<string, UserDataRecord>();
+        // PlayFab ids of the player's friends, as the server keeps them
+        public List<string> Friends = new List<string>();
     }
 
     /// <summary>
