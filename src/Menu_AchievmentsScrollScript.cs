@@ -36,7 +36,9 @@ public class Menu_AchievmentsScrollScript : MonoBehaviour
 
 		for (int i=iNumAchievements-1; i>=0 ; i--)
 		{
-            m_Tiles[i] = m_ScrollBar.AddComponent(achievementPrefab).GetComponent<Menu_AchievementsButtonScript>();
+            GameObject tile = Instantiate(achievementPrefab);
+            m_ScrollBar.AddChild(tile);
+            m_Tiles[i] = tile.GetComponent<Menu_AchievementsButtonScript>();
 			m_Tiles[i].Setup (i);
 		}		
 

@@ -28,7 +28,9 @@ public class Menu_MultiplayerScreenScrollScript : MonoBehaviour {
         int numGames = saveDataManager.Instance.multiplayerData.GetNumGames();
         for (int i = 0; i < numGames; i++)
         {
-            m_Buttons[m_iActiveButtons] = m_ScrollBar.AddComponent(mpButtonPrefab).GetComponent<multiplayerGameButtonScript>();
+            GameObject button = Instantiate(mpButtonPrefab);
+            m_ScrollBar.AddChild(button);
+            m_Buttons[m_iActiveButtons] = button.GetComponent<multiplayerGameButtonScript>();
             m_Buttons[m_iActiveButtons].SetGame(saveDataManager.Instance.multiplayerData.GetGame(i));
             m_iActiveButtons++;
         }

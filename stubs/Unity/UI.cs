@@ -140,6 +140,12 @@ namespace UnityEngine.UI.Extensions
             return Instantiate(prefab, transform, false);
         }
 
+        // Adds a page: the object becomes the last child.
+        public void AddChild(GameObject GO)
+        {
+            GO.transform.SetParent(transform, false);
+        }
+
         public void SetPage(int page)
         {
             m_page = Math.Max(0, Math.Min(page, transform.childCount - 1));
