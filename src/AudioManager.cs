@@ -205,12 +205,16 @@ public class AudioManager : MonoBehaviour {
 	
 	/// <summary>
 	/// Stopping fades the "BGM" object over 2 seconds, not at once; that object must carry both an
-	/// AudioSource and an AudioFadeout.
+	/// AudioSource and an AudioFadeout. Playing stops a fade under way and plays at full volume.
 	/// </summary>
 	public void PlayMusic(bool bPlay)
 	{
+		GameObject.Find("BGM").GetComponent<AudioFadeout>().enabled = !bPlay;
 		if(bPlay)
+		{
+		GameObject.Find("BGM").GetComponent<AudioSource>().volume = 1.0f;
 		GameObject.Find("BGM").GetComponent<AudioSource>().Play();
+		}
 		else
 		GameObject.Find("BGM").GetComponent<AudioFadeout>().FadeOut(2.0f);
 	}

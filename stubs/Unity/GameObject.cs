@@ -140,7 +140,7 @@ namespace UnityEngine
                     b.m_ready = true;
                     on = activeInHierarchy;
                 }
-                bool live = on && b.m_ready && !b.m_destroyed;
+                bool live = on && b.m_Enabled && b.m_ready && !b.m_destroyed;
                 if (live && !b.m_live && Engine.s_suspend == 0)
                 {
                     b.m_live = true;
@@ -173,7 +173,14 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
+        [SerializeField] internal bool m_Enabled = true;
         internal bool m_awake, m_ready, m_live, m_started;     // m_ready: Awake has returned
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set { if (m_Enabled != value) { m_Enabled = value; m_gameObject.Refresh(false); } }
+        }
     }
 
     public class MonoBehaviour : Behaviour
