@@ -38,11 +38,6 @@ public class AndroidAudioClip
 
     public void Stop()
     {
-        if( !AudioManager.Instance.audioEnabled )
-        {
-            return;
-        }
-
         AndroidNativeAudio.stop(streamID);
         streamID = -1;
     }
@@ -77,13 +72,8 @@ public class AudioManager : MonoBehaviour {
 	public static string AUDIO_CLIP_LEVEL_BUTTON_2_CLICK = "LevelButton02Select";
 	public static string AUDIO_CLIP_NEW_LEVEL_UNLOCKED = "NewLevelsUnlocked";
 
-	/// <summary>
-	/// The question clip appears twice, so PlayClip and Stop act on both copies, while
-	/// GetAndroidClip returns the first.
-	/// </summary>
 	public static string[] AudioClips = { AUDIO_CLIP_LIST_GAME_QUESTION_APPEAR,
 											AUDIO_CLIP_MENU_BUTTON_CLICK,
-											AUDIO_CLIP_LIST_GAME_QUESTION_APPEAR,
 											AUDIO_CLIP_CHECKING_ANSWER,
 											AUDIO_CLIP_RESULT_CORRECT,
 											AUDIO_CLIP_RESULT_WRONG,
