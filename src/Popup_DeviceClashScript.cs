@@ -20,12 +20,14 @@ public class popup_DeviceClashScript : MonoBehaviour {
 
     public void Delete()
     {
-        // No busy popup is shown here, so the buttons stay live until the callback loads Startup.
+        // The busy popup covers the buttons until the callback loads Startup.
+        popupManager.Instance.PopupBusy();
         playfabManager.Instance.DeleteMultiplayerGames(DeleteGamesCallback);
     }
 
     void DeleteGamesCallback(bool success)
     {
+        popupManager.Instance.PopupBusyDestroy();
         // Clear the player prefs
         socialManager.Instance.DeleteAllFriends();
         saveDataManager.Instance.multiplayerData.Delete();

@@ -19,7 +19,11 @@ public class popupBusyScript : MonoBehaviour
         // after this popup appears.
         m_loginService.CallWhenConnected(delegate()
         {
-            m_playfabID.text = m_loginService.m_playFabID;
+            // The popup may be gone by then.
+            if (m_playfabID != null)
+            {
+                m_playfabID.text = m_loginService.m_playFabID;
+            }
         });
         
         m_versionNumber.text = Application.version;

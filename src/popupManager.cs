@@ -138,6 +138,7 @@ public class popupManager : MonoBehaviour
         if (popupWaitInstance == null)
         {
             popupWaitInstance = Instantiate(popupWaitPrefab, transform, false);
+            popupWaitInstance.GetComponent<popupBusyScript>().SetText(text);
         }
     }
     public void DestroyWaitPopup()

@@ -55,6 +55,7 @@ public class popupSearchingGame : MonoBehaviour {
             joinResult = result;
             return;
         }
+        joinResult = -1;
 
         saveDataManager.Instance.multiplayerData.StopUpdates(false);
 
