@@ -42,8 +42,8 @@ public class Menu_Store : MenuBaseScript
         m_hintsText.text = string.Format("You have {0} {1}", numHints, hintsName);
 
         m_starterpackPopup.SafeSetActive(false);
-        // After a pack purchase, the starter pack button is hidden and counts reread; singular or
-        // plural wording keeps the earlier choice.
+        // After a pack purchase, the starter pack button is hidden and counts and their wording
+        // reread.
         m_starterpackPopup.GetComponent<starterPackPopup>().OnPurchasePackSuccess += () =>
         {
             // Button slot 3 is the starter pack; it is also hidden once any purchase has been
@@ -52,6 +52,8 @@ public class Menu_Store : MenuBaseScript
 
             numCredits = saveDataManager.Instance.PlayerData.GetCredits();
             numHints = saveDataManager.Instance.PlayerData.GetHints();
+            creditsName = numCredits == 1 ? "credit" : "credits";
+            hintsName = numHints == 1 ? "hint" : "hints";
 
             m_creditsText.text = string.Format("You have {0} {1}", numCredits, creditsName);
             m_hintsText.text = string.Format("You have {0} {1}", numHints, hintsName);
