@@ -42,9 +42,8 @@ public class frontendButton : FrontendAnimatable {
 		if(checkForAnimEnd) {
 
 			float animLength = anim.GetCurrentAnimatorStateInfo(0).length;
-			// Fires once normalizedTime passes the clip length in seconds, so the wait depends on
-			// both the clip's length and its looping.
-			if(anim.GetCurrentAnimatorStateInfo(0).normalizedTime > anim.GetCurrentAnimatorStateInfo(0).length)
+			// Fires once normalizedTime passes 1, the end of the clip, whatever its length.
+			if(anim.GetCurrentAnimatorStateInfo(0).normalizedTime > 1.0f)
 			{
 				
 				checkForAnimEnd = false;
@@ -92,7 +91,7 @@ public class frontendButton : FrontendAnimatable {
 			isActive = false;
 			// Releasing after the animation has finished fires at once; otherwise Update waits for
 			// the end.
-			if(anim.GetCurrentAnimatorStateInfo(0).normalizedTime > anim.GetCurrentAnimatorStateInfo(0).length)
+			if(anim.GetCurrentAnimatorStateInfo(0).normalizedTime > 1.0f)
 			{
 				buttonEvent.Invoke ();
 				if (resetStateAfterEvent) {
