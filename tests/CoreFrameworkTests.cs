@@ -111,4 +111,26 @@ public class CoreFrameworkTests
         Player.Frame();
         Assert.True(connected);
     }
+
+    [Fact]
+    public void ListenersAddedOrRemovedDuringADeliveryTakeEffectAfterIt()
+    {
+        MessageService messages = new MessageService();
+        List<string> heard = new List<string>();
+        MessageService.MessageDelegate once = null;
+        once = message =>
+        {
+            heard.Add("once");
+            messages.RemoveListener(once);
+            messages.AddListener(1, added => heard.Add("added"));
+            messages.PostMessage(2);
+        };
+        messages.AddListener(1, once);
+        messages.AddListener(1, message => heard.Add("always"));
+        messages.AddListener(2, message => heard.Add("two"));
+
+        messages.PostMessage(1);
+        messages.PostMessage(1);
+        Assert.Equal(new[] { "once", "two", "always", "always", "added" }, heard);
+    }
 }

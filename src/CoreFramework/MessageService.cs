@@ -4,8 +4,8 @@ namespace CoreFramework
 {
     /// <summary>
     /// Delivers messages by integer ID to the listeners added for that ID. Removals requested
-    /// during a delivery are queued and applied once it ends, because removing from a list inside
-    /// its foreach would throw.
+    /// during a delivery are queued and applied once it ends. A delivery walks a copy of the list,
+    /// so a listener may add listeners, or post a message that applies removals, while it runs.
     /// </summary>
     public sealed class MessageService : Service
     {
@@ -33,7 +33,7 @@ namespace CoreFramework
             m_posting = true;
             if (m_messageDictionary.ContainsKey(message.m_messageID))
             {
-                foreach (MessageDelegate messageDelegate in m_messageDictionary[message.m_messageID])
+                foreach (MessageDelegate messageDelegate in m_messageDictionary[message.m_messageID].ToArray())
                 {
                     // Null delegates in the list are skipped.
                     if (messageDelegate != null)
