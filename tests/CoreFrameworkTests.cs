@@ -31,6 +31,7 @@ public class CoreFrameworkTests
             base.OnStartAddServicesState();
             m_serviceSupplier.RegisterService<AccountService>();
             m_serviceSupplier.RegisterService<LegalService>();
+            m_serviceSupplier.RegisterService<GameProgressService>();
         }
     }
 
@@ -110,6 +111,9 @@ public class CoreFrameworkTests
         GlobalDirector.Service<AccountService>().Loaded();
         Player.Frame();
         Assert.True(connected);
+        // This scene logs in without the server, so the progression could not be read: the
+        // player is not taken for a new one and initialised from the defaults.
+        Assert.False(GlobalDirector.Service<PlayerProgressionService>().InitialisedPlayer);
     }
 
     [Fact]

@@ -177,10 +177,9 @@ namespace FrameworkOverlay
             },
             () =>
             {
-                // On a failed load, the player is initialised from the defaults. A later save may
-                // then overwrite the server copy.
+                // On a failed load, the player is not initialised from the defaults: that would
+                // deposit the start currencies again and save the defaults over the server copy.
                 TryDisableAds();
-                InitialisePlayer();
                 OnConnected();
             });
         }
