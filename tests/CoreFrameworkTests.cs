@@ -137,4 +137,19 @@ public class CoreFrameworkTests
         messages.PostMessage(1);
         Assert.Equal(new[] { "once", "two", "always", "always", "added" }, heard);
     }
+
+    [Fact]
+    public void ADownloadDuringAnUploadKeepsTheEditsNotYetConfirmed()
+    {
+        DataContainer data = new DataContainer { m_cacheDirty = true };
+        List<Action<Dictionary<string, object>>> reads = new List<Action<Dictionary<string, object>>>();
+        data.RetrieveData = (player, onSuccess, onError) => reads.Add(onSuccess);
+        data.UploadData = done => { };   // the upload is still on its way
+        data.AddPendingUpdates("Progress", new Dictionary<string, object> { { "Level", 3 } });
+
+        data.Update();
+        data.Update();
+        reads.ForEach(read => read(new Dictionary<string, object>()));
+        Assert.True(data.m_cachedData.ContainsKey("Progress"));
+    }
 }

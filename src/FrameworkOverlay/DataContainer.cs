@@ -37,8 +37,9 @@ namespace FrameworkOverlay
         public event Action OnDataUpdatedError;
 
         /// <summary>
-        /// Polled every frame. At most one of upload or download starts per call, and a merge of
-        /// pending edits blocks the download for that frame.
+        /// Polled every frame. At most one of upload or download starts per call, a merge of
+        /// pending edits blocks the download for that frame, and no download starts while an upload
+        /// is in flight, so the cache keeps the edits not yet confirmed.
         /// </summary>
         public void Update()
         {
@@ -59,7 +60,7 @@ namespace FrameworkOverlay
 
             // Download
             if (updated == false && m_playerID != null &&
-                m_cacheDirty == true && m_cachingData == false &&
+                m_cacheDirty == true && m_cachingData == false && m_updatingData == false &&
                 m_lastTry + k_tryInterval < DateTime.Now)
             {
                 m_cachingData = true;
