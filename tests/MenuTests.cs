@@ -442,6 +442,8 @@ public class MenuTests
         bool done = false;
         Assert.Contains("InterstitialAd: no ad to load", Logged(() => GlobalDirector.Service<AdService>().ShowInterstitial(() => done = true)));
         Assert.True(done);
+        GlobalDirector.Service<AdService>().DisableAds();
+        Assert.Contains("BannerView: show", Logged(GlobalDirector.Service<AdService>().EnableAds));
 
         Saved.SetHasPurchased();   // as a confirmed purchase does
         Assert.DoesNotContain("BannerView: show", Logged(() => Start(data)));

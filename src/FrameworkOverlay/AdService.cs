@@ -117,9 +117,9 @@ namespace FrameworkOverlay
 
         public void EnableAds()
         {
-            ShowBanner();
-
             m_disabled = false;
+
+            ShowBanner();
         }
 
         public void DisableAds()
@@ -354,7 +354,8 @@ namespace FrameworkOverlay
             {
                 m_interstitialCallback.SafeInvoke();
                 m_interstitialCallback = null;
-                LoadInterstitial();
+                // An interstitial is shown once: a new one is made and loaded for the next.
+                CreateInterstitial();
             });
         }
 
