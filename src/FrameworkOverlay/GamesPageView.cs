@@ -27,7 +27,7 @@ namespace FrameworkOverlay
             {
                 // Old items are unsubscribed and destroyed before new ones are made, so the list
                 // holds only the current games.
-                gameItem.OnSelected -= OnGameSelected;
+                gameItem.OnSelected -= OnGamePressed;
                 Destroy(gameItem.gameObject);
             }
             m_gameItems.Clear();
