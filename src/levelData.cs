@@ -123,7 +123,8 @@ public class levelData {
 		// callers.
 		UnityEngine.Random.InitState((int)System.DateTime.Now.Ticks);
 
-        bool bFound = false;
+        // Draws until an entry has the subject; when none has it, one draw is made and null returned.
+        bool bFound = Array.Exists(m_LevelData, level => level.subject == Subject);
 
         do
         {
@@ -132,7 +133,7 @@ public class levelData {
             {
                 return m_LevelData[n_2];
             }
-        } while (bFound == false);
+        } while (bFound);
 
         return null;
     }

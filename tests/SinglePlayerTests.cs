@@ -554,6 +554,7 @@ public class SinglePlayerTests
             }
             Assert.All(levelData.GetLevels(levels[game]), Assert.Null);
         }
+        Assert.Null(levelData.getRandomLevelWithSubject("Politics"));     // a subject the Christmas pack lacks
     }
 
     // Sort draws 5 different items from those before the first "NULL", all 20 when none is.
