@@ -25,8 +25,7 @@ public class spLevelData
 		dirty = 1;
 		currentLevel = 0;
 
-		// One more slot than Save writes (Save stores GetNumLevels states after a three-int
-		// header), so the last state is never persisted locally.
+		// Save stores every slot, after a three-int header.
 		LevelMap_LevelStates = new int[levelData.GetNumLevels() + 1]; // including demo levels
         // set level states all to locked
         for ( int i = 0; i < LevelMap_LevelStates.Length; ++i )
@@ -79,7 +78,7 @@ public class spLevelData
 	
 	public void Save()
 	{
-		int[] data = new int[levelData.GetNumLevels()+3];
+		int[] data = new int[LevelMap_LevelStates.Length+3];
 		 
 		data[0] = versionNumber = LEVEL_DATA_VERSION;
 		data[1] = dirty;

@@ -268,6 +268,24 @@ public class SinglePlayerTests
         Assert.True(Play.Shows("Around the World"));
     }
 
+    // The map a player has bought stays bought when the save loop sends it while another pack is open.
+    [Fact]
+    public void BoughtLevelsStayBoughtWhenTheMapIsSavedFromAnotherPack()
+    {
+        string data = Game.NewDataFolder();
+        Play.ToMap(0, data);
+        Play.MapTap(1);
+        Play.Answer("popupQuestionPrefab");     // level 2 for 25 credits, sent at once
+        Play.Wait(1);
+        Play.MapTap(0);                         // level 1 opened, sent with the next save
+        Play.Find<Menu_MapScreenScript>("Canvas").ExitClicked();
+        Play.Until(() => Game.Scene == "Menu_TrivSelect");
+        Play.Tap("MenuButton_03");
+        Play.Wait(301);                         // the save loop's five minutes, on the Christmas map
+        Play.ToMap(0, data);
+        Assert.Equal(MapScreen_LevelButtonScript.LEVEL_BUTTON_STATE_UNLOCKED, saveDataManager.gameData.LevelMapData.LevelMap_LevelStates[1]);
+    }
+
     // The board lays out the level's 15 lists, its tutorial explains it once, and a tile's
     // second tap starts its list.
     [Fact]
