@@ -449,6 +449,9 @@ public class achievementManager
 			achievements[i].SetUnlocked( (int) set.GetBits( i, 1 ) );
 		}
 		
+		PlayerPrefsX.SetIntArray("achievements_tracking_perfects",m_ListsPerfected);
+		PlayerPrefs.SetFloat("achievements_tracking_timeplayed",m_TotalPlayTime);
+
 		// clear all dirty flags
 		dirty = 0;
 		PlayerPrefs.SetInt( "achievments_dirty", 0 );

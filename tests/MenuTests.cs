@@ -470,6 +470,9 @@ public class MenuTests
         Assert.Equal(1, achievementManager.Instance.GetNumPerfectedGames(globals.GAME_TYPE_SORT));
         Tap("MenuButton_02");
         Assert.Equal("You have 26 credits", Shown("m_creditsText"));
+
+        Start(data, "phone");   // what came back is kept for the next start
+        Assert.Equal(1, achievementManager.Instance.GetNumPerfectedGames(globals.GAME_TYPE_SORT));
     }
 
     [Fact]
