@@ -147,6 +147,8 @@ public class Inventory
 	public int GetNumItems(int iType)
 	{
 		InventoryItem item = GetItem(iType);
+		if (item == null)
+			return 0;
 		return item.GetNumItems();
 	}	
 	

@@ -293,6 +293,7 @@ public class SinglePlayerTests
     {
         Play.ToBoard();
         Assert.True(Inventory.Instance.HasItem(0));
+        Assert.Equal(0, Inventory.Instance.GetNumItems(1));     // the hint tutorial, not yet seen
         Assert.True(Play.Shows("10 lists to complete before next level is unlocked"));
         JsonLevelData[] lists = Enumerable.Range(0, 15).Select(l => Play.Tile(l).GetLevelData()).ToArray();
         Assert.Equal(levelData.GetLevels(0).OrderBy(l => l.questionid), lists.OrderBy(l => l.questionid));
