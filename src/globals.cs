@@ -490,9 +490,10 @@ for( int i=0; i<iNum ; i++ )
 randoms[i] = -1;
 }
 
+// Each pass k fills its fifth of the entries, so an order of 15 is drawn as five sets of three.
 for( int k=0; k<5 ; k++ )
 {
-for( int i=0; i<3; i++ )
+for( int i=k*iNum/5; i<(k+1)*iNum/5; i++ )
 {
 bool bUnique = false;
 do

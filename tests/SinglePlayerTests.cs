@@ -606,7 +606,13 @@ public class SinglePlayerTests
         Assert.Equal(Enumerable.Range(10, 7), Drawn(() => globals.GetRandomQuestions(10, true).Skip(5).ToArray(), 5));
     }
 
-    // A random order is a shuffle of 0 to n-1; the board's, drawn from seed 200, is the same on every visit.
+    // A versus random order is a shuffle of 0 to n-1.
+    [Fact]
+    public void VersusRandomOrderIsAShuffle()
+    {
+        Assert.Equal(Enumerable.Range(0, 15), Drawn(() => globals.GetMPRandomOrder(15), 15));
+    }
+
     // A list lost to four wrong answers is locked for 8 hours by the local clock, or until the
     // player pays 5 credits.
     [Fact]
