@@ -1,7 +1,6 @@
 using UnityEngine;
 
 [System.Serializable]
-[CreateAssetMenu(fileName = "GameVariables", menuName = "GameVariables", order = 100)]
 public class IAP_Products
 {
     public string name;
@@ -12,6 +11,7 @@ public class IAP_Products
 /// Settings asset loaded from Resources; the file "GameVariables" takes priority and
 /// "GameVariables_Default" is the fallback.
 /// </summary>
+[CreateAssetMenu(fileName = "GameVariables", menuName = "GameVariables", order = 100)]
 public sealed class GameVariables : ScriptableObject
 {
 	static GameVariables s_instance = null;

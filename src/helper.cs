@@ -99,12 +99,12 @@ System.DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.Dat
 
 epochStart = epochStart.AddSeconds(currentTimeStamp);
 
-// The day boundary is 06:00 UTC. Before it, the day has not turned. After it, the day turns only
-// if the last check was before today's 06:00. For example, last 05:50 and now 06:10 gives true.
-// Last 23:00 and now 03:00 gives false.
+// The day boundary is 06:00 UTC, so before it the last boundary is yesterday's 06:00. The day turns
+// if the last check was before the last boundary. For example, last 05:50 and now 06:10 gives true.
+// Last 23:00 and now 03:00 gives false; last 05:00 yesterday and now 03:00 gives true.
 if ( epochStart.Hour < 6 )
 {
-return false;
+epochStart = epochStart.AddDays(-1);
 }
 
 System.DateTime newDate = new System.DateTime(epochStart.Year,epochStart.Month,epochStart.Day,6,0,0);
@@ -154,9 +154,9 @@ return time.ToString() + " " + secondsString;
 
 if ( time < 3600 )
 {
-// Minutes round up, so 61 seconds shows "2", and 3599 shows "60". Hours truncate, so 7199 shows
-// "1".
-time /= 60;
+// Minutes round up, so 60 seconds shows "1", 61 shows "2", and 3599 shows "60". Hours truncate, so
+// 7199 shows "1".
+time = (time - 1) / 60;
 time ++;
 return time.ToString() + " " + minuteString;
 }

@@ -449,6 +449,7 @@ public class saveDataManager : MonoBehaviour {
 	{
 		if ( success )
 		{
+			checkedServerCredits = true;
 			// The callback fires on both success and failure, but the credit check runs only when
 			// the fetch succeeds.
 			if ( Data == null || Data.Count == 0 )
