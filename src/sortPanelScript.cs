@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using UnityEngine.UI;
@@ -106,10 +107,10 @@ public class sortPanelScript : tilePanelScript
 
                 // G29 drops trailing zeros, e.g. "2.50" becomes "2.5", so string comparisons
                 // against decimal.ToString in CheckQuestionsNotInOrder line up.
-                answers[ii] = string.Format("{0:G29}", decimal.Parse(answers[ii]));
+                answers[ii] = string.Format(CultureInfo.InvariantCulture, "{0:G29}", decimal.Parse(answers[ii], CultureInfo.InvariantCulture));
             }
 
-            decimal[] decimal_array = { decimal.Parse(answers[random_questions[0]]), decimal.Parse(answers[random_questions[1]]), decimal.Parse(answers[random_questions[2]]), decimal.Parse(answers[random_questions[3]]), decimal.Parse(answers[random_questions[4]])};
+            decimal[] decimal_array = { decimal.Parse(answers[random_questions[0]], CultureInfo.InvariantCulture), decimal.Parse(answers[random_questions[1]], CultureInfo.InvariantCulture), decimal.Parse(answers[random_questions[2]], CultureInfo.InvariantCulture), decimal.Parse(answers[random_questions[3]], CultureInfo.InvariantCulture), decimal.Parse(answers[random_questions[4]], CultureInfo.InvariantCulture)};
             Array.Sort(decimal_array);
 
             if (reverse_order == true)
@@ -117,15 +118,15 @@ public class sortPanelScript : tilePanelScript
                 Array.Reverse(decimal_array);
             }
 
-            string[] sorted_order = { decimal_array[0].ToString(), decimal_array[1].ToString(), decimal_array[2].ToString(), decimal_array[3].ToString(), decimal_array[4].ToString() };
+            string[] sorted_order = { decimal_array[0].ToString(CultureInfo.InvariantCulture), decimal_array[1].ToString(CultureInfo.InvariantCulture), decimal_array[2].ToString(CultureInfo.InvariantCulture), decimal_array[3].ToString(CultureInfo.InvariantCulture), decimal_array[4].ToString(CultureInfo.InvariantCulture) };
             // Shuffles the display order until no tile starts in its correct slot.
             random_questions = CheckQuestionsNotInOrder(random_questions, answers, sorted_order);
 
             for (int ii = 0; ii < NUM_QUESTIONS; ii++)
             {
-                decimal dec_val = decimal.Parse(answers[random_questions[ii]]);
+                decimal dec_val = decimal.Parse(answers[random_questions[ii]], CultureInfo.InvariantCulture);
 
-                string answer = dec_val.ToString();
+                string answer = dec_val.ToString(CultureInfo.InvariantCulture);
 
                 //Add comma seperator if number and not a year
                 if (!answer.Contains(".") && answer.Length > 4)
@@ -196,14 +197,15 @@ public class sortPanelScript : tilePanelScript
 
     /// <summary>
     /// Builds a shuffled copy of randomQuestions and retries until none of the five lands in its
-    /// sorted slot, so the round never opens with a tile already correct. If two answers share a
-    /// value, one of those positions may be unreachable and the loop can run far longer.
+    /// sorted slot, so the round never opens with a tile already correct. If three or more answers
+    /// share a value no such order exists, so it gives up after 1000 shuffles and keeps the last.
     /// </summary>
     private int[] CheckQuestionsNotInOrder(int[] randomQuestions, string[] itemData, string[] answers)
     {
         int[] checkedQuestions = new int[randomQuestions.Length];
 
         bool inOrder = false;
+        int attempts = 0;
 
         do
         {
@@ -223,7 +225,7 @@ public class sortPanelScript : tilePanelScript
                 }
             }
 
-        } while (inOrder == false);
+        } while (inOrder == false && ++attempts < 1000);
 
         return checkedQuestions;
     }
@@ -257,7 +259,7 @@ public class sortPanelScript : tilePanelScript
 
         if (unit.ToUpper() == "NULL")
         {
-            if (originalAnswer != -1 && originalAnswer < 0)
+            if (originalAnswer < 0)
             {
                 long l = Math.Abs(originalAnswer);
 
@@ -322,7 +324,7 @@ public class sortPanelScript : tilePanelScript
 
         for (int ii = 0; ii < NUM_QUESTIONS; ii++)
         {
-            if (sortedOrder[ii] == decimal.Parse(originalAnswer))
+            if (sortedOrder[ii] == decimal.Parse(originalAnswer, CultureInfo.InvariantCulture))
             {
                 iSortedOrder = ii;
             }

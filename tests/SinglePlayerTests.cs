@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using PlayFab;
 using PlayFab.ClientModels;
@@ -408,6 +409,36 @@ public class SinglePlayerTests
         Play.Submit();
         Assert.Equal(1, globals.level_EndState);
         Assert.Equal(4, Play.Find<hudScript>("HUD").GetNumLives());
+    }
+
+    // A sort list may repeat a value and have decimal points: it still deals its tiles, and a
+    // device that writes decimals with a comma orders them as the list gives them.
+    [Fact]
+    public void SortListWithARepeatedDecimalValueDealsOnACommaDevice()
+    {
+        Play.ToBoard();
+        int list = Play.ListOfType("sort");
+        JsonLevelData data = Play.Tile(list).GetLevelData();
+        string[] values = { "1.5", "1.5", "1.5", "12", "0.25", "NULL" };
+        for (int i = 0; i < values.Length; i++)
+        {
+            typeof(JsonLevelData).GetField("item" + (i + 1) + "data").SetValue(data, values[i]);
+        }
+        data.item6 = "NULL";
+        data.listreverse = "0";
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Play.PlayList(list);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        dragTileScript[] tiles = Enumerable.Range(1, 5).Select(i => Play.Find<dragTileScript>("SortTile_0" + i)).ToArray();
+        Assert.Equal(data.item5, Play.Text(tiles.Single(t => t.GetOrder() == 0).gameObject));
+        Assert.Equal(data.item4, Play.Text(tiles.Single(t => t.GetOrder() == 4).gameObject));
     }
 
     // Each name dragged onto its fact wins.
