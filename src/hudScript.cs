@@ -321,6 +321,7 @@ public class hudScript : MonoBehaviour
 		}
 		AudioManager.Instance.PlayMusic(false);
 		m_pHintButton.Enable();
+		m_bHintDisabled = true;
 		SetState(STATE_OUTRO);
 		achievementManager.Instance.SavePlayTime();
 	}

@@ -529,6 +529,12 @@ public class SinglePlayerTests
         Assert.Null(Player.FindActive("BuyButton_00"));
         Assert.Null(Player.FindActive("CreditsText"));
         Assert.Equal(1, PlayerData.GetHints());
+
+        Play.Tap("MenuButton");     // leaving, the hint tapped while the exit clip plays
+        Play.Answer("popupQuestionPrefab");
+        Play.Tap("HintIcon");
+        Play.Until(() => Game.Scene == "Menu_LevelDetail");
+        Assert.Equal(1, PlayerData.GetHints());
     }
 
     // The checks count what is out of place: sort names the moves that fix the order (a tile
