@@ -173,9 +173,10 @@ public class MapScreen_LevelButtonScript : MonoBehaviour, IPointerUpHandler, IPo
 			case LEVEL_BUTTON_STATE_COMPLETE:
 				//Unlocks next tile
 				GetComponent<Animator>().Play("Unlocked_ToCompleteTransition_Enter");
-                // Saves COMPLETED but leaves m_iState at COMPLETE, so a later Enter on this object
-                // replays the transition and the sound.
-                saveDataManager.gameData.SetLevelState(m_iLevelIndex, LEVEL_BUTTON_STATE_COMPLETED);
+                // Moves on to COMPLETED, saved, so a later Enter on this object does not replay the
+                // transition and the sound.
+                m_iState = LEVEL_BUTTON_STATE_COMPLETED;
+                saveDataManager.gameData.SetLevelState(m_iLevelIndex, m_iState);
                 AudioManager.Instance.PlayClip(AudioManager.AUDIO_CLIP_LEVEL_WON);
 
                 break;

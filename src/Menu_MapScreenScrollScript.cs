@@ -123,7 +123,7 @@ public class Menu_MapScreenScrollScript : MonoBehaviour {
             m_Buttons[page].GetComponent<MapScreen_LevelButtonScript>().SetActive(true, onEnter);
             
             //Make sure that visible row button is not at the end (there needs to be a row below to get active in zoom mode)
-            if (page + 1 < levelData.GetNumLevels()-1)
+            if (page + 1 < levelData.GetNumLevels())
             {
                 m_Buttons[page + 1].GetComponent<MapScreen_LevelButtonScript>().SetActive(true, onEnter);
             }

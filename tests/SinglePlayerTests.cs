@@ -251,6 +251,10 @@ public class SinglePlayerTests
     public void MapUnlocksLevelsAndLeadsToTheirBoard()
     {
         Play.ToMap();
+        Menu_MapScreenScript map = Play.Find<Menu_MapScreenScript>("Canvas");
+        map.SelectionPageChangedEvent(1);   // scrolled to level 5 of 6, the levels either side show too
+        Assert.True(Play.Shows("Level 6"));
+        map.SelectionPageChangedEvent(5);
         int[] states = saveDataManager.gameData.LevelMapData.LevelMap_LevelStates;
         Assert.True(Play.Shows("TAP NOW TO UNLOCK"));
         Play.MapTap(0);
