@@ -265,15 +265,16 @@ public class Menu_PlayerScore : Menu_PlayerProfileBase {
 		// Reaching exactly zero ends the count; the clamp above guarantees it is hit.
 		if(m_timeLeft == 0)
 		{
-			// The callback runs before the state is reset, so it can start the next count without
-			// it being cleared.
-			m_stateFinishedCallback();
 			m_iState = STATE_NONE;
 
 			AudioManager.Instance.Stop(AudioManager.AUDIO_CLIP_GAME_PROCESS_LINE);
 
 			timeLeftPanel.transform.GetComponent<Animator>().Play("TimeLeftPanel_Idle");
 			totalScorePanel.transform.GetComponent<Animator>().Play("TotalScorePanel_Idle");
+
+			// The callback runs after the state is reset, so it can start the next count without
+			// it being cleared.
+			m_stateFinishedCallback();
 		}
 	}
 
@@ -311,9 +312,9 @@ public class Menu_PlayerScore : Menu_PlayerProfileBase {
 		// Start guards zero lives, so this equality is always reached.
 		if(m_iCurrentLife == m_iLivesScore)
 		{
-			m_stateFinishedCallback();
 			m_iState = STATE_NONE;
 			totalScorePanel.transform.GetComponent<Animator>().Play("TotalScorePanel_Idle");
+			m_stateFinishedCallback();
 		}
 	}
 
