@@ -31,8 +31,8 @@ public class dragSlotScript : MonoBehaviour {
 
 	public void SetTile(dragTileScript tile, bool bTween = false)
 	{
-		// Clears the old tile's slot first so two slots never claim the same tile.
-		if (m_pTile) {
+		// Clears the old tile's link to this slot first, unless another slot has taken the tile.
+		if (m_pTile && m_pTile.GetSlot () == this) {
 			m_pTile.SetSlot (null);
 		}
 		m_pTile = tile;
