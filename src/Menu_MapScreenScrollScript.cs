@@ -38,7 +38,9 @@ public class Menu_MapScreenScrollScript : MonoBehaviour {
         // page 0 is level 49.
         for (int i = numLevels - 1; i >= 0; i--)
         {
-            m_Buttons[i] = m_ScrollBar.AddComponent(levelButtonPrefab).GetComponent<MapScreen_LevelButtonScript>();
+            GameObject button = Instantiate(levelButtonPrefab);
+            m_ScrollBar.AddChild(button);
+            m_Buttons[i] = button.GetComponent<MapScreen_LevelButtonScript>();
             m_Buttons[i].Setup(i);
         }
 

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine's UI packages: UnityEngine.UI, TextMesh Pro, sprite atlases and the (maker-extended) UI Extensions scroll snap.
+// Stands in for the Unity engine's UI packages: UnityEngine.UI, TextMesh Pro, sprite atlases and the UI Extensions scroll snap.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -134,12 +134,6 @@ namespace UnityEngine.UI.Extensions
     // Pages are the snap's children, one per page; with no layout here the scroll position is the page number.
     public class VerticalScrollSnap : ScrollSnapBase, IEndDragHandler
     {
-        // Adds a page: a copy of the prefab as the last child; returns it.
-        public GameObject AddComponent(GameObject prefab)
-        {
-            return Instantiate(prefab, transform, false);
-        }
-
         // Adds a page: the object becomes the last child.
         public void AddChild(GameObject GO)
         {
