@@ -886,7 +886,6 @@ public class multiplayerGameData
     private void RoomCreatedCallback (object value)
     {
         m_createRoom = 0;
-        m_saveOnline = 0;
         m_ResultsData [0].m_iSentToServer = 1;
         m_dirty = 0;
         Save ();

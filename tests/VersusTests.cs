@@ -265,10 +265,9 @@ public class VersusTests
         Assert.Equal("No friends yet", Text("NoFriends"));
     }
 
-    [Fact]
-    public void AFriendChallengedFromTheFriendsScreenIsOfferedTheRound()
+    /// <summary>Bob and Alice, friends on the server; Alice's run, challenging Bob from the friends screen.</summary>
+    static void Challenge(string data)
     {
-        string data = Game.NewDataFolder();
         Lobby(data, "device-b", "Bob");
         Lobby(data, "device-a", "Alice");
         JObject backend = Backend(data);   // friends are kept by the server
@@ -281,6 +280,13 @@ public class VersusTests
         On<Menu_MultiplayerScript>("Canvas").StartFriendChallenge();
         Game.RunUntil(() => Shown("friendButtonPrefab(Clone)"));
         On<Menu_MultiplayerFriendsButton>("friendButtonPrefab(Clone)").ChallengePlayer();
+    }
+
+    [Fact]
+    public void AFriendChallengedFromTheFriendsScreenIsOfferedTheRound()
+    {
+        string data = Game.NewDataFolder();
+        Challenge(data);
         Assert.Equal("Bob", On<popupChallengeFriend>("popupChallengeFriend(Clone)").nameText.text);
         On<popupChallengeFriend>("popupChallengeFriend(Clone)").OKClicked();
         Player.Run(1);
@@ -303,6 +309,25 @@ public class VersusTests
         On<popupQuestionScript>("popupQuestionPrefab(Clone)").onYesClick();
         Player.Run(1);
         Assert.Equal(list, StartList());
+    }
+
+    [Fact]
+    public void AFriendMatchQuitWhileTheChallengeIsSentIsForfeited()
+    {
+        string data = Game.NewDataFolder();
+        Challenge(data);
+        On<popupChallengeFriend>("popupChallengeFriend(Clone)").OKClicked();
+        Player.Run(1);
+        StartList();
+        multiplayerGameData game = Matches.GetCurrentGame();
+        On<hudScript>("HUD").ExitClicked();
+        On<popupQuestionScript>("popupQuestionPrefab(Clone)").onYesClick();   // the lost round sends the challenge
+        Game.RunUntil(game.Busy);
+        game.ForfeitGame();   // as the lobby's quit does
+        Player.Run(3);
+
+        Lobby(data, "device-a");
+        Assert.Equal(0, Matches.GetNumGames());
     }
 
     [Fact]
