@@ -16,8 +16,7 @@ public class mpResultsData
     {
         m_iTimeBonus = -1;
         m_iLifeBonus = -1;
-        // Init marks results as already sent, which is 1 in the scale above.
-        m_iSentToServer = 1;
+        m_iSentToServer = -1;
     }
 }
 
