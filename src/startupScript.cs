@@ -178,6 +178,10 @@ public class startupScript : MonoBehaviour {
             PlayerPrefs.DeleteKey("relink_account");
             NextLoginState();
         }
+        else
+        {
+            ShowNoConnectionDialog();
+        }
     }
 
     private void friendsRecieved(bool success)
