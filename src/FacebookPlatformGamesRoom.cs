@@ -161,7 +161,7 @@ public class FacebookPlatformGamesRoom : FacebookPlatformBase
 		else
 		{
 			Debug.Log("Already logged in");
-			// This path leaves the connected flag unchanged.
+			connected = true;
 			m_LoginCallback(facebookManager.FACEBOOK_LOGIN_RESULT_SUCCESS);	
 		}
 	}
@@ -173,6 +173,7 @@ public class FacebookPlatformGamesRoom : FacebookPlatformBase
 		{
 			FB.LogOut();
 		}
+		connected = false;
 	}
 
     private void AuthCallback(ILoginResult result)
@@ -224,12 +225,15 @@ public class FacebookPlatformGamesRoom : FacebookPlatformBase
 
     private void GetUsernameCallback(IResult result)
     {
-        // Expects a name field in the response and has no handling when it is absent.
-        var nameObject = result.ResultDictionary["name"];
+        // Without a name in the response (the request failed) the name is left as it is, and
+        // asked for again on the next login.
+        object nameObject;
+        if (result.ResultDictionary != null && result.ResultDictionary.TryGetValue("name", out nameObject))
+        {
+            m_Username = nameObject.ToString();
 
-        m_Username = nameObject.ToString();
-
-        PlayerPrefs.SetString(m_FacebookID + "_UserName", m_Username);
+            PlayerPrefs.SetString(m_FacebookID + "_UserName", m_Username);
+        }
 
         connected = true;
 
