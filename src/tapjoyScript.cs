@@ -54,6 +54,11 @@ public class tapjoyScript : MonoBehaviour
     {
         if (initialised == true)
         {
+            // After a failed connect only the connect is asked again; the handlers are already added.
+            if (!Tapjoy.IsConnected)
+            {
+                Tapjoy.Connect();
+            }
             return;
         }
 
@@ -265,6 +270,9 @@ public class tapjoyScript : MonoBehaviour
     public void HandleSpendCurrencyResponseFailure(string error)
     {
         Debug.Log("C#: HandleSpendCurrencyResponseFailure: " + error);
+
+        bSpendingTapPoints = false;
+        iTapPointsToAward = 0;
     }
 
     public void HandlePlacementContentDismiss(TJPlacement placement)
