@@ -81,8 +81,12 @@ public class socialManager : MonoBehaviour
         if (www.error == null || www.error == string.Empty)
         {
             // The sprite covers the whole texture and has its pivot at the bottom-left.
-            friend.SetProfilePic(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0)));
+            // Each read of www.texture makes a new texture, so it is read once.
+            Texture2D texture = www.texture;
+            friend.SetProfilePic(Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0)));
         }
+
+        www.Dispose();
     }
 
     public Sprite GetMyProfilePic()
