@@ -649,7 +649,7 @@ public class photonManager : LoadBalancingClient
 
     public void GetMultiplayerDataCallback(bool result)
     {
-        process_JoinRoomCallback(1);
+        process_JoinRoomCallback(result ? 1 : 2);
     }
 
     public void JoinRoomError(PlayFabError error)
@@ -677,8 +677,9 @@ public class photonManager : LoadBalancingClient
     {
         m_joinRoomCallback = joinCallback;
 
-        // Set even when already connected, so a later lobby join would also start a random join.
-        joinRoomOnConnect = true;
+        // Set only when not yet connected: the lobby join that follows the connection starts the
+        // random join. When connected, the random join starts at once below.
+        joinRoomOnConnect = !this.Connected();
 
         if (!this.Connected())
         {
