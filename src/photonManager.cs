@@ -594,8 +594,8 @@ public class photonManager : LoadBalancingClient
 
     public string CreateTurnbasedRoom(string seed, string myName, int myProfilePic, Action<PlayFab.ClientModels.ExecuteCloudScriptResult> resultCallback, Action<PlayFabError> errorCallback)
     {
-        // Room name is playerId, a zero-padded 0–999 number, and the seed, e.g. "P1-0042-seed".
-        string roomString = playerId + "-" + UnityEngine.Random.Range(0, 1000).ToString("D4") + "-" + seed;
+        // Room name is playerId, a random four-digit number, and the seed, e.g. "P1-0042-seed".
+        string roomString = playerId + "-" + UnityEngine.Random.Range(0, 10000).ToString("D4") + "-" + seed;
 
 
         Debug.Log("CreateTurnbasedRoom() will create: " + roomString);

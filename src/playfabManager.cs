@@ -579,7 +579,7 @@ public class playfabManager : MonoBehaviour {
     {
         // use playfabId + random 4 number + seed, like this:
         // xxx-0000-1234567890
-        string roomName = PlayFabId + "-" + UnityEngine.Random.Range(0, 1000).ToString("D4") + "-" + seed;
+        string roomName = PlayFabId + "-" + UnityEngine.Random.Range(0, 10000).ToString("D4") + "-" + seed;
         Debug.Log("CreateChallengeRoom() will create: " + roomName);
 
         PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest()
